@@ -1,0 +1,18 @@
+using System;
+
+namespace Torletra.Analytics.Model
+{
+    /// <summary>
+    /// Action that is preformed on Attachments
+    /// </summary>
+    public enum AttachmentAction
+    {
+        /// <summary>
+        /// Members carry the implicit values 0 to 3, so reordering them changes any stored numbers.
+        /// </summary>
+        Pressed,
+        Downloaded,
+        Added,
+        Removed
+    }
+}

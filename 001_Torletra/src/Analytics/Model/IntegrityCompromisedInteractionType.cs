@@ -1,0 +1,11 @@
+namespace Torletra.Analytics.Model
+{
+    public enum IntegrityCompromisedInteractionType
+    {
+        /// <summary>
+        /// INITIAL is 0, so it is the default for an interaction type that was never set.
+        /// </summary>
+        INITIAL,
+        CHAINED
+    }
+}

@@ -1,0 +1,18 @@
+namespace Torletra.DataLossPrevention
+{
+    public enum ConditionScopes
+    {
+        /// <summary>
+        /// This is not a flags enum: each value is a single scope, with implicit values 0 to 8.
+        /// </summary>
+        EmailTo,
+        EmailCc,
+        EmailBcc,
+        EmailSender,
+        EmailSubject,
+        EmailBody,
+        EmailRecipients,
+        AttachmentContent,
+        Attachment
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Torletra.Forms.Wpf.Activation.Shared.TorletraV2.SVG
+{
+    public partial class DashIcon : UserControl
+    {
+        /// <summary>
+        /// Loads the icon drawn in the matching XAML; the control has no logic of its own.
+        /// </summary>
+        public DashIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using Microsoft.Office.Interop.Outlook;
+using Torletra.Exceptions;
+using Torletra.Helpers.AddressProviders.ExchageUser;
+using Torletra.Helpers.AddressProviders.MapiObject;
+using Torletra.Helpers.AddressProviders.AddressEntry;
+using Torletra.Helpers.AddressProviders.ImapMailHeaderValue;
+using Torletra.Models;
+
+namespace Torletra.Helpers.AddressProviders
+{
+    /// <summary>
+    /// Resolves an item to its SMTP address; the second form also expands distribution lists.
+    /// </summary>
+    public interface IAddressProvider
+    {
+        MailItemRecipient GetSmtpAddress();
+        MailItemRecipient GetSmtpAddressWithListsEnumerated();
+
+    }
+
+    public interface IAddressProviderFactory
+    {
+        /// <summary>
+        /// Picks a provider by the runtime type of forObject; the extra arguments go to its
+        /// constructor.
+        /// </summary>
+        IAddressProvider Create<T>(T forObject, params object[] additionalConstructorParameters);
+    }
+}
