@@ -5,7 +5,7 @@ using System.Xml;
 using Torletra.GeneratedClasses.v1_1;
 using Torletra.Interfaces;
 using Torletra.Util;
-using Torletra.Util.Lookups;
+using static Torletra.Util.Lookups;
 
 namespace Torletra
 {

@@ -5,7 +5,7 @@ using System.Xml;
 using Torletra.GeneratedClasses.v1_1;
 using Torletra.Json.Services;
 using Torletra.Util;
-using Torletra.Util.Lookups;
+using static Torletra.Util.Lookups;
 using MiteRen.v2.Data;
 
 namespace Torletra
@@ -205,7 +205,7 @@ namespace Torletra
             // Overwrites any earlier EncryptionInformation rather than merging with it. Throws if
             // _tdo2_0 is null, which can happen after deserialization of input that yields no
             // object.
-            _tdo2_0.EncryptionInformation = new[]
+            _tdo2_0.EncryptionInformation = new object[]
             {
                 keyAccessType,
                 new EncryptionMethodType

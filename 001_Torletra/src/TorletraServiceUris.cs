@@ -73,6 +73,8 @@ namespace Torletra
             }
         }
 
+        public static string EventsUri { get; set; }
+
         public static void SetCustom(CustomServerSettings customSettings)
         {
             if (customSettings != null)

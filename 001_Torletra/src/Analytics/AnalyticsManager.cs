@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using IoC = Torletra.Ioc;
 using System.Diagnostics;
 using Torletra.Analytics.Client;
 using Torletra.Analytics.Client.Model;
-using Torletra.Analytics.Client.Services;
 using Torletra.AutoUpdates;
 using Torletra.Analytics.Model;
 using Torletra.Util;

@@ -12,7 +12,7 @@ namespace Torletra.Extensions
         {
             switch (type)
             {
-                case DlpActionType.None:
+                case DlpActionType.Empty:
                     return "None";
                 case DlpActionType.Ignore:
                     return "Ignore";

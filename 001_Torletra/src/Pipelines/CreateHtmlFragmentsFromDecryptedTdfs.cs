@@ -9,8 +9,6 @@ using Torletra.Analytics.Model;
 using Torletra.GeneratedClasses.v1_1;
 using Torletra.Json.Outlook;
 using Torletra.Json.Services;
-using Torletra.Json.Web;
-using Torletra.Json.Web.v1;
 using Torletra.Models;
 using MiteRen.v2.Data;
 using Torletra.Pipelines.Messages;

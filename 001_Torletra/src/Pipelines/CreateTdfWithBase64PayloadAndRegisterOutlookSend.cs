@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using Torletra.Api;
 using Torletra.Util;
 using System.Threading.Tasks;
 using System.Net.Http;
@@ -16,8 +15,6 @@ using Torletra.Models;
 using Torletra.Pipelines.Messages;
 using Torletra.Properties;
 using Newtonsoft.Json;
-using Torletra.Json.GmailReactPlugin;
-using Torletra.Api.Pipelines;
 using MiteRen.v2.Data;
 
 namespace Torletra.Pipelines

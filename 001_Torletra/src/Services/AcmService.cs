@@ -109,6 +109,8 @@ namespace Torletra.Services
         /// Returns a response even on handled failures: Result then holds a placeholder contract
         /// with only PolicyId set, and ErrorHtml may carry a key-server error page.
         /// </summary>
+        public Task<TorletraServiceResponse<Contract>> GetContractAsync(string policyUuid) => GetContractAsync(policyUuid, CancellationToken.None);
+
         public async Task<TorletraServiceResponse<Contract>> GetContractAsync(string policyUuid, CancellationToken cancelToken, bool bThrowExceptions = true)
         {
             var result = new Contract { PolicyId = policyUuid };
@@ -159,7 +161,7 @@ namespace Torletra.Services
                 // retried.
                 if (forceSessionError)
                 {
-                    var accountService = new AccountService(userSetting);
+                    var accountService = new AccountService.AccountService(userSetting);
                     await accountService.GenPublicKeyAndRegisterThreadSafe(userSetting).ConfigureAwait(false);
                     var contractJToken = await _acm.GetContract(policyUuid).ExecuteAsync(cancelToken).ConfigureAwait(false);
                     result = contractJToken;

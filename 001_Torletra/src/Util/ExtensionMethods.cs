@@ -101,6 +101,13 @@ namespace Torletra.Util
             return IsPdfTronSupportedType(payload);
         }
 
+        /// <summary>True when the payload's media type is one of the given ones.</summary>
+        public static bool IsExpandedWatermarkSupportedType(this TdoTypeReferenceValuePayload payload, IEnumerable<string> mimeTypes)
+        {
+            return !string.IsNullOrEmpty(payload?.mediaType) && mimeTypes != null &&
+                   mimeTypes.Any(mimeType => payload.mediaType.IndexOf(mimeType, StringComparison.OrdinalIgnoreCase) > -1);
+        }
+
         /// <summary>
         /// Serializes the provided object into an XML string
         /// </summary>

@@ -21,7 +21,7 @@ using MiteRen.v2.Data;
 
 namespace Torletra.Util
 {
-    public class TdfUtils
+    public static class TdfUtils
     {
         /// <summary>
         /// Matches the first 8-4-4-4-12 group of letters or digits anywhere in a key URI. Letters
@@ -377,7 +377,7 @@ namespace Torletra.Util
             return remoteKeyContract;
         }
 
-        public static string GetUuidFromRemoteKeyUri(Torletra.GeneratedClasses.v1.TrustedDataObject trustedDataObject)
+        public static string GetUuidFromRemoteKeyUri(this Torletra.GeneratedClasses.v1.TrustedDataObject trustedDataObject)
         {
             var keyAccessType = trustedDataObject
                 .EncryptionInformation
@@ -405,7 +405,7 @@ namespace Torletra.Util
         /// Unlike the v1 form, when no remote key sits directly under key access, this looks one
         /// level down inside the wrapped key's own encryption information.
         /// </summary>
-        public static string GetUuidFromRemoteKeyUri(Torletra.GeneratedClasses.v1_1.TrustedDataObject trustedDataObject)
+        public static string GetUuidFromRemoteKeyUri(this Torletra.GeneratedClasses.v1_1.TrustedDataObject trustedDataObject)
         {
             var keyAccessType = trustedDataObject
                 .EncryptionInformation
@@ -445,7 +445,7 @@ namespace Torletra.Util
         /// <summary>
         /// Returns an empty string for a null or empty URI, or when nothing matches.
         /// </summary>
-        public static string GetUuidFromRemoteKeyUri(string remoteKeyUri)
+        public static string GetUuidFromRemoteKeyUri(this string remoteKeyUri)
         {
             if (!string.IsNullOrEmpty(remoteKeyUri))
             {

@@ -645,7 +645,7 @@ namespace Torletra.Util {
    /// <summary>
    /// Xml helper class
    /// </summary>
-   public class Xml {
+   public static class Xml {
       /// <summary>
       /// Deserialize the XML to T
       /// </summary>
@@ -654,7 +654,7 @@ namespace Torletra.Util {
       /// <param name="encoding">The encoding used.</param>
       /// <returns>The object serialized into the given type.</returns>
       /// https://stackoverflow.com/a/5154948
-      public static T Deserialize<T>(string xmlString, Encoding encoding = null) {
+      public static T Deserialize<T>(this string xmlString, Encoding encoding = null) {
          if (encoding == null)
             encoding = Encoding.UTF8;
 

@@ -10,7 +10,6 @@ using GoogleCustom.Apis.Json;
 using GoogleCustom.Apis.Logging;
 using GoogleCustom.Apis.Requests;
 using GoogleCustom.Apis.Services;
-using GoogleCustom.Apis.Util.Store;
 using Torletra;
 using Torletra.Json.Outlook;
 using Torletra.Util;

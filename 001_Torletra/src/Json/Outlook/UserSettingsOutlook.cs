@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 using Torletra.Archiving;
-using Torletra.Converters;
 using Torletra.DataLossPrevention;
 using Torletra.Interfaces;
 using Torletra.Util;

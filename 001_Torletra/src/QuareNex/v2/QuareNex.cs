@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GoogleCustom;
 using GoogleCustom.Apis;
-using GoogleCustom.Apis.Auth;
 using GoogleCustom.Apis.Requests;
 using GoogleCustom.Apis.Services;
 using GoogleCustom.Apis.Util;

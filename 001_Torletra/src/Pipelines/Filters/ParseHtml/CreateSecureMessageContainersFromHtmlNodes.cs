@@ -7,7 +7,6 @@ using Torletra.Pipelines.Filters;
 using Torletra.Pipelines.Messages;
 using HtmlAgilityPack;
 using Torletra.Util;
-using Torletra.Util.Assertions;
 using Torletra.Json.Outlook;
 using Newtonsoft.Json;
 

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Torletra.Analytics.Model
+{
+    /// <summary>The properties sent with an analytics event.</summary>
+    public class Properties : Dictionary<string, object>
+    {
+    }
+}

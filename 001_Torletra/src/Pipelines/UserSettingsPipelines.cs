@@ -1,0 +1,112 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using GoogleCustom.Apis.Services;
+using Newtonsoft.Json;
+using QuareNex.v2;
+using Torletra.DataLossPrevention;
+using Torletra.Extensions;
+using Torletra.Json.Outlook;
+using Torletra.Pipelines.Messages;
+using Torletra.Services;
+using Torletra.Util;
+
+namespace Torletra.Pipelines
+{
+    /// <summary>
+    /// Loads the settings of every activated account: each is kept, protected for the current
+    /// user, under HKCU\SOFTWARE\TORLETRA\APPIDS with its app id as value name; their bundles
+    /// are then refreshed from the accounts service when it answers.
+    /// </summary>
+    public class LoadUserSettingsMany : Pipeline<UserSettingsMsg>
+    {
+        public LoadUserSettingsMany()
+        {
+            Register(ReadFromRegistry);
+            Register(msg => Task.Run(() => RefreshBundles(msg)).GetAwaiter().GetResult());
+        }
+
+        private static void ReadFromRegistry(UserSettingsMsg msg)
+        {
+            using (var appIds = Utils.CreateOrOpenAppIdsRegistryKey())
+            {
+                foreach (var name in appIds.GetValueNames())
+                {
+                    try
+                    {
+                        var json = CryptoUtils.UnprotectDataFromBase64String(appIds.GetValue(name) as string);
+                        var userSettings = JsonConvert.DeserializeObject<UserSettingsOutlook>(json);
+                        if (userSettings != null)
+                            msg.UserSettingsCollection.Add(userSettings);
+                    }
+                    catch (Exception ex)
+                    {
+                        ApplicationContext.Logger.Error(nameof(LoadUserSettingsMany), ex, "The settings under APPIDS value {0} could not be read.", name);
+                    }
+                }
+            }
+        }
+
+        private static async Task RefreshBundles(UserSettingsMsg msg)
+        {
+            if (msg.UserSettingsCollection.Count == 0) return;
+            try
+            {
+                var accounts = new QuareNexService(new BaseClientService.Initializer
+                {
+                    GZipEnabled = false,
+                    ApplicationName = "Torletra.Net/" + Utils.GetAssemblyVersion(),
+                    HttpClientHandler = msg.UserSettingsCollection.FirstOrDefault(u => u.Proxy != null)?.Proxy.ToHttpClientHandler()
+                        ?? Utils.GetDefaultProxySettingsFromRegistry().ToHttpClientHandler()
+                });
+                accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new AuthenticationInterceptor(msg.UserSettingsCollection, nameof(LoadUserSettingsMany)));
+                accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new SetCustomRequestHeadersInterceptor());
+                var bundles = await accounts.BulkAppIdBundles().ExecuteAsync().ConfigureAwait(false);
+                foreach (var userSettings in msg.UserSettingsCollection)
+                {
+                    var bundle = bundles?.FirstOrDefault(b => b?.AppIdBundle?.AppId != null && string.Equals(b.AppIdBundle.AppId, userSettings.AppId, StringComparison.OrdinalIgnoreCase));
+                    if (bundle == null) continue;
+                    userSettings.UserSettingsBundle = bundle;
+                    userSettings.TemplateUri = bundle.TemplateUri;
+                    userSettings.Configuration = bundle.Configuration;
+                    userSettings.Attributes = bundle.Attributes;
+                    userSettings.DataLossPrevention = bundle.DLP?.ToObject<DlpBundle>();
+                }
+            }
+            catch (Exception ex)
+            {
+                ApplicationContext.Logger.Info("LoadUserSettingsMany: the accounts service did not answer, the stored bundles are used. {0}", ex.Message);
+            }
+        }
+    }
+
+    /// <summary>Saves one account's settings under APPIDS, protected for the current user.</summary>
+    public class UpdateUserSettingsSingle : Pipeline<UserSettingsMsg>
+    {
+        public UpdateUserSettingsSingle()
+        {
+            Register(msg => Save(msg.SenderUserSetting));
+        }
+
+        internal static void Save(UserSettingsOutlook userSettings)
+        {
+            userSettings.ThrowIfNull(nameof(userSettings));
+            var name = string.IsNullOrEmpty(userSettings.AppId) ? userSettings.UserId : userSettings.AppId;
+            using (var appIds = Utils.CreateOrOpenAppIdsRegistryKey())
+                appIds.SetValue(name, CryptoUtils.ProtectDataToBase64String(JsonConvert.SerializeObject(userSettings)));
+        }
+    }
+
+    /// <summary>Saves the settings of each account given.</summary>
+    public class UpdateUserSettingsMany : Pipeline<UserSettingsMsg>
+    {
+        public UpdateUserSettingsMany()
+        {
+            Register(msg =>
+            {
+                foreach (var userSettings in msg.UserSettingsCollection)
+                    UpdateUserSettingsSingle.Save(userSettings);
+            });
+        }
+    }
+}
