@@ -86,6 +86,8 @@ namespace Torletra
                         _wwwUri = $"https://{customSettings.Www}/";
                         _acmUri = $"https://{customSettings.Acm}/";
                         _accountsUri = $"https://{customSettings.Accounts}/";
+                        if (!string.IsNullOrEmpty(customSettings.Events))
+                            EventsUri = $"https://{customSettings.Events}";
                     }
                 }
                 catch (Exception e)

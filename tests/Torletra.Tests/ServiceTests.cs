@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GoogleCustom;
+using GoogleCustom.Apis.Services;
+using MiteRen.v2.Data;
+using QuareNex.v2;
+using Torletra.Analytics;
+using Torletra.AutoUpdates.Models;
+using Torletra.Json.Outlook;
+using Torletra.Services;
+using Torletra.Util;
+using Xunit;
+using RegisterRequest = QuareNex.v2.Data.RegisterRequest;
+
+namespace Torletra.Tests
+{
+    public class ServiceTests
+    {
+        public ServiceTests()
+        {
+            StandIn.Use();
+        }
+
+        private static QuareNexService Accounts(params UserSettingsOutlook[] users)
+        {
+            var service = new QuareNexService(new BaseClientService.Initializer());
+            service.HttpClient.MessageHandler.ExecuteInterceptors.Add(new AuthenticationInterceptor(users, "test"));
+            return service;
+        }
+
+        private static async Task<(Policy policy, byte[] key)> CreatePolicy(UserSettingsOutlook owner, params string[] users)
+        {
+            var key = CryptoUtils.GetRandomBytes(32);
+            var policy = new Policy
+            {
+                Owner = owner.UserId,
+                Type = "email",
+                Keys = Utils.GeneratePolicyKeysProperty(key, owner),
+                SimplePolicy = new SimplePolicy { EmailUsers = users.ToList(), Authorizations = new List<string> { "forward" }, State = "active" }
+            };
+            Assert.True(await new AcmService(owner).CreatePolicyAsync(policy, CancellationToken.None));
+            return (policy, key);
+        }
+
+        [Fact]
+        public async Task AccountsRegisterThenTheBundleIsReadBack()
+        {
+            var registered = await Accounts().Register(new RegisterRequest { UserId = "carol@example.com", Platform = "Outlook_Desktop" }).ExecuteAsync();
+            var appId = registered.AppIdBundle.AppId;
+            Assert.Equal("pending", registered.AppIdBundle.State);
+            await Accounts().EmailActivation(appId, Guid.NewGuid().ToString()).ExecuteAsync();
+
+            var bundle = Assert.Single(await Accounts(StandIn.User("carol@example.com", appId)).BulkAppIdBundles().ExecuteAsync());
+            Assert.Equal(appId, bundle.AppIdBundle.AppId);
+            Assert.Equal("active", bundle.AppIdBundle.State);
+            Assert.Equal("carol@example.com", bundle.UserId);
+            var config = new ClientConfig(await Accounts().ClientConfig().ExecuteAsync());
+            Assert.False(config.MessageIntegrityAes256Gcm);
+
+            var refused = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => Accounts(StandIn.User("carol@example.com", "not-an-app-id")).BulkAppIdBundles().ExecuteAsync());
+            Assert.Equal(System.Net.HttpStatusCode.Unauthorized, refused.StatusCode);
+        }
+
+        [Fact]
+        public async Task AcmContractForOwnerAndUnauthorizedUserThenRevoked()
+        {
+            var alice = StandIn.Alice();
+            var (policy, key) = await CreatePolicy(alice, "dave@example.com");
+            Assert.NotNull(policy.Uuid);
+            Assert.StartsWith("https://" + StandIn.Host + "/storage/" + policy.Uuid, policy.StorageLinks.Payload.Upload);
+
+            var contract = (await new AcmService(alice).GetContractAsync(policy.Uuid)).Result;
+            Assert.True(contract.IsOwner);
+            Assert.Equal("wrapped", contract.KeyAccess.Type);
+            Assert.Equal(alice.PublicKeyFingerprint, contract.KeyAccess.Details.EncryptionInformation.KeyAccess.Details.PublicKeyFingerprint);
+            Assert.Equal(key, Utils.GetKeyFromContract(contract, new List<UserSettingsOutlook> { alice }));
+
+            var denied = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(StandIn.Bob()).GetContractAsync(policy.Uuid));
+            Assert.Equal("unauthorized", denied.RequestError.Reason);
+
+            policy.SimplePolicy.State = "revoked";
+            Assert.True(await new AcmService(alice).UpdatePolicyAsync(policy));
+            var revoked = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(alice).GetContractAsync(policy.Uuid));
+            Assert.Equal("deactivated", revoked.RequestError.Reason);
+            Assert.Equal(System.Net.HttpStatusCode.Forbidden, revoked.StatusCode);
+        }
+
+        [Fact]
+        public async Task ForwardAddsAUserWhoCanThenOpen()
+        {
+            var (policy, key) = await CreatePolicy(StandIn.Alice());
+            var bob = StandIn.Bob();
+            await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(bob).GetContractAsync(policy.Uuid));
+
+            Assert.True(await new AcmService(StandIn.Alice()).ForwardPolicies(new Forward { AuthorizedUsers = new List<string> { "bob@example.com" }, Uuids = new List<string> { policy.Uuid } }));
+
+            var contract = (await new AcmService(bob).GetContractAsync(policy.Uuid)).Result;
+            Assert.False(contract.IsOwner);
+            Assert.Equal("bob@example.com", contract.AuthorizedUser);
+            Assert.Equal(key, Utils.GetKeyFromContract(contract, new List<UserSettingsOutlook> { bob }));
+        }
+
+        [Fact]
+        public async Task EventsListenerReportsARevokedId()
+        {
+            var alice = StandIn.Alice();
+            var (kept, _) = await CreatePolicy(alice);
+            var (revoked, _) = await CreatePolicy(alice);
+            var listening = new EventsService(alice).Listen(new List<string> { kept.Uuid, revoked.Uuid }, CancellationToken.None);
+
+            revoked.SimplePolicy.State = "revoked";
+            await new AcmService(alice).UpdatePolicyAsync(revoked);
+
+            Assert.Equal(new[] { revoked.Uuid }, await listening);
+        }
+
+        [Fact]
+        public void AnalyticsReachTheServerOnlyWhenUsageDataIsAllowed()
+        {
+            Analytics.Client.Analytics.Host = "https://" + StandIn.Host + "/analytics/";
+            AnalyticsManager.Initialize();
+            ApplicationContext.UpdateSettings = new UpdateSettings { SendUsageData = true };
+            try
+            {
+                var allowed = StandIn.Alice();
+                allowed.UserSettingsBundle.Preferences = new QuareNex.v2.Data.Preferences { SendUsageData = true };
+                var refused = StandIn.Bob();
+                refused.UserSettingsBundle.Preferences = new QuareNex.v2.Data.Preferences { SendUsageData = false };
+                var marker = Guid.NewGuid().ToString();
+
+                AnalyticsManager.TrackMangledHtmlEvent(allowed, marker + "-allowed");
+                AnalyticsManager.TrackMangledHtmlEvent(refused, marker + "-refused");
+                Analytics.Client.Analytics.Client.Flush();
+
+                var sent = StandIn.AnalyticsBatches().ToString();
+                Assert.Contains(marker + "-allowed", sent);
+                Assert.DoesNotContain(marker + "-refused", sent);
+            }
+            finally
+            {
+                ApplicationContext.UpdateSettings = null;
+                Analytics.Client.Analytics.SafelyDisposeClientObject();
+            }
+        }
+    }
+}
