@@ -78,12 +78,13 @@ namespace Torletra.Tests
             Assert.Equal(alice.PublicKeyFingerprint, contract.KeyAccess.Details.EncryptionInformation.KeyAccess.Details.PublicKeyFingerprint);
             Assert.Equal(key, Utils.GetKeyFromContract(contract, new List<UserSettingsOutlook> { alice }));
 
-            var denied = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(StandIn.Bob()).GetContractAsync(policy.Uuid));
-            Assert.Equal("unauthorized", denied.RequestError.Reason);
+            var denied = (await new AcmService(StandIn.Bob()).GetContractAsync(policy.Uuid)).Result;
+            Assert.Null(denied.KeyAccess);
+            Assert.Equal("unauthorized", denied.GooleApiException.RequestError.Reason);
 
             policy.SimplePolicy.State = "revoked";
             Assert.True(await new AcmService(alice).UpdatePolicyAsync(policy));
-            var revoked = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(alice).GetContractAsync(policy.Uuid));
+            var revoked = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(alice).GetContractAsync(policy.Uuid, CancellationToken.None));
             Assert.Equal("deactivated", revoked.RequestError.Reason);
             Assert.Equal(System.Net.HttpStatusCode.Forbidden, revoked.StatusCode);
         }
@@ -93,7 +94,7 @@ namespace Torletra.Tests
         {
             var (policy, key) = await CreatePolicy(StandIn.Alice());
             var bob = StandIn.Bob();
-            await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(bob).GetContractAsync(policy.Uuid));
+            Assert.NotNull((await new AcmService(bob).GetContractAsync(policy.Uuid)).Result.GooleApiException);
 
             Assert.True(await new AcmService(StandIn.Alice()).ForwardPolicies(new Forward { AuthorizedUsers = new List<string> { "bob@example.com" }, Uuids = new List<string> { policy.Uuid } }));
 

@@ -27,6 +27,7 @@ namespace Torletra.Tests
 
         public static UserSettingsOutlook Alice() => User("alice@example.com", "a11ce000-0000-4000-8000-000000000001");
         public static UserSettingsOutlook Bob() => User("bob@example.com", "b0b00000-0000-4000-8000-000000000002");
+        public static UserSettingsOutlook Dave() => User("dave@example.com", "da7e0000-0000-4000-8000-000000000004");
 
         public static JArray AnalyticsBatches()
         {

@@ -37,7 +37,8 @@ namespace Torletra.Pipelines
               msg.ProcessedData.Add(secureMessage.Tdf.PolicyUUID, data);
 
               var acm = new AcmService(msg.ParseHtmlMsg.UserSettingsCollection);
-              tasks.Add(acm.GetContractAsync(secureMessage.Tdf.PolicyUUID, CancellationToken.None));
+              // A refused contract comes back carrying its error, which the page shows.
+              tasks.Add(acm.GetContractAsync(secureMessage.Tdf.PolicyUUID, CancellationToken.None, false));
             }
           }
         }

@@ -109,7 +109,8 @@ namespace Torletra.Services
         /// Returns a response even on handled failures: Result then holds a placeholder contract
         /// with only PolicyId set, and ErrorHtml may carry a key-server error page.
         /// </summary>
-        public Task<TorletraServiceResponse<Contract>> GetContractAsync(string policyUuid) => GetContractAsync(policyUuid, CancellationToken.None);
+        /// <summary>A refused contract is returned with its error rather than thrown.</summary>
+        public Task<TorletraServiceResponse<Contract>> GetContractAsync(string policyUuid) => GetContractAsync(policyUuid, CancellationToken.None, false);
 
         public async Task<TorletraServiceResponse<Contract>> GetContractAsync(string policyUuid, CancellationToken cancelToken, bool bThrowExceptions = true)
         {
