@@ -364,7 +364,7 @@ namespace Torletra
             // The Explorers collection is a COM object, so it is released on every path, including
             // after an exception.
             if (outlookExplorers != null)
-               Marshal.ReleaseComObject(outlookExplorers);
+               COMHelper.ReleaseComObject(outlookExplorers);
          }
       }
 
@@ -761,7 +761,7 @@ namespace Torletra
             // Only the namespace wrapper is released. The MAPIOBJECT taken from it stays stored
             // for later sessions.
             if (session != null)
-               Marshal.ReleaseComObject(session);
+               COMHelper.ReleaseComObject(session);
 
             _log?.Debug("initMainThreadMapi Initializing MAPIOBJECT END");
          }

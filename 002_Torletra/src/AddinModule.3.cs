@@ -131,14 +131,14 @@ namespace Torletra
                         // two steps.
                         lock (MainThreadMapiobjectLock)
                         {
-                            Marshal.ReleaseComObject(MainThreadMapiobject);
+                            COMHelper.ReleaseComObject(MainThreadMapiobject);
                             MainThreadMapiobject = null;
                         }
                     }
 
 	                if (mainThreadRdoSession != null)
 	                {
-                        Marshal.ReleaseComObject(mainThreadRdoSession);
+                        COMHelper.ReleaseComObject(mainThreadRdoSession);
                         mainThreadRdoSession = null;
 	                }
                 }

@@ -230,7 +230,7 @@ namespace Torletra
 
                     // The folder is released before the Outbox check so that the early return does
                     // not leak the COM reference.
-                    Marshal.ReleaseComObject(folder);
+                    COMHelper.ReleaseComObject(folder);
                     if (string.Compare(activeFolderName, "outbox", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         _log.Info("UpdateExplorerForms(): skipping because in Outbox");
@@ -247,7 +247,7 @@ namespace Torletra
                     if (currentForm.IsEntryIdCurrentlyBeingProcessed(item.EntryID))
                     {
                         OlExplorerFormVisible = true;
-                        Marshal.ReleaseComObject(item);
+                        COMHelper.ReleaseComObject(item);
                         _log.Info($"{nameof(updateExplorerForms)} - MailItem already being processed.");
                         return;
                     }
@@ -305,9 +305,9 @@ namespace Torletra
                     }
                     else
                     {
-                        Marshal.ReleaseComObject(item);
+                        COMHelper.ReleaseComObject(item);
                         if (safeMailItem != null)
-                            Marshal.ReleaseComObject(safeMailItem);
+                            COMHelper.ReleaseComObject(safeMailItem);
                     }
                 }
                 else
@@ -772,7 +772,7 @@ namespace Torletra
             {
                 if (activeExplorer != null)
                 {
-                    Marshal.ReleaseComObject(activeExplorer);
+                    COMHelper.ReleaseComObject(activeExplorer);
                 }
             }
 
@@ -862,7 +862,7 @@ namespace Torletra
             {
                 if (activeExplorer != null)
                 {
-                    Marshal.ReleaseComObject(activeExplorer);
+                    COMHelper.ReleaseComObject(activeExplorer);
                 }
             }
         }

@@ -168,7 +168,7 @@ namespace Torletra
                                 // it twice.
                                 if (addIn != null)
                                 {
-                                    Marshal.ReleaseComObject(addIn);
+                                    COMHelper.ReleaseComObject(addIn);
                                     addIn = null;
                                 }
                             }
@@ -187,7 +187,7 @@ namespace Torletra
                     // The collection itself is released last, after all items taken from it.
                     if (addIns != null)
                     {
-                        Marshal.ReleaseComObject(addIns);
+                        COMHelper.ReleaseComObject(addIns);
                     }
                 }
             }
@@ -326,7 +326,7 @@ namespace Torletra
                 // The mail item is released on every path, including the early return of a found
                 // state.
                 if (mailItem != null)
-                    Marshal.ReleaseComObject(mailItem);
+                    COMHelper.ReleaseComObject(mailItem);
             }
 
             return TorletraState.Empty;

@@ -178,12 +178,12 @@ namespace Torletra {
                                         } finally {
                                             if (rdoMailInOutbox != null) {
                                                 debugInfo.Add("RdoMailInOutboxRelease", 1);
-                                                Marshal.ReleaseComObject(rdoMailInOutbox);
+                                                COMHelper.ReleaseComObject(rdoMailInOutbox);
                                             }
 
                                             if (rdoMail != null) {
                                                 debugInfo.Add("RdoMailRelease", 1);
-                                                Marshal.ReleaseComObject(rdoMail);
+                                                COMHelper.ReleaseComObject(rdoMail);
                                             }
                                         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Torletra.Extensions;
-using Torletra.Helpers.ExchangeUsers;
 using Torletra.Models;
 
 namespace Torletra

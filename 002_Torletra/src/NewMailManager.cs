@@ -119,7 +119,7 @@ namespace Torletra
 
                                                 // Releases the mail COM object at once on each pass
                                                 // rather than waiting for finalization.
-                                                Marshal.ReleaseComObject(mail);
+                                                COMHelper.ReleaseComObject(mail);
                                                 // The exit handle is checked between messages so
                                                 // shutdown does not have to wait for a long queue to
                                                 // drain.
@@ -156,7 +156,7 @@ namespace Torletra
                                 // however the loop was left.
                                 if (rdoSession != null)
                                 {
-                                    Marshal.ReleaseComObject(rdoSession);
+                                    COMHelper.ReleaseComObject(rdoSession);
                                     rdoSession = null;
                                 }
                             }

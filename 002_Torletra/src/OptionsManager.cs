@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Torletra.AutoUpdates.Models;
 using Torletra.Json.Outlook;
 using Torletra.Util;
-using Torletra.Util.Extensions;
 
 namespace Torletra
 {

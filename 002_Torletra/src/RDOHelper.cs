@@ -76,7 +76,7 @@ namespace Torletra
                 {
                     if (message != null)
                     {
-                        Marshal.ReleaseComObject(message);
+                        COMHelper.ReleaseComObject(message);
                     }
                 }
             }
@@ -119,9 +119,9 @@ namespace Torletra
                 }
                 finally
                 {
-                    if (nickNames != null) Marshal.ReleaseComObject(nickNames);
-                    if (rdoRecipients != null) Marshal.ReleaseComObject(rdoRecipients);
-                    if (session != null) Marshal.ReleaseComObject(session);
+                    if (nickNames != null) COMHelper.ReleaseComObject(nickNames);
+                    if (rdoRecipients != null) COMHelper.ReleaseComObject(rdoRecipients);
+                    if (session != null) COMHelper.ReleaseComObject(session);
                 }
             }
         }
@@ -178,7 +178,7 @@ namespace Torletra
                             {
                                 // Each recipient is released every iteration. Without this,
                                 // references would pile up across large recipient lists.
-                                if (recipient != null) Marshal.ReleaseComObject(recipient);
+                                if (recipient != null) COMHelper.ReleaseComObject(recipient);
                             }
                         }
                     }
@@ -189,7 +189,7 @@ namespace Torletra
                 }
                 finally
                 {
-                    if (rdoRecipients != null) Marshal.ReleaseComObject(rdoRecipients);
+                    if (rdoRecipients != null) COMHelper.ReleaseComObject(rdoRecipients);
                 }
             }
         }
@@ -246,25 +246,25 @@ namespace Torletra
             {
                 if (user != null)
                 {
-                    Marshal.ReleaseComObject(user);
+                    COMHelper.ReleaseComObject(user);
                     user = null;
                 }
 
                 if (address != null)
                 {
-                    Marshal.ReleaseComObject(address);
+                    COMHelper.ReleaseComObject(address);
                     address = null;
                 }
 
                 if (abook != null)
                 {
-                    Marshal.ReleaseComObject(abook);
+                    COMHelper.ReleaseComObject(abook);
                     abook = null;
                 }
 
                 if (session != null)
                 {
-                    Marshal.ReleaseComObject(session);
+                    COMHelper.ReleaseComObject(session);
                     session = null;
                 }
             }
@@ -299,13 +299,13 @@ namespace Torletra
             {
                 if (props != null)
                 {
-                    Marshal.ReleaseComObject(props);
+                    COMHelper.ReleaseComObject(props);
                     props = null;
                 }
 
                 if (prop != null)
                 {
-                    Marshal.ReleaseComObject(prop);
+                    COMHelper.ReleaseComObject(prop);
                     prop = null;
                 }
             }
@@ -342,7 +342,7 @@ namespace Torletra
                         if (attachment != null)
                         {
                             attachment.Delete();
-                            Marshal.ReleaseComObject(attachment);
+                            COMHelper.ReleaseComObject(attachment);
                             attachment = null;
                         }
 
@@ -359,13 +359,13 @@ namespace Torletra
             {
                 if (attachment != null)
                 {
-                    Marshal.ReleaseComObject(attachment);
+                    COMHelper.ReleaseComObject(attachment);
                     attachment = null;
                 }
 
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    COMHelper.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -395,7 +395,7 @@ namespace Torletra
                     {
                         prop = props.Item(i);
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
                 }
@@ -409,13 +409,13 @@ namespace Torletra
             {
                 if (prop != null)
                 {
-                    Marshal.ReleaseComObject(prop);
+                    COMHelper.ReleaseComObject(prop);
                     prop = null;
                 }
 
                 if (props != null)
                 {
-                    Marshal.ReleaseComObject(props);
+                    COMHelper.ReleaseComObject(props);
                     props = null;
                 }
             }
@@ -444,7 +444,7 @@ namespace Torletra
                     if (prop != null)
                     {
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
 
@@ -452,7 +452,7 @@ namespace Torletra
                     if (prop != null)
                     {
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
 
@@ -460,7 +460,7 @@ namespace Torletra
                     if (prop != null)
                     {
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
 
@@ -468,7 +468,7 @@ namespace Torletra
                     if (prop != null)
                     {
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
 
@@ -476,7 +476,7 @@ namespace Torletra
                     if (prop != null)
                     {
                         prop.Delete();
-                        Marshal.ReleaseComObject(prop);
+                        COMHelper.ReleaseComObject(prop);
                         prop = null;
                     }
 
@@ -487,7 +487,7 @@ namespace Torletra
                         if (prop != null)
                         {
                             prop.Delete();
-                            Marshal.ReleaseComObject(prop);
+                            COMHelper.ReleaseComObject(prop);
                             prop = null;
                         }
                     }
@@ -501,13 +501,13 @@ namespace Torletra
             {
                 if (prop != null)
                 {
-                    Marshal.ReleaseComObject(prop);
+                    COMHelper.ReleaseComObject(prop);
                     prop = null;
                 }
 
                 if (props != null)
                 {
-                    Marshal.ReleaseComObject(props);
+                    COMHelper.ReleaseComObject(props);
                     props = null;
                 }
             }
@@ -560,13 +560,13 @@ namespace Torletra
                                 capturedAttach.Data = GetBytes(attachment);
                                 capturedAttachments.Add(capturedAttach);
                                 
-                                Marshal.ReleaseComObject(attachment);
+                                COMHelper.ReleaseComObject(attachment);
                                 attachment = null;
                             }
                         }
                     }
 
-                    Marshal.ReleaseComObject(attachments);
+                    COMHelper.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -580,13 +580,13 @@ namespace Torletra
             {
                 if (attachment != null)
                 {
-                    Marshal.ReleaseComObject(attachment);
+                    COMHelper.ReleaseComObject(attachment);
                     attachment = null;
                 }
 
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    COMHelper.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -678,8 +678,8 @@ namespace Torletra
             {
                 // Only the intermediate root and folders objects are released. The store belongs
                 // to the caller and the folder is returned.
-                if (folders != null) Marshal.ReleaseComObject(folders);
-                if (root != null) Marshal.ReleaseComObject(root);
+                if (folders != null) COMHelper.ReleaseComObject(folders);
+                if (root != null) COMHelper.ReleaseComObject(root);
             }
 
             return torletraFolder;
@@ -723,9 +723,9 @@ namespace Torletra
             }
             finally
             {
-                if (store != null) Marshal.ReleaseComObject(store);
-                if (storeDefault != null) Marshal.ReleaseComObject(storeDefault);
-                if (outlookNamespace != null) Marshal.ReleaseComObject(outlookNamespace);
+                if (store != null) COMHelper.ReleaseComObject(store);
+                if (storeDefault != null) COMHelper.ReleaseComObject(storeDefault);
+                if (outlookNamespace != null) COMHelper.ReleaseComObject(outlookNamespace);
             }
 
             return folder;
@@ -790,25 +790,25 @@ namespace Torletra
                     // Release COM objects.
                     if (torletraFolder != null)
                     {
-                        Marshal.ReleaseComObject(torletraFolder);
+                        COMHelper.ReleaseComObject(torletraFolder);
                         torletraFolder = null;
                     }
 
                     if (root != null)
                     {
-                        Marshal.ReleaseComObject(root);
+                        COMHelper.ReleaseComObject(root);
                         root = null;
                     }
 
                     if (folders != null)
                     {
-                        Marshal.ReleaseComObject(folders);
+                        COMHelper.ReleaseComObject(folders);
                         folders = null;
                     }
                     
                     if (store != null)
                     {
-                        Marshal.ReleaseComObject(store);
+                        COMHelper.ReleaseComObject(store);
                         store = null;
                     }
 
@@ -822,11 +822,11 @@ namespace Torletra
             }
             finally
             {
-                if (torletraFolder != null) Marshal.ReleaseComObject(torletraFolder);
-                if (folders != null) Marshal.ReleaseComObject(folders);
-                if (root != null) Marshal.ReleaseComObject(root);
-                if (store != null) Marshal.ReleaseComObject(store);
-                if (storesGeneral != null) Marshal.ReleaseComObject(storesGeneral);
+                if (torletraFolder != null) COMHelper.ReleaseComObject(torletraFolder);
+                if (folders != null) COMHelper.ReleaseComObject(folders);
+                if (root != null) COMHelper.ReleaseComObject(root);
+                if (store != null) COMHelper.ReleaseComObject(store);
+                if (storesGeneral != null) COMHelper.ReleaseComObject(storesGeneral);
             }
 
             ulong endingThreadCycles = NativeMethods.GetThreadCycles();
@@ -913,7 +913,7 @@ namespace Torletra
                                         // one another.
                                         recipient.Type = (int)OlMailRecipientType.olBCC;
                                         recipient.Resolve();
-                                        Marshal.ReleaseComObject(recipient);
+                                        COMHelper.ReleaseComObject(recipient);
                                         recipient = null;
                                     }
 
@@ -926,7 +926,7 @@ namespace Torletra
                                     DeleteAllUserProperties(mailInFolder);
                                     PreventWinmailDatAttachment(mailInFolder);
                                     mailInFolder.Send();
-                                    Marshal.ReleaseComObject(recipients);
+                                    COMHelper.ReleaseComObject(recipients);
                                     recipients = null;
                                 }
                             }
@@ -934,30 +934,30 @@ namespace Torletra
                             {
                                 if (itemProperty != null)
                                 {
-                                    Marshal.ReleaseComObject(itemProperty);
+                                    COMHelper.ReleaseComObject(itemProperty);
                                     itemProperty = null;
                                 }
                                 if (itemProperties != null)
                                 {
-                                    Marshal.ReleaseComObject(itemProperties);
+                                    COMHelper.ReleaseComObject(itemProperties);
                                     itemProperties = null;
                                 }
                                 if (mailInFolder != null)
                                 {
-                                    Marshal.ReleaseComObject(mailInFolder);
+                                    COMHelper.ReleaseComObject(mailInFolder);
                                     mailInFolder = null;
                                 }
                             }
                         }
 
-                        Marshal.ReleaseComObject(itemsInFolder);
+                        COMHelper.ReleaseComObject(itemsInFolder);
                         itemsInFolder = null;
-                        Marshal.ReleaseComObject(torletraFolder);
+                        COMHelper.ReleaseComObject(torletraFolder);
                         torletraFolder = null;
                         // The store is released only when a hidden folder was found. For a
                         // public-folder store it is overwritten on the next iteration without
                         // release.
-                        Marshal.ReleaseComObject(store);
+                        COMHelper.ReleaseComObject(store);
                         store = null;
                     }
                 }
@@ -968,18 +968,18 @@ namespace Torletra
             }
             finally
             {
-                if (recipient != null) Marshal.ReleaseComObject(recipient);
-                if (recipients != null) Marshal.ReleaseComObject(recipients);
-                if (itemProperty != null) Marshal.ReleaseComObject(itemProperty);
-                if (itemProperties != null) Marshal.ReleaseComObject(itemProperties);
-                if (mailInFolder != null) Marshal.ReleaseComObject(mailInFolder);
-                if (itemsInFolder != null) Marshal.ReleaseComObject(itemsInFolder);
-                if (torletraFolder != null) Marshal.ReleaseComObject(torletraFolder);
-                if (store != null) Marshal.ReleaseComObject(store);
-                if (storesGeneral != null) Marshal.ReleaseComObject(storesGeneral);
+                if (recipient != null) COMHelper.ReleaseComObject(recipient);
+                if (recipients != null) COMHelper.ReleaseComObject(recipients);
+                if (itemProperty != null) COMHelper.ReleaseComObject(itemProperty);
+                if (itemProperties != null) COMHelper.ReleaseComObject(itemProperties);
+                if (mailInFolder != null) COMHelper.ReleaseComObject(mailInFolder);
+                if (itemsInFolder != null) COMHelper.ReleaseComObject(itemsInFolder);
+                if (torletraFolder != null) COMHelper.ReleaseComObject(torletraFolder);
+                if (store != null) COMHelper.ReleaseComObject(store);
+                if (storesGeneral != null) COMHelper.ReleaseComObject(storesGeneral);
                 // session comes from AddinModule.RdoSession, which is shared. Releasing it here
                 // drops this call's reference to the shared RCW.
-                if (session != null) Marshal.ReleaseComObject(session);
+                if (session != null) COMHelper.ReleaseComObject(session);
             }
         }
 
@@ -1055,7 +1055,7 @@ namespace Torletra
                             rdoRecipient = rdoRecipients.Add(address);
                             rdoRecipient.Type = (int)OlMailRecipientType.olBCC;
                             rdoRecipient.Resolve();
-                            Marshal.ReleaseComObject(rdoRecipient);
+                            COMHelper.ReleaseComObject(rdoRecipient);
                             rdoRecipient = null;
                         }
 
@@ -1083,16 +1083,16 @@ namespace Torletra
             }
             finally
             {
-                if (userAddressEntry != null) Marshal.ReleaseComObject(userAddressEntry);
-                if (userAccount != null) Marshal.ReleaseComObject(userAccount);
-                if (rdoRecipient != null) Marshal.ReleaseComObject(rdoRecipient);
-                if (rdoRecipients != null) Marshal.ReleaseComObject(rdoRecipients);
-                if (copiedMailInFolder != null) Marshal.ReleaseComObject(copiedMailInFolder);
-                if (itemsInFolder != null) Marshal.ReleaseComObject(itemsInFolder);
-                if (torletraFolder != null) Marshal.ReleaseComObject(torletraFolder);
-                if (store != null) Marshal.ReleaseComObject(store);
-                if (mail != null) Marshal.ReleaseComObject(mail);
-                if (session != null) Marshal.ReleaseComObject(session);
+                if (userAddressEntry != null) COMHelper.ReleaseComObject(userAddressEntry);
+                if (userAccount != null) COMHelper.ReleaseComObject(userAccount);
+                if (rdoRecipient != null) COMHelper.ReleaseComObject(rdoRecipient);
+                if (rdoRecipients != null) COMHelper.ReleaseComObject(rdoRecipients);
+                if (copiedMailInFolder != null) COMHelper.ReleaseComObject(copiedMailInFolder);
+                if (itemsInFolder != null) COMHelper.ReleaseComObject(itemsInFolder);
+                if (torletraFolder != null) COMHelper.ReleaseComObject(torletraFolder);
+                if (store != null) COMHelper.ReleaseComObject(store);
+                if (mail != null) COMHelper.ReleaseComObject(mail);
+                if (session != null) COMHelper.ReleaseComObject(session);
             }
         }
 
@@ -1152,7 +1152,7 @@ namespace Torletra
 
                                 if (attachment != null)
                                 {
-                                    Marshal.ReleaseComObject(attachment);
+                                    COMHelper.ReleaseComObject(attachment);
                                     attachment = null;
                                 }
                             }
@@ -1183,7 +1183,7 @@ namespace Torletra
 
                         if (attachment != null)
                         {
-                            Marshal.ReleaseComObject(attachment);
+                            COMHelper.ReleaseComObject(attachment);
                             attachment = null;
                         }
                     }
@@ -1191,13 +1191,13 @@ namespace Torletra
 
                 if (attachment != null)
                 {
-                    Marshal.ReleaseComObject(attachment);
+                    COMHelper.ReleaseComObject(attachment);
                     attachment = null;
                 }
 
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    COMHelper.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -1290,7 +1290,7 @@ namespace Torletra
 
                                 if (attachment != null)
                                 {
-                                    Marshal.ReleaseComObject(attachment);
+                                    COMHelper.ReleaseComObject(attachment);
                                     attachment = null;
                                 }
                             }
@@ -1317,20 +1317,20 @@ namespace Torletra
 
                         if (attachment != null)
                         {
-                            Marshal.ReleaseComObject(attachment);
+                            COMHelper.ReleaseComObject(attachment);
                             attachment = null;
                         }
                     }
                 }
                 if (attachment != null)
                 {
-                    Marshal.ReleaseComObject(attachment);
+                    COMHelper.ReleaseComObject(attachment);
                     attachment = null;
                 }
 
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    COMHelper.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -1397,7 +1397,7 @@ namespace Torletra
                                 {
                                     result = true;
                               
-                                    Marshal.ReleaseComObject(newAttachment);
+                                    COMHelper.ReleaseComObject(newAttachment);
                                     newAttachment = null;
                                 }
                             }
@@ -1413,8 +1413,8 @@ namespace Torletra
             }
             finally
             {
-                if (newAttachment != null) Marshal.ReleaseComObject(newAttachment);
-                if (attachments != null) Marshal.ReleaseComObject(attachments);
+                if (newAttachment != null) COMHelper.ReleaseComObject(newAttachment);
+                if (attachments != null) COMHelper.ReleaseComObject(attachments);
             }
 
             return result;

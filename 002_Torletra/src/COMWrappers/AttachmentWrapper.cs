@@ -53,7 +53,7 @@ namespace Torletra.COMWrappers
 			// After disposal only values already cached remain readable.
 			if (_attachment != null)
 			{
-				Marshal.ReleaseComObject(_attachment);
+				COMHelper.ReleaseComObject(_attachment);
 			}
 		}
 	}

@@ -55,7 +55,7 @@ namespace Torletra.COMWrappers
 			{
 				// Only the Redemption wrapper is released here; the Outlook explorer reference is
 				// just dropped.
-				Marshal.ReleaseComObject(SafeExplorer);
+				COMHelper.ReleaseComObject(SafeExplorer);
 				SafeExplorer = null;
 			}
 

@@ -114,11 +114,11 @@ namespace Torletra.COMWrappers
                     {
                         if (attachment != null)
                         {
-                            Marshal.ReleaseComObject(attachment);
+                            COMHelper.ReleaseComObject(attachment);
                         }
                     }
                 }
-                Marshal.ReleaseComObject(attachments);
+                COMHelper.ReleaseComObject(attachments);
             }
 
             return unencryptedAttachments;
@@ -153,10 +153,10 @@ namespace Torletra.COMWrappers
                 {
                     if (attachment != null)
                     {
-                        Marshal.ReleaseComObject(attachment);
+                        COMHelper.ReleaseComObject(attachment);
                     }
                 }
-                Marshal.ReleaseComObject(attachments);
+                COMHelper.ReleaseComObject(attachments);
             }
             return streamData;
         }
@@ -190,12 +190,12 @@ namespace Torletra.COMWrappers
             {
                 if (_item != null)
                 {
-                    Marshal.ReleaseComObject(_item);
+                    COMHelper.ReleaseComObject(_item);
                 }
 
                 if (_safeItem != null)
                 {
-                    Marshal.ReleaseComObject(_safeItem);
+                    COMHelper.ReleaseComObject(_safeItem);
                 }
                 disposedValue = true;
             }

@@ -56,7 +56,7 @@ namespace Torletra.Extensions
         {
           // Releases the accessor deterministically so the COM reference is not held until garbage
           // collection.
-          Marshal.ReleaseComObject(propertyAccessor);
+          COMHelper.ReleaseComObject(propertyAccessor);
         }
       }
 

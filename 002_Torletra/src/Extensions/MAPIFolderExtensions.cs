@@ -24,7 +24,7 @@ namespace Torletra.Extensions
       {
         if (propertyAccessor is object)
         {
-          Marshal.ReleaseComObject(propertyAccessor);
+          COMHelper.ReleaseComObject(propertyAccessor);
         }
       }
 

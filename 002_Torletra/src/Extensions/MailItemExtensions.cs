@@ -30,7 +30,7 @@ namespace Torletra.Extensions
       {
         if (propertyAccessor is object)
         {
-          Marshal.ReleaseComObject(propertyAccessor);
+          COMHelper.ReleaseComObject(propertyAccessor);
         }
       }
 
@@ -66,7 +66,7 @@ namespace Torletra.Extensions
         if (propertyAccessor is object)
         {
           // The accessor is released even when GetProperties throws.
-          Marshal.ReleaseComObject(propertyAccessor);
+          COMHelper.ReleaseComObject(propertyAccessor);
         }
       }
 

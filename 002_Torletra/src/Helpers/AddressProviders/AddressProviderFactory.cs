@@ -127,7 +127,7 @@ namespace Torletra.Helpers.AddressProviders
                     {
                         // The entry is released only after the nested provider has finished with
                         // it, since that provider does not release it.
-                        if (addressEntry != null) { Marshal.ReleaseComObject(addressEntry); }
+                        if (addressEntry != null) { COMHelper.ReleaseComObject(addressEntry); }
                     }
                     if (recipient != null) { recipients.Add(recipient); }
                 }
@@ -181,7 +181,7 @@ namespace Torletra.Helpers.AddressProviders
                     }
                     return mailRecipient;
                 }
-                finally { if (members != null) { Marshal.ReleaseComObject(members); } }
+                finally { if (members != null) { COMHelper.ReleaseComObject(members); } }
             }
             private System.Collections.Generic.IList<MailItemRecipient> getSmtpAddressesFromAddressEntries(AddressEntries addressEntries)
             {
@@ -212,7 +212,7 @@ namespace Torletra.Helpers.AddressProviders
                     }
                     finally
                     {
-                        if (addressEntry != null) { Marshal.ReleaseComObject(addressEntry); }
+                        if (addressEntry != null) { COMHelper.ReleaseComObject(addressEntry); }
                     }
                     if (recipient != null) { recipients.Add(recipient); }
                 }
@@ -242,7 +242,7 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (propertyAccessor != null) { Marshal.ReleaseComObject(propertyAccessor); }
+                    if (propertyAccessor != null) { COMHelper.ReleaseComObject(propertyAccessor); }
                 }
                 return address;
             }
@@ -286,7 +286,7 @@ namespace Torletra.Helpers.AddressProviders
                                 return withListsEnumerated ? exchangeUserAddressProvider.GetSmtpAddressWithListsEnumerated() : exchangeUserAddressProvider.GetSmtpAddress();
                             }
                         }
-                        finally { if (exchangeUser != null) { Marshal.ReleaseComObject(exchangeUser); } }
+                        finally { if (exchangeUser != null) { COMHelper.ReleaseComObject(exchangeUser); } }
                         // Using break rather than return lets a null ExchangeUser reach the
                         // default-address fallback below.
                         break;
@@ -303,7 +303,7 @@ namespace Torletra.Helpers.AddressProviders
                                 return withListsEnumerated ? contactAddressProvider.GetSmtpAddressWithListsEnumerated() : contactAddressProvider.GetSmtpAddress();
                             }
                         }
-                        finally { if (contact != null) { Marshal.ReleaseComObject(contact); } }
+                        finally { if (contact != null) { COMHelper.ReleaseComObject(contact); } }
                         break;
                     case OlAddressEntryUserType.olExchangeDistributionListAddressEntry:
                         _ExchangeDistributionList exchangeDistributionList = null;
@@ -316,7 +316,7 @@ namespace Torletra.Helpers.AddressProviders
                                 return withListsEnumerated ? distributionListAddressProvider.GetSmtpAddressWithListsEnumerated() : distributionListAddressProvider.GetSmtpAddress();
                             }
                         }
-                        finally { if (exchangeDistributionList != null) { Marshal.ReleaseComObject(exchangeDistributionList); } }
+                        finally { if (exchangeDistributionList != null) { COMHelper.ReleaseComObject(exchangeDistributionList); } }
                         break;
                     case OlAddressEntryUserType.olOutlookDistributionListAddressEntry:
                         // The entry itself is passed as the parent, so the member list is named
@@ -327,7 +327,7 @@ namespace Torletra.Helpers.AddressProviders
                             var membersAddressProvider = Factories.AddressProvider.Create(members, providerObject);
                             return withListsEnumerated ? membersAddressProvider.GetSmtpAddressWithListsEnumerated() : membersAddressProvider.GetSmtpAddress();
                         }
-                        finally { if (members != null) { Marshal.ReleaseComObject(members); } }
+                        finally { if (members != null) { COMHelper.ReleaseComObject(members); } }
                 }
                 return GetAddressEntryDefaultAddress(providerObject);
             }
@@ -411,8 +411,8 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (addressEntry != null) { Marshal.ReleaseComObject(addressEntry); }
-                    if (session != null) { Marshal.ReleaseComObject(session); }
+                    if (addressEntry != null) { COMHelper.ReleaseComObject(addressEntry); }
+                    if (session != null) { COMHelper.ReleaseComObject(session); }
                 }
             }
             private MailItemRecipient getFromAddressEntryForDefault(bool withListsEnumerated)
@@ -433,8 +433,8 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (recipient != null) { Marshal.ReleaseComObject(recipient); }
-                    if (session != null) { Marshal.ReleaseComObject(session); }
+                    if (recipient != null) { COMHelper.ReleaseComObject(recipient); }
+                    if (session != null) { COMHelper.ReleaseComObject(session); }
                 }
             }
             /// <summary>
@@ -475,7 +475,7 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (propertyAccessor != null) { Marshal.ReleaseComObject(propertyAccessor); }
+                    if (propertyAccessor != null) { COMHelper.ReleaseComObject(propertyAccessor); }
                 }
             }
         }
@@ -542,7 +542,7 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (propertyAccessor != null) { Marshal.ReleaseComObject(propertyAccessor); }
+                    if (propertyAccessor != null) { COMHelper.ReleaseComObject(propertyAccessor); }
                 }
                 return address;
             }
@@ -560,9 +560,9 @@ namespace Torletra.Helpers.AddressProviders
                 }
                 finally
                 {
-                    if (addressEntry != null) { Marshal.ReleaseComObject(addressEntry); }
-                    if (recipient != null) { Marshal.ReleaseComObject(recipient); }
-                    if (session != null) { Marshal.ReleaseComObject(session); }
+                    if (addressEntry != null) { COMHelper.ReleaseComObject(addressEntry); }
+                    if (recipient != null) { COMHelper.ReleaseComObject(recipient); }
+                    if (session != null) { COMHelper.ReleaseComObject(session); }
                 }
             }
         }
@@ -602,7 +602,7 @@ namespace Torletra.Helpers.AddressProviders
                     // caller always gets a recipient back.
                     return providerObject.ToAddressCorrection(exception);
                 }
-                finally { if (addressEntry != null) { Marshal.ReleaseComObject(addressEntry); } }
+                finally { if (addressEntry != null) { COMHelper.ReleaseComObject(addressEntry); } }
             }
             private void resolveRecipient()
             {

@@ -1,9 +1,5 @@
 using Microsoft.Office.Interop.Outlook;
 using Torletra.Exceptions;
-using Torletra.Helpers.AddressProviders.ExchageUser;
-using Torletra.Helpers.AddressProviders.MapiObject;
-using Torletra.Helpers.AddressProviders.AddressEntry;
-using Torletra.Helpers.AddressProviders.ImapMailHeaderValue;
 using Torletra.Models;
 
 namespace Torletra.Helpers.AddressProviders

@@ -161,7 +161,7 @@ namespace Torletra.Helpers.DataExtractors
                 {
                     if (recipientAccessor != null)
                     {
-                        Marshal.ReleaseComObject(recipientAccessor);
+                        COMHelper.ReleaseComObject(recipientAccessor);
                     }
                 }
             }
@@ -184,7 +184,7 @@ namespace Torletra.Helpers.DataExtractors
                 {
                     if (addressEntry != null)
                     {
-                        Marshal.ReleaseComObject(addressEntry);
+                        COMHelper.ReleaseComObject(addressEntry);
                     }
                 }
             }
@@ -238,7 +238,7 @@ namespace Torletra.Helpers.DataExtractors
                 {
                     if (addressEntryAccessor != null)
                     {
-                        Marshal.ReleaseComObject(addressEntryAccessor);
+                        COMHelper.ReleaseComObject(addressEntryAccessor);
                     }
                 }
             }
@@ -293,7 +293,7 @@ namespace Torletra.Helpers.DataExtractors
                 {
                     if (exchangeUserAccessor != null)
                     {
-                        Marshal.ReleaseComObject(exchangeUserAccessor);
+                        COMHelper.ReleaseComObject(exchangeUserAccessor);
                     }
                 }
             }
@@ -325,7 +325,7 @@ namespace Torletra.Helpers.DataExtractors
                 {
                     if (session != null)
                     {
-                        Marshal.ReleaseComObject(session);
+                        COMHelper.ReleaseComObject(session);
                     }
                 }
                 return data;

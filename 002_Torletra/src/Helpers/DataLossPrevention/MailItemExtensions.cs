@@ -185,7 +185,7 @@ namespace Torletra.Helpers.DataLossPrevention
                 // Need to release managed instance
                 if (recipients != null)
                 {
-                    Marshal.ReleaseComObject(recipients);
+                    COMHelper.ReleaseComObject(recipients);
                 }
             }
         }
