@@ -8,6 +8,10 @@ namespace Torletra
         /// </summary>
         OFF = 0,
         ON = 1,
-        STICKY = 2
+        STICKY = 2,
+
+        // The add-in's names for the same modes.
+        Always = ON,
+        Sometimes = STICKY
     }
 }

@@ -9,6 +9,11 @@ namespace Torletra
 		DOWNLOAD,
 		UPLOAD,
 		WAITING_SERVER_RESPONSE,
-		TRANSFERCOMPLETE
+		TRANSFERCOMPLETE,
+		RetryScheduled,
+
+		// The add-in's names for the same states.
+		Downloading = DOWNLOAD,
+		Uploading = UPLOAD
 	}
 }

@@ -36,8 +36,9 @@ namespace Torletra.Tests
         public void DlpActionCatalogue()
         {
             var actions = DlpAction.GetAllDlpActions();
-            Assert.Equal(System.Enum.GetValues(typeof(DlpActionType)).Length, actions.Count);
-            Assert.Equal("torletra:encrypt", actions.Single(a => a.Type == DlpActionType.Encrypt).Name);
+            Assert.Equal(System.Enum.GetValues(typeof(DlpActionType)).Cast<DlpActionType>().Distinct().Count(), actions.Count);
+            Assert.Equal("torletra:encrypt", actions.Single(a => a.Type == DlpActionType.EncryptTenant).Name);
+            Assert.Equal("torletra:block", actions.Single(a => a.Type == DlpActionType.Block).Name);
             Assert.Equal("None", DlpActionType.Empty.AsString());
             Assert.Equal("Undefined", (DlpActionType.Warn | DlpActionType.Encrypt).AsString());
         }

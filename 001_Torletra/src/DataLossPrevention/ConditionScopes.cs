@@ -13,6 +13,16 @@ namespace Torletra.DataLossPrevention
         EmailBody,
         EmailRecipients,
         AttachmentContent,
-        Attachment
+        Attachment,
+
+        // The add-in's names for the same scopes.
+        Email_To = EmailTo,
+        Email_CC = EmailCc,
+        SenderEmail = EmailSender,
+        Subject = EmailSubject,
+        Body = EmailBody,
+        Email = EmailRecipients,
+        Attachments = AttachmentContent,
+        Attachments_Filename = Attachment
     }
 }

@@ -59,7 +59,7 @@ namespace Torletra.DataLossPrevention {
         /// throw. Members that share an underlying value appear once per value Enum.GetValues
         /// returns.
         /// </summary>
-        public static List<DlpAction> GetAllDlpActions() => Enum.GetValues(typeof(DlpActionType)).Cast<DlpActionType>().Select(Create).ToList();
+        public static List<DlpAction> GetAllDlpActions() => Enum.GetValues(typeof(DlpActionType)).Cast<DlpActionType>().Distinct().Select(Create).ToList();
 
         /// <summary>
         /// Create a DlpAction from a DlpActionType.
@@ -169,6 +169,12 @@ namespace Torletra.DataLossPrevention {
                     action.AuditAction = "Persistent Protection";
                     action.Description = "The policy will have persistent protection enabled.";
                     action.DisplayName = "Persistent Protection";
+                    break;
+                case DlpActionType.Block:
+                    action.Name = "torletra:block";
+                    action.AuditAction = "Email Blocked";
+                    action.Description = "This action results in the email not being sent until the violation is resolved.";
+                    action.DisplayName = "Block";
                     break;
                 default:
                     // Values outside the listed cases, such as a number cast to the enum, are

@@ -25,6 +25,25 @@ namespace Torletra.DataLossPrevention
         IsManaged = 2048,
         IsWatermark = 4096,
         IsPreventDownload = 8192,
-        IsPersistentProtection = 16384
+        IsPersistentProtection = 16384,
+        Block = 32768,
+
+        // The add-in's names for the same actions.
+        Prompt = Warn,
+        coach = Warn,
+        EncryptUi = Encrypt,
+        EncryptTenant = Encrypt,
+        add_to = AddTo,
+        add_cc = AddCc,
+        add_bcc = AddBcc,
+        strip_attachments = StripAttachments,
+        add_content = AddContent,
+        PolicyDenyForward = DisableForwarding,
+        PolicyRequireExpiration = Expire,
+        PolicyRequireExplicitAuth = NoAuth,
+        PolicyApplyManagedWatermark = IsManaged,
+        PolicyApplyEmbeddedWatermark = IsWatermark,
+        PolicyDenyDownload = IsPreventDownload,
+        PolicyPersistentProtection = IsPersistentProtection
     }
 }

@@ -21,6 +21,11 @@ namespace Torletra.Analytics.Model
         SentUnsecure,
         AutoEncrypt,
         CancelSend,
-        SecureModeOn
+        SecureModeOn,
+
+        // The add-in's names for the same events.
+        SecurePromptSend = SentSecure,
+        NonSecurePromptSend = SentUnsecure,
+        SendCanceled = CancelSend
     }
 }

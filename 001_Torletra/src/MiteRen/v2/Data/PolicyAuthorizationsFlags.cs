@@ -16,6 +16,11 @@ namespace MiteRen.v2.Data
 		NoAuth = 8,
 		PersistentProtection = 16,
 		Watermark = 32,
-		PreventDownload = 64
+		PreventDownload = 64,
+
+		// The add-in's names for the same authorizations.
+		NotRequireAuth = NoAuth,
+		ApplyEmbeddedWatermarking = Watermark,
+		DisableZipDownloads = PreventDownload
 	}
 }
