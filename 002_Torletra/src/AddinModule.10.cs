@@ -7,7 +7,6 @@ using System.Windows.Interop;
 using AddinExpress.MSO;
 using Microsoft.Win32;
 using Microsoft.Office.Interop.Outlook;
-using ADODB;
 using IAttachments = Microsoft.Office.Interop.Outlook.Attachments;
 using _Attachments = Microsoft.Office.Interop.Outlook._Attachments;
 using ContentTypeOutlook = Microsoft.Office.Interop.Outlook.ContentType;

@@ -14,29 +14,13 @@ using AddinExpress.MSO;
 using GoogleCustom.Apis.Logging;
 using Newtonsoft.Json;
 using Outlook = Microsoft.Office.Interop.Outlook;
-using Titus.AppConstants;
 using Torletra.Analytics;
-using Torletra.Apis;
-using Torletra.Apis.ClientJwt;
-using Torletra.Apis.Config;
-using Torletra.Apis.Policy;
-using Torletra.Apis.Secure;
 using Torletra.AutoUpdates;
-using Torletra.AppConfigLoader;
 using Torletra.COMWrappers;
 using Torletra.DataLossPrevention;
-using Torletra.DataLossPrevention.Dto;
-using Torletra.Forms.About;
-using Torletra.Forms.AddIn;
-using Torletra.Forms.CustomExpiration;
-using Torletra.Forms.DebugMenu;
 using Torletra.Forms.LargeAttachment;
 using Torletra.Forms.LogMonitor;
-using Torletra.Forms.Options;
-using Torletra.Forms.Options.v2;
 using Torletra.Forms.Settings;
-using Torletra.Forms.Settings.ListRelated;
-using Torletra.CustomActions;
 using Torletra.Json;
 using Torletra.Json.Outlook;
 using Torletra.Pipelines;
@@ -44,8 +28,6 @@ using Torletra.Pipelines.Messages;
 using Torletra.Properties;
 using Torletra.Util;
 using QuareNex.v2;
-using QuareNex.v2.Accounts;
-using TorletraCustomActions;
 
 namespace Torletra
 {

@@ -27,9 +27,7 @@ namespace Torletra
     using Torletra.Extensions;
     using Torletra.Forms;
     using Torletra.Forms.LargeAttachment;
-    using Torletra.Forms.Wpf.Activation.Setup;
     using Torletra.Forms.Wpf.Activation.Wizard;
-    using Torletra.Forms.Wpf.Activation.Wizard.Pages;
     using Torletra.Helpers;
     using Torletra.Helpers.DataLossPrevention;
     using Torletra.Json.Outlook;

@@ -9,26 +9,17 @@ using System.Security.Cryptography;
 using System.Web;
 using AddinExpress.MSO;
 using AddinExpress.OL;
-using AddinExpress.OL.MessageBody.UI;
 using GoogleCustom.Apis.Logging;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using Newtonsoft.Json;
 using Torletra.Analytics;
 using Torletra.Analytics.Model;
-using Torletra.Apis.Model;
-using Torletra.Apis.Util;
 using Torletra.COMWrappers;
-using Torletra.Constants;
-using Torletra.CustomActions;
-using Torletra.ExtensionMethods;
 using Torletra.Forms;
 using Torletra.Forms.Wpf.Activation;
 using Torletra.Forms.Wpf.Activation.Wizard;
-using Torletra.Forms.Wpf.Attachments;
-using Torletra.Forms.Wpf.KeyFingerprint;
 using Torletra.Json.Outlook;
-using Torletra.ShareOnDrive;
 using Exception = System.Exception;
 
 namespace Torletra

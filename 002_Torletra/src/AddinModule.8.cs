@@ -1,4 +1,3 @@
-using Torletra.CustomActions;
 using Torletra.Json;
 using AddinExpress.MSO;
 using AddinExpress.OL;
@@ -13,13 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using OL = AddinExpress.OL;
 using Torletra.COMWrappers;
-using Torletra.Binding;
 using Torletra.Json.Outlook;
-using Torletra.Json.Panel;
-using Torletra.Json.Policy;
-using Torletra.Actions;
-using Torletra.Apis.Models;
-using ADODB;
 using Torletra.Forms;
 using Exception = System.Exception;
 

@@ -17,10 +17,7 @@ using Office2013 = Microsoft.Office.Core;
 
 using GoogleCustom.Apis.Util;
 using GoogleCustom.Apis.Logging;
-using Torletra.Constants;
 using Torletra.Exceptions;
-using Torletra.Forms.AttachmentDownloadError;
-using Torletra.Licensing;
 using Torletra.Util;
 
 namespace Torletra {

@@ -5,14 +5,8 @@ using System.Net;
 using Torletra.Analytics;
 using Torletra.Analytics.Model;
 using System.Windows.Forms;
-using Torletra.Http;
 using Torletra.Json.Outlook;
-using Torletra.Outlook.Forms.Controls;
-using Torletra.Resources;
-using Torletra.Resources.MessageDisplay;
 using Torletra.Util;
-using Torletra.Xpo;
-using Activity = Torletra.Xpo.Activity;
 
 namespace Torletra
 {

@@ -18,9 +18,7 @@ using System.Security.Policy;
 using Exception = System.Exception;
 using Application = Microsoft.Office.Interop.Outlook.Application;
 using Newtonsoft.Json;
-using Torletra.WebAPI;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Torletra.Apis.Entities;
 
 namespace Torletra
 {

@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using AddinExpress.Extensions;
 using AddinExpress.OL;
 using Torletra.Analytics;
 using Torletra.Analytics.Model;

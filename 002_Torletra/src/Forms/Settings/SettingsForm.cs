@@ -13,7 +13,6 @@ using Torletra.Analytics;
 using Torletra.Analytics.Model;
 using Torletra.Forms.Controls;
 using Torletra.Json.Outlook;
-using Torletra.Json.Outlook.Extension;
 using Torletra.Pipelines;
 using Torletra.Pipelines.Messages;
 using Torletra.Util;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Torletra.Annotations;
-using Torletra.HttpClient;
 using QuareNex.v2.Data;
 
 namespace Torletra.Forms.Wpf.Activation.EmailAuth
