@@ -24,9 +24,6 @@ using Torletra.Forms;
 
 namespace Torletra
 {
-    [global::System.Runtime.InteropServices.ProgIdAttribute("Outlook.AddinModule")]
-    [global::System.Runtime.InteropServices.GuidAttribute("97A77F96-A432-4DC8-8135-F3316067215A")]
-    [global::System.Runtime.InteropServices.ComVisibleAttribute(true)]
     public sealed partial class AddinModule : AddinExpress.MSO.ADXAddinModule
     {
         #region Ribbon event handlers

@@ -335,7 +335,7 @@ namespace Torletra
                   addinModuleAddinStartupComplete(this, EventArgs.Empty);
                }
                   
-               // useThisInspector is true, so the wrapper is created for the active inspector even
+               // forceAdd is true, so the wrapper is created for the active inspector even
                // if it is not yet tracked.
                GetInspectorWrapper(OutlookApp.ActiveInspector(), true, true);
             }
@@ -434,7 +434,7 @@ namespace Torletra
       /// either. A wrapper is created only when an Inspector object was passed and its window
       /// handle is non-zero. Returns null for null input, for a closed window, or on failure.
       /// </summary>
-      internal InspectorWrapper GetInspectorWrapper(object inspector, bool createWrapperIfNotFound = true, bool useThisInspector = false)
+      internal InspectorWrapper GetInspectorWrapper(object inspector, bool addIfNotExist = true, bool forceAdd = false)
       {
          InspectorWrapper inspectorWrapper = null;
          if (inspector == null)
@@ -449,7 +449,7 @@ namespace Torletra
                else
                   inspectorWrapper = (_wrappedInspectorsOrExplorers.Values.FirstOrDefault(w => w.InnerExplorerOrInspector == inspector) as InspectorWrapper);
 
-               if (inspectorWrapper == null && createWrapperIfNotFound)
+               if (inspectorWrapper == null && addIfNotExist)
                {
                   if (inspector is Inspector inspector2)
                   {
@@ -457,7 +457,7 @@ namespace Torletra
                      if (hWnd != IntPtr.Zero)
                      {
                         // we have the unique HWND
-                        if (!useThisInspector && InspectorWrapper.IsInspectorClosed(hWnd))
+                        if (!forceAdd && InspectorWrapper.IsInspectorClosed(hWnd))
                            return null;
 
                         // Wrappers are unique per window handle, so a second COM reference to the
@@ -467,9 +467,9 @@ namespace Torletra
 
                         if (inspectorWrapper == null)
                         {
-                           // Without useThisInspector, the wrapper is built for the currently
+                           // Without forceAdd, the wrapper is built for the currently
                            // active inspector, not for the one passed in.
-                           var newInspector = useThisInspector ? inspector2 : OutlookApp.ActiveInspector();
+                           var newInspector = forceAdd ? inspector2 : OutlookApp.ActiveInspector();
                            if (newInspector != null)
                            {
                               inspectorWrapper = new InspectorWrapper(newInspector);
@@ -501,7 +501,7 @@ namespace Torletra
       /// Explorers are matched only by object reference. A wrapper is created only for an Explorer
       /// object. Failures are logged and return null.
       /// </summary>
-      internal ExplorerWrapper GetExplorerWrapper(object explorer, bool createWrapperIfNotFound = true)
+      internal ExplorerWrapper GetExplorerWrapper(object explorer, bool addIfNotExist = true)
       {
          if (explorer == null)
             return null;
@@ -514,7 +514,7 @@ namespace Torletra
             {
                explorerWrapper = (_wrappedInspectorsOrExplorers.Values.FirstOrDefault(w => w.InnerExplorerOrInspector == explorer) as ExplorerWrapper);
 
-               if (explorerWrapper == null && createWrapperIfNotFound)
+               if (explorerWrapper == null && addIfNotExist)
                {
                   if (explorer is Explorer exp)
                   {
@@ -634,7 +634,7 @@ namespace Torletra
                   processMessageQueue();
                   break;
                case 16389:
-                  processFinishedMessageTasks();
+                  ProcessFinishedMessageTasks();
                   break;
                case 16391:
                   UpdateManager.Instance.StartUpdateMonitor(_cancellationTokenSource.Token, OptionsManager.UpdateSettings, ExitWaitHandle, ForceAutoUpdate, checkForUpdates);
@@ -699,7 +699,7 @@ namespace Torletra
          // not free it again.
          Marshal.FreeHGlobal(titusOptions);
 
-         // The lookup passes createWrapperIfNotFound as false, so only an inspector that was
+         // The lookup passes addIfNotExist as false, so only an inspector that was
          // already wrapped under this window handle is found.
          var _inspectorWrapper = GetInspectorWrapper(inspectorHandle, false);
          _inspectorWrapper.IsTitusMode = true;

@@ -334,8 +334,8 @@ namespace Torletra
         /// <param name="exp"></param>
         /// <param name="ins"></param>
         /// <param name="states">The state to alter</param>
-        /// <param name="setFlags">true to add the boolean flag state, false to remove.</param>
-        private void updateRibbonButtonStates(Microsoft.Office.Interop.Outlook.Explorer exp, Microsoft.Office.Interop.Outlook.Inspector ins, RibbonButtonStates states, bool setFlags)
+        /// <param name="force">true to add the boolean flag state, false to remove.</param>
+        private void updateRibbonButtonStates(Microsoft.Office.Interop.Outlook.Explorer exp, Microsoft.Office.Interop.Outlook.Inspector ins, RibbonButtonStates states, bool force = false)
         {
             try
             {
@@ -343,7 +343,7 @@ namespace Torletra
                 // persists only if that object is the one held in MailItemStates.
                 TorletraState torletraState = getTorletraState(exp, ins);
 
-                if (setFlags)
+                if (force)
                 {
                     // Flags are combined bitwise. For example, with State = A|B, clearing B leaves
                     // A and setting C gives A|B|C. Other bits are never touched.
@@ -356,7 +356,7 @@ namespace Torletra
             }
             catch (Exception ex)
             {
-                _log.Error(MethodBase.GetCurrentMethod().Name, ex, "States: {0} SetFlags: {1}", states, setFlags);
+                _log.Error(MethodBase.GetCurrentMethod().Name, ex, "States: {0} SetFlags: {1}", states, force);
             }
         }
 

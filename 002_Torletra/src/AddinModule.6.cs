@@ -224,51 +224,6 @@ namespace Torletra
             }
         }
 
-        private async void adxInspectorComposePersonalIntro_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
-        {
-            Debug.WriteLine("adxInspectorComposePersonalIntro_OnClick");
-
-            var wrapper = GetInspectorWrapper(control?.Context);
-            if (wrapper == null)
-            {
-                _log?.Info("adxInspectorComposePersonalIntro_OnClick - Wrapper for Inspector is null. This unexpected as NewInspector or BeforeRibbonLoad events should create the wrapper.");
-                return;
-            }
-
-            // Track button click event
-            AnalyticsManager.TrackButtonClickedEvent(ActionType.PersonalIntro, wrapper.State?.ComposeType ?? ComposeType.New, wrapper.Item, wrapper.UserSettings);
-
-            // open dialog
-            string result = null;
-            // The callback stores the dialog's string result. A non-string result becomes null and
-            // is handled as an intro with no text.
-            await Dialog.ShowAsync(wrapper.InspectorHwnd, true, DialogOwnerType.Outlook, DialogViewType.PersonalIntro, Properties.Resources.PersonalIntroDlgTitle, string.Empty, string.Empty, wrapper.State.IntroTemplateText, wrapper.State.IntroTemplateHtml, (r) => result = r as string, null);
-
-            // Revoke clears the intro, Close keeps whatever was there before, and any other
-            // result, including null or empty, turns the intro on. An empty result stores null
-            // text and null HTML.
-            if (result == ButtonResults.Revoke)
-            {
-                wrapper.State.IsPersonalIntro = false;
-                wrapper.State.IntroTemplateText = null;
-                wrapper.State.IntroTemplateHtml = null;
-            }
-            else if (result == ButtonResults.Close)
-            {
-                // do nothing
-            }
-            else
-            {
-                wrapper.State.IsPersonalIntro = true;
-                wrapper.State.IntroTemplateText = string.IsNullOrEmpty(result) ? null : result;
-                // The HTML version is generated from the plain text on every save, so the two stay
-                // in step.
-                wrapper.State.IntroTemplateHtml = string.IsNullOrEmpty(result) ? null : Torletra.Apis.Util.StringHelpers.ConvertTextToHtml(result);
-            }
-
-            ((AddinExpress.MSO.ADXRibbonCustomControl)adxInspectorComposePersonalIntro).Invalidate();
-        }
-
         private void adxInspectorComposePersonalIntroPropertyChanging(object sender, AddinExpress.MSO.ADXRibbonPropertyChangingEventArgs e)
         {
             try

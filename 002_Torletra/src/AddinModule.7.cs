@@ -705,7 +705,7 @@ namespace Torletra
                     {
                         // instantiate is true, so the wrapper always exists before the flag is
                         // set.
-                        var wrapper = GetInspectorWrapper(ins, instantiate: true);
+                        var wrapper = GetInspectorWrapper(ins, addIfNotExist: true);
                         wrapper.RibbonWasPainted = true;
                         _log?.Info($"{nameof(adxInspectorComposeTabPropertyChanging)} - Visible");
                     }
