@@ -95,7 +95,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public override object Parent => ApplicationObject;
         public override string Type => "MAPI";
         public override string CurrentProfileName { get; }
-        public override object MAPIOBJECT { get; } = new object();
+        /// <summary>The session itself stands for its MAPI session (Redemption binds to it).</summary>
+        public override object MAPIOBJECT => this;
         public override Store DefaultStore => Store;
         public override Recipient CurrentUser => CreateRecipientResolved(Accounts.First().SmtpAddress);
         public override bool Offline => false;
@@ -105,7 +106,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public override MAPIFolder GetDefaultFolder(OlDefaultFolders folderType) => Store.GetDefaultFolder(folderType);
         public override Store GetStoreFromID(string id) => id == Store.StoreID ? Store : throw new COMException("No store with id " + id);
         public override object GetItemFromID(string entryIdItem, object entryIdStore = null) =>
-            Store.Folders.SelectMany(f => f.Items.Cast<OutlookMailItem>()).FirstOrDefault(i => i.EntryID == entryIdItem)
+            Store.AllFolders.SelectMany(f => f.Items.Cast<OutlookMailItem>()).FirstOrDefault(i => i.EntryID == entryIdItem)
             ?? throw new COMException("No item with id " + entryIdItem);
         public override AddressEntry GetAddressEntryFromID(string id) =>
             _addressBook.FirstOrDefault(e => e.ID == id) ?? throw new COMException("No address entry with id " + id);
@@ -141,10 +142,11 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         {
             Session = session;
             DisplayName = displayName;
-            Inbox = new OutlookFolder(this, "Inbox");
-            Drafts = new OutlookFolder(this, "Drafts");
-            Outbox = new OutlookFolder(this, "Outbox");
-            SentItems = new OutlookFolder(this, "Sent Items");
+            Root = new OutlookFolder(this, displayName);
+            Inbox = Root.AddFolder("Inbox");
+            Drafts = Root.AddFolder("Drafts");
+            Outbox = Root.AddFolder("Outbox");
+            SentItems = Root.AddFolder("Sent Items");
         }
 
         public OutlookSession Session { get; }
@@ -154,7 +156,9 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public OutlookFolder Drafts { get; }
         public OutlookFolder Outbox { get; }
         public OutlookFolder SentItems { get; }
-        public IEnumerable<OutlookFolder> Folders => new[] { Inbox, Drafts, Outbox, SentItems };
+        /// <summary>The top of the folder tree; the default folders are its children.</summary>
+        public OutlookFolder Root { get; }
+        public IEnumerable<OutlookFolder> AllFolders => Root.Descendants();
 
         public OutlookFolder GetDefaultFolder(OlDefaultFolders folderType)
         {
@@ -174,24 +178,38 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
     public class OutlookFolder : MAPIFolder
     {
         private readonly List<object> _items = new List<object>();
+        private readonly List<OutlookFolder> _children = new List<OutlookFolder>();
 
-        public OutlookFolder(OutlookStore store, string name)
+        public OutlookFolder(OutlookStore store, string name, OutlookFolder parentFolder = null)
         {
             StoreObject = store;
             Name = name;
+            ParentFolder = parentFolder;
             PropertyAccessor.SetProperty(OutlookPropertyAccessor.Schema(0x36010003), 1);
         }
 
         public OutlookStore StoreObject { get; }
+        public OutlookFolder ParentFolder { get; }
         public string Name { get; }
-        public string FullFolderPath => "\\\\" + StoreObject.DisplayName + "\\" + Name;
+        public string FullFolderPath => ParentFolder == null ? "\\\\" + Name : ParentFolder.FullFolderPath + "\\" + Name;
+        public IReadOnlyList<OutlookFolder> Children => _children;
+        public IReadOnlyList<object> Contents => _items;
+
+        public OutlookFolder AddFolder(string name)
+        {
+            var folder = new OutlookFolder(StoreObject, name, this);
+            _children.Add(folder);
+            return folder;
+        }
+
+        public IEnumerable<OutlookFolder> Descendants() => new[] { this }.Concat(_children.SelectMany(c => c.Descendants()));
         public string EntryID { get; } = Guid.NewGuid().ToString("N").ToUpperInvariant();
         public OutlookPropertyAccessor PropertyAccessor { get; } = new OutlookPropertyAccessor();
         PropertyAccessor MAPIFolder.PropertyAccessor => PropertyAccessor;
         public Store Store => StoreObject;
         public _Items Items => new ItemList(_items);
 
-        internal void Add(OutlookMailItem item)
+        public void Add(OutlookMailItem item)
         {
             item.ParentFolder?._items.Remove(item);
             item.ParentFolder = this;
@@ -481,6 +499,9 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             set => HTMLBody = "<html><body>" + System.Net.WebUtility.HtmlEncode(value) + "</body></html>";
         }
         public OlBodyFormat BodyFormat { get; set; } = OlBodyFormat.olFormatHTML;
+        /// <summary>Named properties of the item (Outlook's UserProperties, as Redemption reads them).</summary>
+        public Dictionary<string, object> UserPropertyBag { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        public bool DeleteAfterSubmit { get; set; }
         public string EntryID { get; private set; }
         public string SenderEmailAddress { get; internal set; }
         public string SenderName { get; internal set; }
@@ -516,7 +537,9 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         /// Raises Send and then the application's ItemSend; unless either cancels, the item goes to
         /// the Outbox and is delivered at once.
         /// </summary>
-        void _MailItem.Send()
+        void _MailItem.Send() => SendItem();
+
+        public void SendItem()
         {
             var cancel = false;
             Send?.Invoke(ref cancel);
@@ -534,7 +557,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             SenderName = account.DisplayName;
             Sent = true;
             SentOn = DateTime.Now;
-            _session.Store.SentItems.Add(this);
+            if (DeleteAfterSubmit) Delete(); else _session.Store.SentItems.Add(this);
             var delivered = new List<string>();
             foreach (var recipient in RecipientList.Cast<Recipient>())
             {
