@@ -377,3 +377,22 @@ namespace stdole
 {
     public interface StdPicture { }
 }
+
+namespace mshtml
+{
+    // The MSHTML document of the WebBrowser control, with the members the federated sign-in reads.
+    public interface IHTMLElement
+    {
+        string outerHTML { get; }
+    }
+
+    public interface HTMLDocument
+    {
+        IHTMLElement body { get; }
+    }
+
+    public interface DispHTMLDocument : HTMLDocument
+    {
+        string cookie { get; set; }
+    }
+}
