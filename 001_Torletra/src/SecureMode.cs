@@ -12,6 +12,7 @@ namespace Torletra
 
         // The add-in's names for the same modes.
         Always = ON,
-        Sometimes = STICKY
+        Sometimes = STICKY,
+        AutomaticToggle = STICKY
     }
 }

@@ -500,7 +500,7 @@ namespace Torletra
                     // Masking out the Bcc flag keeps any recipient that has some other type bit
                     // set; for example, a recipient whose type is only Bcc gives 0 and is left
                     // out.
-                    msg.SmtpAddressesExcludingBcc = capturedMailItem.GetAllRecipientSmtpAddresses(r => (r.Type & ~RecipientTypeFlags.Bcc) > 0).ToList();
+                    msg.SmtpAddressesExcludingBcc = capturedMailItem.GetAllRecipientSmtpAddresses(r => (r.Type & ~CapturedRecipientType.Bcc) > 0).ToList();
                     msg.Subject = capturedMailItem.Subject;
                     msg.RecipientCount = capturedMailItem.Recipients?.Length ?? 0;
                     // AttachmentCount counts every captured attachment, including empty ones and

@@ -62,7 +62,7 @@ namespace Torletra
             // Only in AutomaticToggle mode is the last pressed value stored per user and persisted
             // to the registry. This happens before the permission checks, so a pressed value is
             // stored even when the domain is disabled.
-            if (userInfo?.SecureMode == Json.SecureMode.AutomaticToggle)
+            if (userInfo?.SecureMode == SecureMode.AutomaticToggle)
             {
                 OptionsManager.CustomUISettings.WasTorletraLastOn[userId] = pressed;
                 OptionsManager.SaveOptionsToRegistry();

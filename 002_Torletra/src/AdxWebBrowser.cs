@@ -6,6 +6,7 @@ using Torletra.Analytics;
 using Torletra.Analytics.Model;
 using System.Windows.Forms;
 using Torletra.Json.Outlook;
+using Torletra.Forms;
 using Torletra.Util;
 
 namespace Torletra
@@ -149,7 +150,7 @@ namespace Torletra
         /// The layout must match the native RECT: four 32-bit ints in order.
         /// </summary>
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 4)]
-        private struct RECT
+        internal struct RECT
         {
             public int Left;
             public int Top;

@@ -200,7 +200,13 @@ namespace Torletra
         NoAuth,
         WatermarkedPdf,
         PersistentProtection,
-        ExpandedWatermarking
+        ExpandedWatermarking,
+
+        // The send-secure button's pictures: its on and off states.
+        SendSecureOn = On,
+        SendSecureOff = Off,
+        ComposeIconOn = On,
+        ComposeIconOff = Off
     }
 
     /// <summary>

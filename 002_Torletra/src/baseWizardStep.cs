@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Threading;
+using Torletra.Forms.Controls;
 
 namespace Torletra
 {

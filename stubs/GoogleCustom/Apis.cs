@@ -113,6 +113,8 @@ namespace GoogleCustom.Apis.Logging
         void Debug(string message, params object[] formatArgs);
         void ErrorNoTrack(string errorName, Exception exception, string message, params object[] formatArgs);
         void Error(string errorName, Exception exception);
+        void ErrorNoTrack(string errorName, Exception exception);
+        void Error(Exception exception);
         void Error(string errorName, Exception exception, string message, params object[] formatArgs);
         void Error(string errorName, Exception exception, System.Collections.Generic.Dictionary<string, object> debugInfoProps, string message, params object[] formatArgs);
         void Error(string errorName, string message, params object[] formatArgs);
@@ -130,6 +132,8 @@ namespace GoogleCustom.Apis.Logging
         public void Debug(string message, params object[] formatArgs) { }
         public void ErrorNoTrack(string errorName, Exception exception, string message, params object[] formatArgs) { }
         public void Error(string errorName, Exception exception) { }
+        public void ErrorNoTrack(string errorName, Exception exception) { }
+        public void Error(Exception exception) { }
         public void Error(string errorName, Exception exception, string message, params object[] formatArgs) { }
         public void Error(string errorName, Exception exception, System.Collections.Generic.Dictionary<string, object> debugInfoProps, string message, params object[] formatArgs) { }
         public void Error(string errorName, string message, params object[] formatArgs) { }

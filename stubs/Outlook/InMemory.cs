@@ -68,14 +68,16 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             ApplicationObject = application;
             CurrentProfileName = profileName;
             Store = new OutlookStore(this, profileName);
-            Accounts = accountSmtpAddresses.Select(a => new OutlookAccount(a, Store)).ToList();
-            foreach (var account in Accounts)
+            AccountList = accountSmtpAddresses.Select(a => new OutlookAccount(a, Store)).ToList();
+            foreach (var account in AccountList)
                 AddToAddressBook(new OutlookAddressEntry(this, account.DisplayName, account.SmtpAddress));
         }
 
         public OutlookApplication ApplicationObject { get; }
         public OutlookStore Store { get; }
-        public new List<OutlookAccount> Accounts { get; }
+        public List<OutlookAccount> AccountList { get; }
+
+        public override Accounts Accounts => new OutlookAccounts(AccountList);
         public IReadOnlyList<AddressEntry> AddressBook => _addressBook;
 
         public void AddToAddressBook(AddressEntry entry) => _addressBook.Add(entry);
@@ -98,7 +100,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         /// <summary>The session itself stands for its MAPI session (Redemption binds to it).</summary>
         public override object MAPIOBJECT => this;
         public override Store DefaultStore => Store;
-        public override Recipient CurrentUser => CreateRecipientResolved(Accounts.First().SmtpAddress);
+        public override Recipient CurrentUser => CreateRecipientResolved(AccountList.First().SmtpAddress);
         public override bool Offline => false;
         public override OlExchangeConnectionMode ExchangeConnectionMode => OlExchangeConnectionMode.olNoExchange;
 
@@ -120,6 +122,17 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             recipient.Resolve();
             return recipient;
         }
+    }
+
+    public class OutlookAccounts : Accounts
+    {
+        private readonly List<OutlookAccount> _accounts;
+
+        public OutlookAccounts(List<OutlookAccount> accounts) { _accounts = accounts; }
+
+        public int Count => _accounts.Count;
+
+        public IEnumerator GetEnumerator() => _accounts.GetEnumerator();
     }
 
     public class OutlookAccount : Account
@@ -417,6 +430,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
     {
         private readonly OutlookAttachments _owner;
 
+        public OlAttachmentType Type => OlAttachmentType.olByValue;
+
         public OutlookAttachment(OutlookAttachments owner, string fileName, byte[] data)
         {
             _owner = owner;
@@ -477,7 +492,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             _session = session;
             RecipientList = new OutlookRecipients(session);
             AttachmentList = new OutlookAttachments(this);
-            SendUsingAccount = session.Accounts.First();
+            SendUsingAccount = session.AccountList.First();
         }
 
         public OutlookRecipients RecipientList { get; }
@@ -562,7 +577,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             foreach (var recipient in RecipientList.Cast<Recipient>())
             {
                 recipient.Resolve();
-                if (!_session.Accounts.Any(a => string.Equals(a.SmtpAddress, recipient.Address, StringComparison.OrdinalIgnoreCase))) continue;
+                if (!_session.AccountList.Any(a => string.Equals(a.SmtpAddress, recipient.Address, StringComparison.OrdinalIgnoreCase))) continue;
                 var copy = CopyForInbox();
                 _session.Store.Inbox.Add(copy);
                 delivered.Add(copy.EntryID);

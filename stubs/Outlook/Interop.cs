@@ -207,6 +207,7 @@ namespace Microsoft.Office.Interop.Outlook
         string DisplayName { get; }
         int Size { get; }
         int Index { get; }
+        OlAttachmentType Type { get; }
         PropertyAccessor PropertyAccessor { get; }
         void SaveAsFile(string path);
         void Delete();
@@ -295,8 +296,14 @@ namespace Microsoft.Office.Interop.Outlook
     {
     }
 
+    public enum OlAttachmentType { olByValue = 1, olByReference = 4, olEmbeddeditem = 5, olOLE = 6 }
+
+    public interface Accounts : IEnumerable
+    {
+        int Count { get; }
+    }
+
     // Types that appear only in signatures.
-    public interface Accounts { }
     public interface Actions { }
     public interface AddressList { }
     public interface AddressLists { }

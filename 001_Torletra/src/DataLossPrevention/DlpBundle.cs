@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace Torletra.DataLossPrevention
@@ -8,17 +10,64 @@ namespace Torletra.DataLossPrevention
     {
         [JsonProperty("rules")]
         public List<DlpRule> Rules { get; set; }
+
+        /// <summary>True when an enabled rule has a condition on the scope.</summary>
+        public bool HasRulesEnabledForScope(ConditionScopes scope)
+        {
+            return Rules?.Any(r => r?.definition?.isEnabled == true &&
+                                   r.definition.conditions?.Any(c => c.Scope == scope) == true) == true;
+        }
     }
 
+    /// <summary>
+    /// A DLP rule: its conditions (a regular expression over one scope of the mail; the rule is
+    /// broken when any condition matches) and the actions, named as in the DlpAction catalogue.
+    /// </summary>
     public class DlpRule
     {
         public string id { get; set; }
         public DlpRuleDefinition definition { get; set; }
+
+        /// <summary>The rule's actions, as catalogue actions with the rule's parameters.</summary>
+        [JsonIgnore]
+        public List<DlpAction> Actions =>
+            definition?.actions?.Select(a => new { a, known = DlpAction.GetAllDlpActions().FirstOrDefault(k => k.Name == a.name) })
+                      .Where(x => x.known != null)
+                      .Select(x => { x.known.ActionParams = x.a.actionParams; return x.known; })
+                      .ToList() ?? new List<DlpAction>();
+
+        [JsonIgnore]
+        public bool HasNonIgnoreActions => Actions.Any(a => a.Type != DlpActionType.Ignore);
     }
 
     public class DlpRuleDefinition
     {
         public bool isEnabled { get; set; }
+        public DlpRuleDescription description { get; set; }
+        public List<DlpCondition> conditions { get; set; }
+        public List<DlpRuleAction> actions { get; set; }
+    }
+
+    public class DlpRuleDescription
+    {
+        public string @short { get; set; }
+        public string @long { get; set; }
+    }
+
+    public class DlpCondition
+    {
+        /// <summary>A ConditionScopes name, e.g. "Body" or "Email_To".</summary>
+        public string scope { get; set; }
+        public string pattern { get; set; }
+
+        [JsonIgnore]
+        public ConditionScopes? Scope => Enum.TryParse(scope, true, out ConditionScopes s) ? s : (ConditionScopes?)null;
+    }
+
+    public class DlpRuleAction
+    {
+        public string name { get; set; }
+        public ActionParams actionParams { get; set; }
     }
 
     /// <summary>The settings of a DLP action: content to add, addresses to add, an expiry duration.</summary>

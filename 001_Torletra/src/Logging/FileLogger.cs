@@ -139,6 +139,10 @@ namespace Torletra.Logging
                 DateTime.Now, aggregatedError, exception?.ToString() ?? "<null>");
         }
 
+        public void ErrorNoTrack(string errorName, Exception exception) => ErrorNoTrack(errorName, exception, string.Empty);
+
+        public void Error(Exception exception) => Error(exception?.GetType().Name, exception);
+
         public void Error(string errorName, Exception exception)
         {
             // An empty message makes the shared path fall back to the exception's message.

@@ -19,6 +19,25 @@ namespace Torletra.Models
         public string TdoIdentifier { get; set; }
 
         /// <summary>
+        /// The chip of an attachment encrypted into its own TDF; an attachment with a content id
+        /// and data stands inline in the body, where the image with that id was.
+        /// </summary>
+        public static AttachmentChipInfo Create(string fileName, string fileSizeFormatted, long fileSize, string tdfXml,
+            string tdoIdentifier, byte[] data = null, string contentId = null)
+        {
+            return new AttachmentChipInfo
+            {
+                FileName = fileName,
+                FileSizeFormatted = fileSizeFormatted,
+                FileSize = fileSize,
+                TdfXml = tdfXml,
+                TdoIdentifier = tdoIdentifier,
+                InlineContentId = contentId,
+                IsInline = !string.IsNullOrEmpty(contentId) && data != null
+            };
+        }
+
+        /// <summary>
         /// The icon for a file name, one of the names in Lookups.ImageToBase64Map; the protected
         /// variant for files that open in the persistent-protection preview.
         /// </summary>

@@ -57,7 +57,7 @@ namespace Torletra.Util {
       /// </summary>
       /// <param name="byteCount">the byte count to convert.</param>
       /// <returns>string with units.</returns>
-      public static string BytesCountToHumanReadableString(long byteCount) {
+      public static string BytesCountToHumanReadableString(this long byteCount) {
          string[] Suffix = { "B", "KB", "MB", "GB", "TB", "PB", "EB" };
          if (byteCount == 0) {
             return $"0{Suffix[0]}";
@@ -431,7 +431,7 @@ namespace Torletra.Util {
          return Path.Combine(tempDir, Path.GetRandomFileName());
       }
 
-      public static string GetTempFileFullPathUnique(string originalFileName) {
+      public static string GetTempFileFullPathUnique(this string originalFileName) {
          var filePath = string.Empty;
          try {
             var numIncrements = 0;
@@ -525,7 +525,7 @@ namespace Torletra.Util {
       /// </summary>
       /// <param name="fileName">The file name to sanitize.</param>
       /// <returns>Returns the file name sanitized of invalid Characters.</returns>
-      public static string SanitizeFileName(string fileName) {
+      public static string SanitizeFileName(this string fileName) {
          if (string.IsNullOrEmpty(fileName)) return string.Empty;
 
          // Known Torletra extensions are stripped first. Both are checked in order, so "x.tdf.html"

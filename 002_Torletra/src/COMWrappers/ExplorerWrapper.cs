@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Outlook;
+using Redemption;
 using Torletra.Util;
 using Exception = System.Exception;
 using Task = System.Threading.Tasks.Task;

@@ -11,6 +11,11 @@ namespace Torletra.Forms
         Encrypting,
         Decrypting,
         AutoEncrypting,
-        Overlay
+        Overlay,
+
+        // The module's names for the same animations.
+        TorletraLogoEncrypting = Encrypting,
+        TorletraLogoAutoEncryptingFromDlpRule = AutoEncrypting,
+        TorletraLogoHolding = Overlay
     }
 }

@@ -19,6 +19,16 @@ namespace Torletra.Analytics.Model
         ActivationDelay,
         ActivationSuccess,
         FeatureTourStarted,
-        FeatureTourCompleted
+        FeatureTourCompleted,
+
+        // The add-in's names: new events, and other names for the values above.
+        ActivateWizardClosed,
+        AuthApplicationStarted,
+        AccountSettingsGrantSelected,
+        Cancelled,
+        activationStarted,
+        ActivateWizardStarted,
+        ActivateWizardTutorialStarted,
+        ActivateAccountAuthFailed
     }
 }

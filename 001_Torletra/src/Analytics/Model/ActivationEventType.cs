@@ -16,6 +16,13 @@ namespace Torletra.Analytics.Model
         email_compose_reply,
         email_compose_forward,
         popup_modal,
-        internal_restart
+        internal_restart,
+
+        // The add-in's names: new events, and other names for the values above.
+        InitialActivation,
+        SecondaryActivation,
+        ContextualAuthorization,
+        Explorer,
+        Auth_Application_Started
     }
 }

@@ -15,6 +15,15 @@ namespace Torletra.Analytics.Model
         OpenSecureEmail,
         RibbonAuthAccounts,
         RibbonActivateSelected,
-        RibbonActivateAll
+        RibbonActivateAll,
+
+        // The add-in's names: new events, and other names for the values above.
+        Ribbon,
+        ActivationPane,
+        Inspector,
+        Explorer,
+        ContextualAuthorization,
+        accountSelectActivatedSelected,
+        accountSelectAll
     }
 }

@@ -13,6 +13,11 @@ namespace Torletra.Analytics.Model
         Pressed,
         Downloaded,
         Added,
-        Removed
+        Removed,
+
+        // The add-in's names: new events, and other names for the values above.
+        Encrypted,
+        Download = Downloaded,
+        Open
     }
 }

@@ -8,6 +8,11 @@ namespace Torletra.Analytics.Model
         /// </summary>
         METADATA,
         PAYLOAD,
-        WRAPPEDSECUREMESSAGE
+        WRAPPEDSECUREMESSAGE,
+
+        // The add-in's names: new events, and other names for the values above.
+        EncryptionFailed,
+        MetadataMismatch = METADATA,
+        MetadataMismatchVisibleText
     }
 }

@@ -7,6 +7,12 @@ namespace Torletra.Analytics.Model
         /// </summary>
         NEW,
         REPLY,
-        FORWARD
+        FORWARD,
+
+        // The add-in's names: new events, and other names for the values above.
+        New = NEW,
+        Reply = REPLY,
+        Forward = FORWARD,
+        Compose
     }
 }

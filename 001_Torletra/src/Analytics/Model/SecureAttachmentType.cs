@@ -6,6 +6,10 @@ namespace Torletra.Analytics.Model
         /// Downloadable is 0, so a value that was never set reads as Downloadable.
         /// </summary>
         Downloadable,
-        Watermarked
+        Watermarked,
+
+        // The add-in's names: new events, and other names for the values above.
+        PersistentProtection,
+        Regular = Downloadable
     }
 }

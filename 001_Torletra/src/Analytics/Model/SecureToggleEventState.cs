@@ -6,6 +6,10 @@ namespace Torletra.Analytics.Model
         /// ON is 0, so default(SecureToggleEventState) is ON, not OFF.
         /// </summary>
         ON,
-        OFF
+        OFF,
+
+        // The add-in's names: new events, and other names for the values above.
+        On = ON,
+        Enabled
     }
 }

@@ -7,6 +7,11 @@ namespace Torletra.Analytics.Model
         /// </summary>
         NEW,
         FORWARD_OR_REPLY,
-        UNKNOWN
+        UNKNOWN,
+
+        // The add-in's names: new events, and other names for the values above.
+        New = NEW,
+        Existing,
+        Reply = FORWARD_OR_REPLY
     }
 }

@@ -8,6 +8,8 @@ namespace Torletra.Forms.Wpf.Activation
         Welcome,
         Tutorial,
         ContextualAuthorization,
-        AuthProviderSelect
+        AuthProviderSelect,
+        /// <summary>Account activation itself: the wizard opens at the provider selection.</summary>
+        PembertonAuth = AuthProviderSelect
     }
 }
