@@ -518,7 +518,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public Dictionary<string, object> UserPropertyBag { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public bool DeleteAfterSubmit { get; set; }
         public string EntryID { get; private set; }
-        public string SenderEmailAddress { get; internal set; }
+        public string SenderEmailAddress { get; set; }
         public string SenderName { get; internal set; }
         public bool Sent { get; private set; }
         public DateTime SentOn { get; private set; } = new DateTime(4501, 1, 1);

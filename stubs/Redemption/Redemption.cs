@@ -167,7 +167,11 @@ namespace Redemption
         public int BodyFormat { get => (int)Outlook.BodyFormat; set => Outlook.BodyFormat = (OlBodyFormat)value; }
         public bool DeleteAfterSubmit { get => Outlook.DeleteAfterSubmit; set => Outlook.DeleteAfterSubmit = value; }
         public string SenderEmailAddress => Outlook.SenderEmailAddress;
-        public RDOAddressEntry Sender => Outlook.SenderEmailAddress == null ? null : Session.AddressBook.ResolveName(Outlook.SenderEmailAddress);
+        public RDOAddressEntry Sender
+        {
+            get => Outlook.SenderEmailAddress == null ? null : Session.AddressBook.ResolveName(Outlook.SenderEmailAddress);
+            set => Outlook.SenderEmailAddress = value?.SMTPAddress;
+        }
         public RDOAddressEntry SentOnBehalfOf { get; set; }
         public string SentOnBehalfOfEmailAddress { get; set; }
         public RDOStore Store => new RDOStore(Session, Session.Outlook.Store);

@@ -1764,7 +1764,7 @@ namespace Torletra.Forms
         {
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(olExplorerForm));
             this.TorletraAnimationControlControl = new Torletra.Forms.Controls.TorletraAnimation.TorletraAnimationControl();
-            this.Browser = new Torletra.Forms.Controls.AdxWebBrowser();
+            this.Browser = new Torletra.AdxWebBrowser();
             this._contextualActivationHost = new System.Windows.Forms.Integration.ElementHost();
             this.encryptedEmail1 = new Torletra.Forms.Wpf.Activation.Contextual.EncryptedEmail();
             this.SuspendLayout();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Net;
 
@@ -7,6 +8,6 @@ namespace Torletra.Services.AccountService
     public class EmailAuthState
     {
         public Uri FederatedActivationUri { get; set; }
-        public CookieCollection Cookies { get; set; } = new CookieCollection();
+        public List<Cookie> Cookies { get; set; } = new List<Cookie>();
     }
 }
