@@ -30,11 +30,21 @@ namespace Torletra.DataLossPrevention
 
         /// <summary>The rule's actions, as catalogue actions with the rule's parameters.</summary>
         [JsonIgnore]
-        public List<DlpAction> Actions =>
-            definition?.actions?.Select(a => new { a, known = DlpAction.GetAllDlpActions().FirstOrDefault(k => k.Name == a.name) })
-                      .Where(x => x.known != null)
-                      .Select(x => { x.known.ActionParams = x.a.actionParams; return x.known; })
-                      .ToList() ?? new List<DlpAction>();
+        public List<DlpAction> Actions
+        {
+            get
+            {
+                var typesByName = DlpAction.GetAllDlpActions().ToDictionary(k => k.Name, k => k.Type);
+                return definition?.actions?.Where(a => a?.name != null && typesByName.ContainsKey(a.name))
+                                  .Select(a =>
+                                  {
+                                      var action = DlpAction.Create(typesByName[a.name]);
+                                      action.ActionParams = a.actionParams;
+                                      return action;
+                                  })
+                                  .ToList() ?? new List<DlpAction>();
+            }
+        }
 
         [JsonIgnore]
         public bool HasNonIgnoreActions => Actions.Any(a => a.Type != DlpActionType.Ignore);
