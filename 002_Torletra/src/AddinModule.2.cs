@@ -415,11 +415,11 @@ namespace Torletra
          }
       }
 
-      private async void addinModuleAddinInitialize(object sender, EventArgs e)
+      private void addinModuleAddinInitialize(object sender, EventArgs e)
       {
          try
          {
-            await Task.Yield();
+            initializeAddin();
          }
          catch ( Exception ex ) { _log?.Error(ex); }
       }

@@ -59,6 +59,9 @@ namespace Torletra
             }
         }
 
+        /// <summary>The handle of the window the mail is open in.</summary>
+        public static IntPtr GetActiveWindowHandle(this MailItem item) => GetActiveWindowHandle(item?.GetInspector);
+
         public static WindowWrapper GetActiveWindowWrapper(object window = null) => new WindowWrapper(GetActiveWindowHandle(window));
 
         public static string GetSmallImagesResolution(float scaleFactor) => scaleFactor <= 1 ? "16" : scaleFactor <= 1.5 ? "24" : "32";
@@ -191,9 +194,10 @@ namespace Torletra
         }
 
         /// <summary>Puts the message in the Outbox of its store, where Send takes it from.</summary>
-        public static void MoveToOutbox(RDOMail mail)
+        public static RDOMail MoveToOutbox(RDOMail mail)
         {
             mail.Save();
+            return mail.Move(mail.Store.GetDefaultFolder(rdoDefaultFolders.olFolderOutbox));
         }
 
         public static void SendAndReceive()

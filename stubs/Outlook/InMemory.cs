@@ -12,6 +12,11 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Outlook.InMemory
 {
+    internal static class WindowHandles
+    {
+        internal static int Last = 0x10000;
+    }
+
     public class OutlookApplication : Application
     {
         public OutlookApplication(string profileName, params string[] accountSmtpAddresses)
@@ -655,8 +660,11 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
-    public class OutlookExplorer : Explorer
+    public class OutlookExplorer : Explorer, System.Windows.Forms.IWin32Window
     {
+        /// <summary>The window's handle: the host's window when it shows one, else a number of its own.</summary>
+        public IntPtr Handle { get; set; } = new IntPtr(System.Threading.Interlocked.Increment(ref WindowHandles.Last));
+
         private readonly OutlookApplication _application;
         private readonly List<object> _selection = new List<object>();
         private MAPIFolder _currentFolder;
@@ -734,8 +742,11 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public event ExplorerEvents_10_InlineResponseCloseEventHandler InlineResponseClose;
     }
 
-    public class OutlookInspector : Inspector
+    public class OutlookInspector : Inspector, System.Windows.Forms.IWin32Window
     {
+        /// <summary>The window's handle: the host's window when it shows one, else a number of its own.</summary>
+        public IntPtr Handle { get; set; } = new IntPtr(System.Threading.Interlocked.Increment(ref WindowHandles.Last));
+
         private readonly OutlookApplication _application;
 
         public OutlookInspector(OutlookApplication application, OutlookMailItem item)

@@ -23,6 +23,9 @@ namespace Redemption
 
     public enum TxStoreKind { skUnknown = 0, skPstAnsi = 1, skPstUnicode = 2, skPrimaryExchangeMailbox = 3, skDelegateExchangeMailbox = 4, skPublicFolders = 5 }
 
+    /// <summary>Redemption's default folder kinds, with Outlook's numbers.</summary>
+    public enum rdoDefaultFolders { olFolderOutbox = 4 }
+
     public enum rdoAttachmentType { olByValue = 1, olByReference = 4, olEmbeddeditem = 5, olOLE = 6 }
 
     public static class RedemptionLoader
@@ -82,6 +85,7 @@ namespace Redemption
         public RDOFolder RootFolder => new RDOFolder(_session, Outlook.Root);
         public RDOFolder IPMRootFolder => RootFolder;
         public RDOAccount StoreAccount => new RDOAccount(_session);
+        public RDOFolder GetDefaultFolder(rdoDefaultFolders kind) => new RDOFolder(_session, Outlook.GetDefaultFolder((OlDefaultFolders)kind));
     }
 
     public class RDOAccount
@@ -188,6 +192,11 @@ namespace Redemption
 
         public void Save() => Outlook.Save();
         public void Send() => Outlook.SendItem();
+        public RDOMail Move(RDOFolder folder)
+        {
+            folder.Outlook.Add(Outlook);
+            return this;
+        }
 
         /// <summary>Copies subject, body, recipients, attachments and properties onto another message.</summary>
         public void CopyTo(object target)

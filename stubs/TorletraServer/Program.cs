@@ -159,6 +159,8 @@ acm.MapGet("/api/policies/{uuid}/contract", (HttpContext c, string uuid) =>
         ["isManaged"] = simple["isManaged"]?.DeepClone(),
         ["authorizations"] = simple["authorizations"]?.DeepClone(),
         ["authorizedUser"] = caller.Account.UserId,
+        ["displayName"] = policy["displayName"]?.DeepClone(),
+        ["sentFrom"] = owner,
         ["keyAccess"] = ServerState.WrapKey(Convert.FromHexString((string)key["details"]["payload"]), publicKeyPem)
     });
 });

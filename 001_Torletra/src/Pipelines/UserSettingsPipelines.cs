@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GoogleCustom.Apis.Services;
 using Newtonsoft.Json;
 using QuareNex.v2;
+using QuareNex.v2.Data;
 using Torletra.DataLossPrevention;
 using Torletra.Extensions;
 using Torletra.Json.Outlook;
@@ -52,31 +54,81 @@ namespace Torletra.Pipelines
             if (msg.UserSettingsCollection.Count == 0) return;
             try
             {
-                var accounts = new QuareNexService(new BaseClientService.Initializer
-                {
-                    GZipEnabled = false,
-                    ApplicationName = "Torletra.Net/" + Utils.GetAssemblyVersion(),
-                    HttpClientHandler = msg.UserSettingsCollection.FirstOrDefault(u => u.Proxy != null)?.Proxy.ToHttpClientHandler()
-                        ?? Utils.GetDefaultProxySettingsFromRegistry().ToHttpClientHandler()
-                });
-                accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new AuthenticationInterceptor(msg.UserSettingsCollection, nameof(LoadUserSettingsMany)));
-                accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new SetCustomRequestHeadersInterceptor());
-                var bundles = await accounts.BulkAppIdBundles().ExecuteAsync().ConfigureAwait(false);
-                foreach (var userSettings in msg.UserSettingsCollection)
-                {
-                    var bundle = bundles?.FirstOrDefault(b => b?.AppIdBundle?.AppId != null && string.Equals(b.AppIdBundle.AppId, userSettings.AppId, StringComparison.OrdinalIgnoreCase));
-                    if (bundle == null) continue;
-                    userSettings.UserSettingsBundle = bundle;
-                    userSettings.TemplateUri = bundle.TemplateUri;
-                    userSettings.Configuration = bundle.Configuration;
-                    userSettings.Attributes = bundle.Attributes;
-                    userSettings.DataLossPrevention = bundle.DLP?.ToObject<DlpBundle>();
-                }
+                var bundles = await Accounts(msg, nameof(LoadUserSettingsMany)).BulkAppIdBundles().ExecuteAsync().ConfigureAwait(false);
+                ApplyBundles(msg, bundles);
             }
             catch (Exception ex)
             {
                 ApplicationContext.Logger.Info("LoadUserSettingsMany: the accounts service did not answer, the stored bundles are used. {0}", ex.Message);
             }
+        }
+
+        /// <summary>The accounts service, signed in as the message's accounts.</summary>
+        internal static QuareNexService Accounts(UserSettingsMsg msg, string caller)
+        {
+            var accounts = new QuareNexService(new BaseClientService.Initializer
+            {
+                GZipEnabled = false,
+                ApplicationName = "Torletra.Net/" + Utils.GetAssemblyVersion(),
+                HttpClientHandler = msg.UserSettingsCollection.FirstOrDefault(u => u.Proxy != null)?.Proxy.ToHttpClientHandler()
+                    ?? Utils.GetDefaultProxySettingsFromRegistry().ToHttpClientHandler()
+            });
+            accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new AuthenticationInterceptor(msg.UserSettingsCollection, caller));
+            accounts.HttpClient.MessageHandler.ExecuteInterceptors.Add(new SetCustomRequestHeadersInterceptor());
+            return accounts;
+        }
+
+        /// <summary>Gives each account the bundle the service returned for its app id.</summary>
+        internal static void ApplyBundles(UserSettingsMsg msg, IEnumerable<UserSettingsBundle> bundles)
+        {
+            foreach (var userSettings in msg.UserSettingsCollection)
+            {
+                var bundle = bundles?.FirstOrDefault(b => b?.AppIdBundle?.AppId != null && string.Equals(b.AppIdBundle.AppId, userSettings.AppId, StringComparison.OrdinalIgnoreCase));
+                if (bundle == null) continue;
+                userSettings.UserSettingsBundle = bundle;
+                userSettings.TemplateUri = bundle.TemplateUri;
+                userSettings.Configuration = bundle.Configuration;
+                userSettings.Attributes = bundle.Attributes;
+                userSettings.DataLossPrevention = bundle.DLP?.ToObject<DlpBundle>();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Checks the accounts' settings against the accounts service: each account gets the bundle
+    /// the service now holds for its app id, and is saved.
+    /// </summary>
+    public class ValidateUserSettings : AsyncPipeline<UserSettingsMsg>
+    {
+        public ValidateUserSettings()
+        {
+            RegisterAsync(async msg =>
+            {
+                if (msg.UserSettingsCollection.Count == 0) return;
+                var bundles = await LoadUserSettingsMany.Accounts(msg, nameof(ValidateUserSettings)).UserSettings().ExecuteAsync().ConfigureAwait(false);
+                LoadUserSettingsMany.ApplyBundles(msg, bundles);
+                foreach (var userSettings in msg.UserSettingsCollection)
+                    UpdateUserSettingsSingle.Save(userSettings);
+            });
+        }
+    }
+
+    /// <summary>Fetches each account's DLP rules from the accounts service and saves them with its settings.</summary>
+    public class RefreshDlpRules : AsyncPipeline<UserSettingsMsg>
+    {
+        public RefreshDlpRules()
+        {
+            RegisterAsync(async msg =>
+            {
+                foreach (var userSettings in msg.UserSettingsCollection)
+                {
+                    var single = new UserSettingsMsg { UserSettingsCollection = { userSettings } };
+                    var rules = await LoadUserSettingsMany.Accounts(single, nameof(RefreshDlpRules)).Rules().ExecuteAsync().ConfigureAwait(false);
+                    if (userSettings.UserSettingsBundle != null) userSettings.UserSettingsBundle.DLP = rules;
+                    userSettings.DataLossPrevention = rules?.ToObject<DlpBundle>();
+                    UpdateUserSettingsSingle.Save(userSettings);
+                }
+            });
         }
     }
 

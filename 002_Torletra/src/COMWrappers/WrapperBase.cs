@@ -155,7 +155,7 @@ namespace Torletra.COMWrappers
                         // while Outlook still holds the item.
                         if (safeMailItem != null)
                         {
-                            System.Runtime.InteropServices.COMHelper.ReleaseComObject(safeMailItem);
+                            COMHelper.ReleaseComObject(safeMailItem);
                         }
                     }
                 }

@@ -137,5 +137,11 @@ namespace Torletra.Properties
         internal static string unableToConnect_title => ResourceManager.GetString("unableToConnect_title", resourceCulture);
 
         internal static System.Drawing.Bitmap mso_spinninglogo_blue_2 => (System.Drawing.Bitmap)ResourceManager.GetObject("mso_spinninglogo_blue_2", resourceCulture);
+
+        /// <summary>Use this introduction for this email only</summary>
+        internal static string PersonalIntroApplyToCurrentEmailOnly => ResourceManager.GetString("PersonalIntroApplyToCurrentEmailOnly", resourceCulture);
+
+        /// <summary>Search encrypted email</summary>
+        internal static string EncryptedSearchCaption => ResourceManager.GetString("EncryptedSearchCaption", resourceCulture);
     }
 }

@@ -33,6 +33,14 @@ namespace MiteRen.v2.Data
     [JsonProperty("authorizedUser")]
     public virtual string AuthorizedUser { get; set; }
 
+    /// <summary>The policy's display name, which the sender's mail subject gave it.</summary>
+    [JsonProperty("displayName")]
+    public virtual string DisplayName { get; set; }
+
+    /// <summary>Who created the policy, that is the sender.</summary>
+    [JsonProperty("sentFrom")]
+    public virtual string SentFrom { get; set; }
+
     /// <summary>The content key as hex, when the contract carries no KeyAccess.</summary>
     [JsonProperty("key")]
     public virtual string Key { get; set; }

@@ -7,7 +7,7 @@ using System.Windows.Interop;
 using Torletra.Analytics.Model;
 using Torletra.Forms.Wpf.Activation.AccountSelect;
 using Torletra.Forms.Wpf.Activation.AuthProviderSelect;
-using Torletra.Forms.Wpf.Activation.EmailAuth.TorletraV2EmailAuth;
+using Torletra.Forms.Wpf.Activation.EmailAuth;
 using Torletra.Forms.Wpf.Activation.Federated;
 using Torletra.Forms.Wpf.Activation.Shared.TorletraV2;
 using Torletra.Forms.Wpf.Activation.SuccessOrFail;

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Controls;
 using Torletra.Forms.Wpf.Activation.Shared.TorletraV2;
 
-namespace Torletra.Forms.Wpf.Activation.EmailAuth.TorletraV2EmailAuth
+namespace Torletra.Forms.Wpf.Activation.EmailAuth
 {
     /// <summary>The e-mail activation step: the addresses being activated and their state.</summary>
     public class TorletraV2EmailAuthStep : StepView<EmailAuthViewModel>, IEmailAuthStep

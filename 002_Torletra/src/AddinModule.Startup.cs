@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Threading;
+using Microsoft.Office.Interop.Outlook;
+using Torletra.Analytics;
+using Torletra.Logging;
+
+namespace Torletra
+{
+    /// <summary>
+    /// The add-in's start-up and the undoing of it: the logger, the cancellation token, the
+    /// Outlook, network and ribbon group events the handlers in the other parts wait for.
+    /// </summary>
+    public sealed partial class AddinModule
+    {
+        private NewMailManager _newMailManager;
+
+        private ApplicationEvents_11_Event OutlookAppEvents => OutlookApp as ApplicationEvents_11_Event;
+
+        /// <summary>Runs once, at AddinInitialize (or from the compose ribbon when Outlook starts without an explorer).</summary>
+        private void initializeAddin()
+        {
+            if (_cancellationTokenSource != null || IsAddinInitializeRunning) return;
+            IsAddinInitializeRunning = true;
+            try
+            {
+                ApplicationContext.RegisterLogger(new FileLogger());
+                _log = ApplicationContext.Logger.ForType<AddinModule>();
+                _cancellationTokenSource = new CancellationTokenSource();
+                AnalyticsManager.Initialize();
+                InternetConnectionManager.Initialize();
+
+                _inspectors = OutlookApp.Inspectors;
+                _inspectors.NewInspector += wrapInspector;
+                _explorers = OutlookApp.Explorers;
+                _explorers.NewExplorer += wrapExplorer;
+                foreach (var explorer in _explorers.Cast<Explorer>())
+                    wrapExplorer(explorer);
+                if (OutlookAppEvents != null)
+                    OutlookAppEvents.Quit += addinModuleQuit;
+
+                _newMailManager = new NewMailManager();
+                if (OutlookAppEvents != null)
+                    OutlookAppEvents.NewMailEx += newMailEx;
+                _newMailManager.Start(_cancellationTokenSource.Token);
+
+                NetworkChange.NetworkAddressChanged += networkChangeNetworkAddressChanged;
+                NetworkChange.NetworkAvailabilityChanged += networkChangeNetworkAvailabilityChanged;
+                adxInspectorReadGroup.PropertyChanging += AdxInspectorReadGroupOnPropertyChanging;
+                adxExplorerReadGroup.PropertyChanging += AdxExplorerReadGroupOnPropertyChanging;
+                adxExplorerTorletraGroupSettings.PropertyChanging += AdxExplorerTorletraGroupSettingsOnPropertyChanging;
+
+                refreshNetworkAndInternetAvailable(TimeSpan.Zero);
+            }
+            finally
+            {
+                IsAddinInitializeRunning = false;
+            }
+        }
+
+        private void newMailEx(string entryIdCollection) => _newMailManager.adxOutlookEvents_NewMailEx(this, entryIdCollection);
+
+        private void ShutdownEventHandlers()
+        {
+            NetworkChange.NetworkAddressChanged -= networkChangeNetworkAddressChanged;
+            NetworkChange.NetworkAvailabilityChanged -= networkChangeNetworkAvailabilityChanged;
+            adxInspectorReadGroup.PropertyChanging -= AdxInspectorReadGroupOnPropertyChanging;
+            adxExplorerReadGroup.PropertyChanging -= AdxExplorerReadGroupOnPropertyChanging;
+            adxExplorerTorletraGroupSettings.PropertyChanging -= AdxExplorerTorletraGroupSettingsOnPropertyChanging;
+            if (_inspectors != null) _inspectors.NewInspector -= wrapInspector;
+            if (_explorers != null) _explorers.NewExplorer -= wrapExplorer;
+            if (OutlookAppEvents != null)
+            {
+                OutlookAppEvents.Quit -= addinModuleQuit;
+                OutlookAppEvents.NewMailEx -= newMailEx;
+            }
+            lock (_wrappedInspectorsOrExplorersSyncRoot)
+            {
+                foreach (var wrapper in _wrappedInspectorsOrExplorers.Values.ToList())
+                    wrapper.Dispose();
+                _wrappedInspectorsOrExplorers.Clear();
+            }
+        }
+    }
+}
