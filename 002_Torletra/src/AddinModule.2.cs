@@ -88,10 +88,17 @@ namespace Torletra
          ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
          ServicePointManager.ServerCertificateValidationCallback += CertificateValidationCallback;
 
-         ServicePointManager.EnableDnsRoundRobin = true;
-         // The value is in milliseconds: 60000 means resolved addresses are refreshed every
-         // minute. Round robin spreads requests across all the addresses returned.
-         ServicePointManager.DnsRefreshTimeout = 60000;
+         try
+         {
+            ServicePointManager.EnableDnsRoundRobin = true;
+            // The value is in milliseconds: 60000 means resolved addresses are refreshed every
+            // minute. Round robin spreads requests across all the addresses returned.
+            ServicePointManager.DnsRefreshTimeout = 60000;
+         }
+         catch (NotImplementedException)
+         {
+            // Mono has neither setting; addresses are then resolved as its runtime does.
+         }
 
 
          if (RegistryHelper.Isi18nEnabled())

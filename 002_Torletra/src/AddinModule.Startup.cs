@@ -28,6 +28,8 @@ namespace Torletra
                 ApplicationContext.RegisterLogger(new FileLogger());
                 _log = ApplicationContext.Logger.ForType<AddinModule>();
                 _cancellationTokenSource = new CancellationTokenSource();
+                // The options name the servers, so they are read before any account is loaded.
+                OptionsManager.LoadOptionsFromRegistry();
                 AnalyticsManager.Initialize();
                 InternetConnectionManager.Initialize();
 

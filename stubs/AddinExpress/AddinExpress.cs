@@ -381,6 +381,9 @@ namespace AddinExpress.OL
 
         public ADXOlFormsCollection Items { get; } = new ADXOlFormsCollection();
 
+        /// <summary>The panes that could not be created, with why.</summary>
+        public List<string> Failures { get; } = new List<string>();
+
         public void SetOwner(ADXAddinModule owner) => _owner = owner;
 
         /// <summary>Creates each item's form for an explorer or inspector, unless the add-in cancels it.</summary>
@@ -396,7 +399,17 @@ namespace AddinExpress.OL
                 var e = new BeforeFormInstanceCreateEventArgs(type);
                 ADXBeforeFormInstanceCreate?.Invoke(this, e);
                 if (e.Cancel) continue;
-                var form = (ADXOlForm)Activator.CreateInstance(type);
+                ADXOlForm form;
+                try
+                {
+                    form = (ADXOlForm)Activator.CreateInstance(type);
+                }
+                catch (System.Exception ex) when (ex is System.Reflection.TargetInvocationException || ex is TypeLoadException)
+                {
+                    // A pane whose class can't be built is left out, as Add-in Express does.
+                    Failures.Add(item.FormClassName + ": " + (ex.InnerException ?? ex).Message);
+                    continue;
+                }
                 if (inspector) form.InspectorObj = explorerOrInspector; else form.ExplorerObj = explorerOrInspector;
                 item.Add(form);
                 created.Add(form);

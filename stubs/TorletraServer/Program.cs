@@ -91,6 +91,8 @@ accounts.MapGet("/api/client-config", () => Results.Json(new JsonObject
 
 // ---- ACM ----
 var acm = app.MapGroup("/acm");
+// The add-in's connectivity check asks for the ACM root.
+acm.MapGet("/", () => Results.Text("ok"));
 acm.MapPost("/api/policies", async (HttpContext c) =>
 {
     var callers = state.Callers(c.Request);

@@ -194,8 +194,8 @@ namespace Torletra.COMWrappers
 				config.LoadFromWrapperState(State);
 
 				// Create a list of flags already captured by the mail item.
-				config.AlreadyCapturedMailItemFlags = config.GetCaptureFlagsFromDlpRules(UserSettings?.DataLossPrevention);
-				// Only flags required by the enabled DLP rules are captured from the mail item.
+				// A secure send needs the whole item; otherwise only the flags the enabled DLP rules need are captured.
+				config.AlreadyCapturedMailItemFlags = config.SendSecure ? (CaptureMailItemFlags)uint.MaxValue : config.GetCaptureFlagsFromDlpRules(UserSettings?.DataLossPrevention);
 				Log?.Debug($"Capturing flags from MailItem: {config.AlreadyCapturedMailItemFlags:F}");
 
 				// Capture the mail item data.

@@ -67,7 +67,8 @@ namespace Torletra.COMWrappers
 
                 var config = new MessageConfig().LoadFromWrapperState(State);
                 var context = new MessageContext { Config = config, Wrapper = this, OwnerUserSettings = UserSettings };
-                config.AlreadyCapturedMailItemFlags = config.GetCaptureFlagsFromDlpRules(UserSettings.DataLossPrevention);
+                // A secure send needs the whole item; otherwise only what the DLP rules read.
+                config.AlreadyCapturedMailItemFlags = config.SendSecure ? (CaptureMailItemFlags)uint.MaxValue : config.GetCaptureFlagsFromDlpRules(UserSettings.DataLossPrevention);
                 context.CapturedMailItem = COMHelper.CaptureMailItem(Item, config.AlreadyCapturedMailItemFlags, UserSettings.EnumerateGroupsAndLists);
 
                 cancel = RunDataLossPreventionUi(context);

@@ -4,18 +4,24 @@ using System.Windows.Interop;
 
 namespace Torletra.Forms.Wpf.AccountNotProvisioned
 {
-    /// <summary>Tells the user why a secure send can't go on.</summary>
-    public class AccountNotProvisionedForm : WpfDialog
+    /// <summary>
+    /// Tells the user why a secure send can't go on. The window is a nested class, so callers
+    /// load without WPF and only the showing needs it.
+    /// </summary>
+    public static class AccountNotProvisionedForm
     {
-        private AccountNotProvisionedForm() : base(Properties.Resources.ResourceManager.GetString("SendSecureActivateCaption"))
+        private class Dialog : WpfDialog
         {
-            AddContent(new TextBlock { Text = "Your account is not set up to send secure e-mail. Contact your administrator.", MaxWidth = 360, TextWrapping = System.Windows.TextWrapping.Wrap });
-            AddButton("OK", true);
+            public Dialog() : base(Properties.Resources.ResourceManager.GetString("SendSecureActivateCaption"))
+            {
+                AddContent(new TextBlock { Text = "Your account is not set up to send secure e-mail. Contact your administrator.", MaxWidth = 360, TextWrapping = System.Windows.TextWrapping.Wrap });
+                AddButton("OK", true);
+            }
         }
 
         public static bool? CreateAndShowDialog(IntPtr owner)
         {
-            var form = new AccountNotProvisionedForm();
+            var form = new Dialog();
             new WindowInteropHelper(form).Owner = owner;
             return form.ShowDialog();
         }

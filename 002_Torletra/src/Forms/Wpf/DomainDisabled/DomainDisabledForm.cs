@@ -4,18 +4,24 @@ using System.Windows.Interop;
 
 namespace Torletra.Forms.Wpf.DomainDisabled
 {
-    /// <summary>Tells the user why a secure send can't go on.</summary>
-    public class DomainDisabledForm : WpfDialog
+    /// <summary>
+    /// Tells the user why a secure send can't go on. The window is a nested class, so callers
+    /// load without WPF and only the showing needs it.
+    /// </summary>
+    public static class DomainDisabledForm
     {
-        private DomainDisabledForm() : base(Properties.Resources.ResourceManager.GetString("SendSecureActivateCaption"))
+        private class Dialog : WpfDialog
         {
-            AddContent(new TextBlock { Text = "Torletra is disabled for your organization's domain.", MaxWidth = 360, TextWrapping = System.Windows.TextWrapping.Wrap });
-            AddButton("OK", true);
+            public Dialog() : base(Properties.Resources.ResourceManager.GetString("SendSecureActivateCaption"))
+            {
+                AddContent(new TextBlock { Text = "Torletra is disabled for your organization's domain.", MaxWidth = 360, TextWrapping = System.Windows.TextWrapping.Wrap });
+                AddButton("OK", true);
+            }
         }
 
         public static bool? CreateAndShowDialog(IntPtr owner)
         {
-            var form = new DomainDisabledForm();
+            var form = new Dialog();
             new WindowInteropHelper(form).Owner = owner;
             return form.ShowDialog();
         }
