@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.Threading;
 using Microsoft.Office.Interop.Outlook;
 using Torletra.Analytics;
+using GoogleCustom.Apis.Logging;
 using Torletra.Logging;
 
 namespace Torletra
@@ -25,7 +26,8 @@ namespace Torletra
             IsAddinInitializeRunning = true;
             try
             {
-                ApplicationContext.RegisterLogger(new FileLogger());
+                if (ApplicationContext.Logger is NullLogger)
+                    ApplicationContext.RegisterLogger(new FileLogger());
                 _log = ApplicationContext.Logger.ForType<AddinModule>();
                 _cancellationTokenSource = new CancellationTokenSource();
                 // The options name the servers, so they are read before any account is loaded.
@@ -42,6 +44,8 @@ namespace Torletra
                 if (OutlookAppEvents != null)
                     OutlookAppEvents.Quit += addinModuleQuit;
 
+                // New mail is scanned through Redemption, which binds to the session's MAPI object.
+                initMainThreadMapi();
                 _newMailManager = new NewMailManager();
                 if (OutlookAppEvents != null)
                     OutlookAppEvents.NewMailEx += newMailEx;

@@ -105,6 +105,12 @@ namespace OutlookHost
         public bool IsVisible(ADXRibbonCustomControl control, object window = null) =>
             control.QueryProperty(ADXRibbonControlPropertyType.Visible, control.Visible, window ?? ActiveWindow) as bool? ?? control.Visible;
 
+        /// <summary>Whether a toggle button shows pressed in the window, as the add-in answers any of the names Office asks under.</summary>
+        public bool IsPressed(ADXRibbonButton button, object window = null) =>
+            new[] { ADXRibbonControlPropertyType.Pressed, ADXRibbonControlPropertyType.Checked, ADXRibbonControlPropertyType.rcpChecked, ADXRibbonControlPropertyType.rcptPressed }
+                .Select(type => button.QueryProperty(type, null, window ?? ActiveWindow) as bool?)
+                .FirstOrDefault(pressed => pressed != null) ?? button.Pressed;
+
         private object ActiveWindow => (object)_composeInspector ?? Explorer;
 
         private void ShowRibbon()
@@ -161,11 +167,12 @@ namespace OutlookHost
                     case "click":
                         var button = RibbonButtons().FirstOrDefault(b => b.Id == arg || string.Equals(Caption(b), arg, StringComparison.OrdinalIgnoreCase));
                         if (button == null) return "no button " + arg;
+                        if (button.ToggleButton) button.Pressed = IsPressed(button);
                         button.Click(ActiveWindow);
                         ShowRibbon();
-                        return $"clicked {Caption(button)}" + (button.ToggleButton ? (button.Pressed ? " (on)" : " (off)") : string.Empty);
+                        return $"clicked {Caption(button)}" + (button.ToggleButton ? (IsPressed(button) ? " (on)" : " (off)") : string.Empty);
                     case "ribbon":
-                        return string.Join(Environment.NewLine, RibbonButtons().Where(b => IsVisible(b)).Select(b => "  " + Caption(b) + (b.ToggleButton ? (b.Pressed ? " [on]" : " [off]") : string.Empty)));
+                        return string.Join(Environment.NewLine, RibbonButtons().Where(b => IsVisible(b)).Select(b => "  " + Caption(b) + (b.ToggleButton ? (IsPressed(b) ? " [on]" : " [off]") : string.Empty)));
                     case "folder":
                         Explorer.CurrentFolder = Application.Session.Store.AllFolders.First(f => string.Equals(f.Name, arg, StringComparison.OrdinalIgnoreCase));
                         ShowFolder();

@@ -23,7 +23,8 @@ namespace Torletra.Tests
             appender.ActivateOptions();
             log4net.Config.BasicConfigurator.Configure(appender);
             var logger = new FileLogger();
-            ApplicationContext.RegisterLogger(logger);
+            if (ApplicationContext.Logger is GoogleCustom.Apis.Logging.NullLogger)
+                ApplicationContext.RegisterLogger(logger);
 
             using (var listener = StartListener(out var host))
             {
