@@ -5,6 +5,7 @@ using Microsoft.Office.Interop.Outlook.InMemory;
 using OutlookHost;
 using Torletra.Forms.AddressCorrection;
 using Torletra.Forms.DLPViolation;
+using Torletra.Forms.Settings;
 using Xunit;
 
 namespace Torletra.Tests
@@ -12,19 +13,30 @@ namespace Torletra.Tests
     /// <summary>The add-in loaded in the host stand-in, as start.sh runs it, against the backend stand-in.</summary>
     public class AddinHostTests : IClassFixture<AddinHostTests.Outlook>
     {
+        /// <summary>The host runs on its own UI thread, as Outlook's; tests hand it commands.</summary>
         public class Outlook : IDisposable
         {
             public Outlook()
             {
                 Program.Install(StandIn.Host, "alice@example.com=a11ce000-0000-4000-8000-000000000001", "bob@example.com=b0b00000-0000-4000-8000-000000000002");
-                Host = new Host("Outlook", "alice@example.com", "bob@example.com");
-                Host.Load();
+                var loaded = new System.Threading.ManualResetEventSlim();
+                var ui = new System.Threading.Thread(() =>
+                {
+                    Host = new Host("Outlook", "alice@example.com", "bob@example.com");
+                    Host.Load();
+                    Host.Window.Shown += (s, e) => loaded.Set();
+                    Application.Run(Host.Window);
+                });
+                ui.SetApartmentState(System.Threading.ApartmentState.STA);
+                ui.IsBackground = true;
+                ui.Start();
+                Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
                 Until(() => AddinModule.UserSettingsCollection.GetUserSettings("alice@example.com")?.TemplateUri != null);
             }
 
-            public Host Host { get; }
+            public Host Host { get; private set; }
 
-            public void Dispose() => Host.Quit();
+            public void Dispose() => Host.Window.Invoke(new Action(Host.Quit));
         }
 
         private readonly Host _host;
@@ -35,15 +47,15 @@ namespace Torletra.Tests
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
+                System.Threading.Thread.Sleep(50);
             Assert.True(done(), "timed out");
         }
 
+        /// <summary>A typed command, run on the host's thread.</summary>
+        private string Run(string command) => (string)_host.Window.Invoke(new Func<string>(() => _host.Run(command)));
+
         /// <summary>Answers the next window of type T that opens, as the user would.</summary>
-        private static void Answer<T>(Action<T> answer) where T : Form
+        private void Answer<T>(Action<T> answer) where T : Form => _host.Window.Invoke(new Action(() =>
         {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -51,33 +63,41 @@ namespace Torletra.Tests
                 var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
                 if (form == null) return;
                 timer.Dispose();
-                answer(form);
+                try
+                {
+                    answer(form);
+                }
+                finally
+                {
+                    if (form.DialogResult == DialogResult.None) form.DialogResult = DialogResult.Cancel;
+                }
             };
             timer.Start();
-        }
+        }));
 
         private static void Click(Form form, string button) => ((Button)form.Controls.Find(button, true).Single()).PerformClick();
 
-        private OutlookMailItem Sent(string subject) =>
-            _host.Application.Session.Store.SentItems.Contents.OfType<OutlookMailItem>().LastOrDefault(m => m.Subject == subject);
+        private OutlookMailItem Sent(string subject) => (OutlookMailItem)_host.Window.Invoke(new Func<object>(() =>
+            _host.Application.Session.Store.SentItems.Contents.OfType<OutlookMailItem>().LastOrDefault(m => m.Subject == subject)));
 
         private OutlookMailItem Write(string to, string subject, bool secure)
         {
-            _host.Run("new");
-            var toggle = _host.RibbonButtons().First(b => _host.Caption(b).StartsWith("Send Secure"));
-            if (_host.IsPressed(toggle) != secure) _host.Run("click " + toggle.Id);
-            _host.Run("to " + to);
-            _host.Run("subject " + subject);
-            _host.Run("body <p>the secret words</p>");
-            return (OutlookMailItem)_host.Application.ActiveInspector().CurrentItem;
+            // The add-in finishes the last send (closing its window) before the next one starts.
+            Run("wait 1");
+            Run("new");
+            if (Run("ribbon").Contains("Send Secure Off [on]") != secure) Run("click Send Secure Off");
+            Run("to " + to);
+            Run("subject " + subject);
+            Run("body <p>the secret words</p>");
+            return (OutlookMailItem)_host.Window.Invoke(new Func<object>(() => _host.Application.ActiveInspector().CurrentItem));
         }
 
         [Fact]
         public void StartedAddinHasItsRibbonsAndTheAccountsOfTheProfile()
         {
-            var captions = _host.RibbonButtons().Where(b => _host.IsVisible(b)).Select(b => _host.Caption(b)).ToList();
-            Assert.Contains("Options", captions);
-            Assert.Contains("Authorize Accounts", captions);
+            var ribbon = Run("ribbon");
+            Assert.Contains("Options", ribbon);
+            Assert.Contains("Authorize Accounts", ribbon);
             var alice = AddinModule.UserSettingsCollection.GetUserSettings("alice@example.com");
             Assert.True(alice.IsActive);
             Assert.True(alice.CanCreatePolicies);
@@ -88,7 +108,7 @@ namespace Torletra.Tests
         public void SecureSendGoesOutEncrypted()
         {
             Write("bob@example.com", "Secure hello", secure: true);
-            Assert.StartsWith("held back", _host.Run("send"));
+            Assert.StartsWith("held back", Run("send"));
             Until(() => Sent("Secure hello") != null);
             Assert.DoesNotContain("the secret words", Sent("Secure hello").HTMLBody);
             Assert.Contains("Hello from Alice.", Sent("Secure hello").HTMLBody);
@@ -103,15 +123,15 @@ namespace Torletra.Tests
                 form.Controls.Find("address-1", true).Single().Text = "bob@example.com";
                 Click(form, "applyAndSend");
             });
-            _host.Run("send");
+            Run("send");
             Until(() => Sent("Corrected") != null);
 
             var kept = Write("Nobody Known", "Not corrected", secure: true);
             Answer<AddressCorrectionForm>(form => Click(form, "editEmail"));
-            _host.Run("send");
-            _host.Run("wait 2");
+            Run("send");
+            Run("wait 2");
             Assert.False(kept.Sent);
-            _host.Run("close");
+            Run("close");
         }
 
         [Fact]
@@ -119,22 +139,37 @@ namespace Torletra.Tests
         {
             var secure = Write("bob@example.com", "Payroll secure", secure: false);
             Answer<DLPViolationForm>(form => Click(form, "sendSecureButton"));
-            _host.Run("send");
+            Run("send");
             Until(() => Sent("Payroll secure") != null);
             Assert.DoesNotContain("the secret words", Sent("Payroll secure").HTMLBody);
 
             Write("bob@example.com", "Payroll plain", secure: false);
             Answer<DLPViolationForm>(form => Click(form, "sendUnencryptedButton"));
-            _host.Run("send");
+            Run("send");
             Until(() => Sent("Payroll plain") != null);
             Assert.Contains("the secret words", Sent("Payroll plain").HTMLBody);
 
             var held = Write("bob@example.com", "Payroll held", secure: false);
             Answer<DLPViolationForm>(form => Click(form, "cancelButton"));
-            _host.Run("send");
-            _host.Run("wait 2");
+            Run("send");
+            Run("wait 2");
             Assert.False(held.Sent);
-            _host.Run("close");
+            Run("close");
+        }
+
+        [Fact]
+        public void OptionsOpenTheSettingsWhichSaveAChangedOption()
+        {
+            var was = OptionsManager.HasFlag(UIOptions.FixBlankMessages);
+            Answer<SettingsForm>(form =>
+            {
+                var fix = (CheckBox)form.Controls.Find("fixBlankMessagesCheckbox", true).Single();
+                fix.Checked = !fix.Checked;
+                form.DialogResult = DialogResult.OK;
+            });
+            Assert.StartsWith("clicked Options", Run("click Options"));
+            using (var config = Util.Utils.CreateOrOpenConfigRegistryKey())
+                Assert.Equal(!was, ((UIOptions)Convert.ToUInt32(config.GetValue("UIOptions")) & UIOptions.FixBlankMessages) != 0);
         }
     }
 }
