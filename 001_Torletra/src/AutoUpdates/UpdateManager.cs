@@ -26,11 +26,14 @@ namespace Torletra.AutoUpdates
         public void StartUpdateMonitor(CancellationToken token, UpdateSettings settings, WaitHandle exitWaitHandle,
             EventWaitHandle forceCheck, Action<bool, string, string> checkedForUpdates)
         {
-            var interval = TimeSpan.FromHours(Math.Max(1, settings?.MinimumUpdateFrequencyHours ?? 0));
+            // "Never" (a negative number of hours) leaves only the checks the user asks for.
+            var never = settings?.MinimumUpdateFrequencyHours < 0;
+            var interval = never ? Timeout.InfiniteTimeSpan : TimeSpan.FromHours(Math.Max(1, settings?.MinimumUpdateFrequencyHours ?? 0));
             Task.Run(async () =>
             {
-                var signalled = WaitHandle.WaitTimeout;
-                do
+                var handles = new[] { exitWaitHandle, token.WaitHandle, forceCheck };
+                var signalled = never ? WaitHandle.WaitAny(handles) : WaitHandle.WaitTimeout;
+                while (signalled == WaitHandle.WaitTimeout || signalled == 2)
                 {
                     var forced = signalled == 2;
                     if (forced) forceCheck.Reset();
@@ -47,8 +50,8 @@ namespace Torletra.AutoUpdates
                     {
                         _log.Info("UpdateManager: the client configuration could not be read. {0}", ex.Message);
                     }
-                    signalled = WaitHandle.WaitAny(new[] { exitWaitHandle, token.WaitHandle, forceCheck }, interval);
-                } while (signalled == WaitHandle.WaitTimeout || signalled == 2);
+                    signalled = WaitHandle.WaitAny(handles, interval);
+                }
             }, token);
         }
 

@@ -445,24 +445,17 @@ namespace Torletra.Forms.Settings
 		{
 		    if (!_initialized) return;
 
-		    // The selected item is matched against these literal strings. An item that matches
-		    // none of them leaves the hours unchanged, but the options are still saved.
+		    // The selected item is matched against the same texts the form selects it by. An item
+		    // that matches none of them leaves the hours unchanged, but the options are still saved.
 		    var value = (string) comboBoxFrequency.SelectedItem;
-		    switch (value)
-		    {
-		        case "Daily":
-		            OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 24;
-		            break;
-		        case "Bi-Weekly":
-		            OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 84;
-		            break;
-		        case "Weekly":
-		            OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 168;
-		            break;
-		        case "Never":
-		            OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = -1;
-		            break;
-		    }
+		    if (value == SettingsCodeBehind.FrequencyDaily)
+		        OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 24;
+		    else if (value == SettingsCodeBehind.FrequencyBiWeekly)
+		        OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 84;
+		    else if (value == SettingsCodeBehind.FrequencyWeekly)
+		        OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = 168;
+		    else if (value == SettingsCodeBehind.FrequencyNever)
+		        OptionsManager.UpdateSettings.MinimumUpdateFrequencyHours = -1;
 		    OptionsManager.SaveOptionsToRegistry();
 		}
 
