@@ -91,8 +91,9 @@ accounts.MapGet("/api/client-config", () => Results.Json(new JsonObject
 
 // ---- ACM ----
 var acm = app.MapGroup("/acm");
-// The add-in's connectivity check asks for the ACM root.
+// The add-in's connectivity check asks for the ACM root, its proxy check for /api.
 acm.MapGet("/", () => Results.Text("ok"));
+acm.MapGet("/api", () => Results.Text("ok"));
 acm.MapPost("/api/policies", async (HttpContext c) =>
 {
     var callers = state.Callers(c.Request);

@@ -57,7 +57,7 @@ namespace Torletra.Tests
         /// <summary>Answers the next window of type T that opens, as the user would.</summary>
         private void Answer<T>(Action<T> answer) where T : Form => _host.Window.Invoke(new Action(() =>
         {
-            var timer = new Timer { Interval = 50 };
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
@@ -170,6 +170,35 @@ namespace Torletra.Tests
             Assert.StartsWith("clicked Options", Run("click Options"));
             using (var config = Util.Utils.CreateOrOpenConfigRegistryKey())
                 Assert.Equal(!was, ((UIOptions)Convert.ToUInt32(config.GetValue("UIOptions")) & UIOptions.FixBlankMessages) != 0);
+        }
+
+        [Fact]
+        public void ProxyTabTestsTheAcmAddressThenClearsTheProxy()
+        {
+            // The stand-in is on this machine, which requests reach without going through the proxy.
+            string tested = null, cleared = null;
+            var testedOk = false;
+            Answer<SettingsForm>(form =>
+            {
+                var tabs = (TabControl)form.Controls.Find("uiSettingsTab", true).Single();
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Name == "Proxy");
+                ((RadioButton)form.Controls.Find("manualProxy", true).Single()).Checked = true;
+                form.Controls.Find("proxyAddress", true).Single().Text = "127.0.0.1";
+                form.Controls.Find("proxyPort", true).Single().Text = "3128";
+                var message = form.Controls.Find("proxyMessageLabel", true).Single();
+                Click(form, "proxyApplyButton");
+                tested = message.Text;
+                testedOk = message.ForeColor == System.Drawing.Color.Green;
+                ((RadioButton)form.Controls.Find("noProxy", true).Single()).Checked = true;
+                Click(form, "proxyApplyButton");
+                cleared = message.Text;
+                form.DialogResult = DialogResult.OK;
+            });
+            Run("click Options");
+
+            Assert.True(testedOk, tested);
+            Assert.NotEqual(tested, cleared);
+            Assert.All(AddinModule.UserSettingsCollection, u => Assert.Null(u.Proxy));
         }
     }
 }
