@@ -83,7 +83,7 @@ namespace OutlookHost
             {
                 form.TopLevel = false;
                 form.FormBorderStyle = FormBorderStyle.None;
-                form.Dock = form is ADXOlForm && form.GetType().Name.Contains("Search") ? DockStyle.Top : DockStyle.Fill;
+                form.Dock = form.GetType().Name.Contains("Search") ? DockStyle.Top : DockStyle.Fill;
                 parent.Controls.Add(form);
                 form.BringToFront();
                 form.Show();
