@@ -180,52 +180,9 @@ namespace Torletra.COMWrappers
 					return;
 				}
 
-				// Get settings from wrappers
-				var config = new MessageConfig();
-
-				// Populate message context
-				var context = new MessageContext {
-					Config = config,
-					Wrapper = this,
-					OwnerUserSettings = UserSettings
-				};
-
-				// Load userstate settings that were managed through regular explorer buttons.
-				config.LoadFromWrapperState(State);
-
-				// Create a list of flags already captured by the mail item.
-				// A secure send needs the whole item; otherwise only the flags the enabled DLP rules need are captured.
-				config.AlreadyCapturedMailItemFlags = config.SendSecure ? (CaptureMailItemFlags)uint.MaxValue : config.GetCaptureFlagsFromDlpRules(UserSettings?.DataLossPrevention);
-				Log?.Debug($"Capturing flags from MailItem: {config.AlreadyCapturedMailItemFlags:F}");
-
-				// Capture the mail item data.
-				context.CapturedMailItem = COMHelper.CaptureMailItem(
-					Item,
-					config.AlreadyCapturedMailItemFlags,
-					UserSettings.EnumerateGroupsAndLists);
-
-				// Run DLP
-				cancel = RunDataLossPreventionUi(context);
-
-				// proccess secure
-				if (!cancel && (config.SendSecure || context.HasDlpViolationsCausingMailItemModification)) {
-					// Cancelling the execution because the user choice will be used later in the process from another thread
-					cancel = true;
-
-					// Address correction
-					bool abort = RunAddressCorrectionUi(context);
-					// The original send stays cancelled; on abort the message is simply not sent.
-					if (!abort)
-					{
-						// Compose the message securely or send through regular system by sending a message into our wndproc in the UI thread AddinModule.
-						AddinModule.CurrentInstance.MessageQueue.Enqueue(context);
-						// The context must be queued before the message is sent, since the
-						// UI-thread handler reads it from the queue.
-						AddinModule.CurrentInstance.SendMessage(16388);
-					}
-
-                
-				}
+				// Get settings from wrappers: the userstate settings that were managed through
+				// regular explorer buttons. Capture, DLP and the secure hand-over follow.
+				cancel = RunItemSend(new MessageConfig().LoadFromWrapperState(State), out _);
 
                 // Runs after both allowed and cancelled sends, but not after early returns or
                 // exceptions.

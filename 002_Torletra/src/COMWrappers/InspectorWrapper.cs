@@ -65,25 +65,8 @@ namespace Torletra.COMWrappers
                     return;
                 }
 
-                var config = new MessageConfig().LoadFromWrapperState(State);
-                var context = new MessageContext { Config = config, Wrapper = this, OwnerUserSettings = UserSettings };
-                // A secure send needs the whole item; otherwise only what the DLP rules read.
-                config.AlreadyCapturedMailItemFlags = config.SendSecure ? (CaptureMailItemFlags)uint.MaxValue : config.GetCaptureFlagsFromDlpRules(UserSettings.DataLossPrevention);
-                context.CapturedMailItem = COMHelper.CaptureMailItem(Item, config.AlreadyCapturedMailItemFlags, UserSettings.EnumerateGroupsAndLists);
-
-                cancel = RunDataLossPreventionUi(context);
-                if (!cancel && (config.SendSecure || context.HasDlpViolationsCausingMailItemModification))
-                {
-                    cancel = true;
-                    if (!RunAddressCorrectionUi(context))
-                    {
-                        AddinModule.CurrentInstance.MessageQueue.Enqueue(context);
-                        AddinModule.CurrentInstance.SendMessage((int)AddinModuleMessages.SendMessageQueued);
-                        return;
-                    }
-                }
-
-                if (cancel)
+                cancel = RunItemSend(new MessageConfig().LoadFromWrapperState(State), out var queued);
+                if (cancel && !queued)
                     ItemSendExitReason = COMWrappers.ItemSendExitReason.ExitFast;
             }
             catch (Exception exc)

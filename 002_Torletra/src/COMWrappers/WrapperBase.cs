@@ -496,6 +496,38 @@ namespace Torletra.COMWrappers
         }
 
         /// <summary>
+        /// The add-in's part of a send: the mail is captured (whole for a secure send, else only
+        /// what the DLP rules read), the DLP rules run, and a mail to be sent secure, or that the
+        /// rules change, is held back and queued for the add-in to process. Returns whether the
+        /// send is cancelled; queued tells whether the add-in took the mail over.
+        /// </summary>
+        protected bool RunItemSend(MessageConfig config, out bool queued)
+        {
+            queued = false;
+            var context = new MessageContext { Config = config, Wrapper = this, OwnerUserSettings = UserSettings };
+            config.AlreadyCapturedMailItemFlags = config.SendSecure ? (CaptureMailItemFlags)uint.MaxValue : config.GetCaptureFlagsFromDlpRules(UserSettings?.DataLossPrevention);
+            Log?.Debug($"Capturing flags from MailItem: {config.AlreadyCapturedMailItemFlags:F}");
+            context.CapturedMailItem = COMHelper.CaptureMailItem(Item, config.AlreadyCapturedMailItemFlags, UserSettings.EnumerateGroupsAndLists);
+
+            var cancel = RunDataLossPreventionUi(context);
+            if (!cancel && (config.SendSecure || context.HasDlpViolationsCausingMailItemModification))
+            {
+                // The send is cancelled: the add-in sends the mail itself once it is processed,
+                // unless the user stops at address correction.
+                cancel = true;
+                if (!RunAddressCorrectionUi(context))
+                {
+                    // The context is queued before the message is posted, since the UI-thread
+                    // handler reads it from the queue.
+                    AddinModule.CurrentInstance.MessageQueue.Enqueue(context);
+                    AddinModule.CurrentInstance.SendMessage((int)AddinModuleMessages.SendMessageQueued);
+                    queued = true;
+                }
+            }
+            return cancel;
+        }
+
+        /// <summary>
         /// Called from multiple places so needs to be able to be called again.
         /// </summary>
         /// <param name="context"></param>
