@@ -30,8 +30,9 @@ namespace Torletra
                     ApplicationContext.RegisterLogger(new FileLogger());
                 _log = ApplicationContext.Logger.ForType<AddinModule>();
                 _cancellationTokenSource = new CancellationTokenSource();
-                // The options name the servers, so they are read before any account is loaded.
-                OptionsManager.LoadOptionsFromRegistry();
+                // The options name the servers, so they are read (by OptionsManager's type
+                // initializer, once) before any account is loaded.
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(OptionsManager).TypeHandle);
                 AnalyticsManager.Initialize();
                 InternetConnectionManager.Initialize();
 
