@@ -1,29 +1,14 @@
 using System;
-using System.Windows.Controls;
-using System.Windows.Interop;
 
 namespace Torletra.Forms.Wpf.DomainDisabled
 {
     /// <summary>
-    /// Tells the user why a secure send can't go on. The window is a nested class, so callers
-    /// load without WPF and only the showing needs it.
+    /// Tells the user why a secure send can't go on. The WPF dialog is built only when shown, so
+    /// callers load without WPF.
     /// </summary>
     public static class DomainDisabledForm
     {
-        private class Dialog : WpfDialog
-        {
-            public Dialog() : base(Properties.Resources.ResourceManager.GetString("SendSecureActivateCaption"))
-            {
-                AddContent(new TextBlock { Text = "Torletra is disabled for your organization's domain.", MaxWidth = 360, TextWrapping = System.Windows.TextWrapping.Wrap });
-                AddButton("OK", true);
-            }
-        }
-
-        public static bool? CreateAndShowDialog(IntPtr owner)
-        {
-            var form = new Dialog();
-            new WindowInteropHelper(form).Owner = owner;
-            return form.ShowDialog();
-        }
+        public static bool? CreateAndShowDialog(IntPtr owner) =>
+            WpfDialog.ShowMessage(owner, "Torletra is disabled for your organization's domain.");
     }
 }
