@@ -35,7 +35,6 @@ namespace OutlookHost
         public OutlookExplorer Explorer { get; private set; }
         public ADXAddinModule Module { get; private set; }
         public Form Window { get; }
-        public IList<ADXOlForm> ExplorerForms { get; private set; } = new List<ADXOlForm>();
 
         private IEnumerable<IComponent> Components => Module.GetContainer()?.Components.Cast<IComponent>() ?? Enumerable.Empty<IComponent>();
 
@@ -60,7 +59,7 @@ namespace OutlookHost
             foreach (var ribbon in new[] { "Microsoft.Outlook.Explorer", "Microsoft.Outlook.Mail.Read", "Microsoft.Outlook.Mail.Compose" })
                 Module.RaiseRibbonBeforeLoad(ribbon, "<customUI/>");
             Module.RaiseAddinStartupComplete();
-            ExplorerForms = CreatePanes(Explorer, Window);
+            CreatePanes(Explorer, Window);
             ShowRibbon();
             ShowFolder();
         }
@@ -72,7 +71,7 @@ namespace OutlookHost
             catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null); }
         }
 
-        private IList<ADXOlForm> CreatePanes(object window, Control parent)
+        private void CreatePanes(object window, Control parent)
         {
             var manager = Components.OfType<ADXOlFormsManager>().FirstOrDefault();
             var forms = manager?.CreateForms(window) ?? new List<ADXOlForm>();
@@ -88,27 +87,25 @@ namespace OutlookHost
                 form.BringToFront();
                 form.Show();
             }
-            return forms;
         }
 
         /// <summary>The add-in's ribbon buttons of the active window (explorer or compose), with the captions the add-in gives them.</summary>
-        public IList<ADXRibbonButton> RibbonButtons(object window = null)
+        private IList<ADXRibbonButton> RibbonButtons()
         {
-            window ??= ActiveWindow;
-            var ribbon = window is Inspector ? ADXRibbons.msrOutlookMailCompose : ADXRibbons.msrOutlookExplorer;
+            var ribbon = ActiveWindow is Inspector ? ADXRibbons.msrOutlookMailCompose : ADXRibbons.msrOutlookExplorer;
             return Components.OfType<ADXRibbonButton>().Where(b => b.Ribbons.HasFlag(ribbon)).ToList();
         }
 
-        public string Caption(ADXRibbonCustomControl control, object window = null) =>
-            control.QueryProperty(ADXRibbonControlPropertyType.Caption, control.Caption, window ?? ActiveWindow) as string ?? control.Caption;
+        private string Caption(ADXRibbonCustomControl control) =>
+            control.QueryProperty(ADXRibbonControlPropertyType.Caption, control.Caption, ActiveWindow) as string ?? control.Caption;
 
-        public bool IsVisible(ADXRibbonCustomControl control, object window = null) =>
-            control.QueryProperty(ADXRibbonControlPropertyType.Visible, control.Visible, window ?? ActiveWindow) as bool? ?? control.Visible;
+        private bool IsVisible(ADXRibbonCustomControl control) =>
+            control.QueryProperty(ADXRibbonControlPropertyType.Visible, control.Visible, ActiveWindow) as bool? ?? control.Visible;
 
         /// <summary>Whether a toggle button shows pressed in the window, as the add-in answers any of the names Office asks under.</summary>
-        public bool IsPressed(ADXRibbonButton button, object window = null) =>
+        private bool IsPressed(ADXRibbonButton button) =>
             new[] { ADXRibbonControlPropertyType.Pressed, ADXRibbonControlPropertyType.Checked, ADXRibbonControlPropertyType.rcpChecked, ADXRibbonControlPropertyType.rcptPressed }
-                .Select(type => button.QueryProperty(type, null, window ?? ActiveWindow) as bool?)
+                .Select(type => button.QueryProperty(type, null, ActiveWindow) as bool?)
                 .FirstOrDefault(pressed => pressed != null) ?? button.Pressed;
 
         private object ActiveWindow => (object)_composeInspector ?? Explorer;
