@@ -26,66 +26,61 @@ namespace Torletra.Tests
             if (ApplicationContext.Logger is GoogleCustom.Apis.Logging.NullLogger)
                 ApplicationContext.RegisterLogger(logger);
 
-            using (var listener = StartListener(out var host))
+            using (var analytics = new AnalyticsForAlice())
             {
-                Analytics.Client.Analytics.Host = host;
-                AnalyticsManager.Initialize();
-                var user = new UserSettingsOutlook();
-                user.UserSettingsBundle.AppIdBundle.UserId = "alice@example.com";
-                AnalyticsManager.DefaultUser = user;
-                ApplicationContext.UpdateSettings = new UpdateSettings { SendUsageData = true };
-                try
-                {
-                    Assert.IsType<FileLogger>(ApplicationContext.Logger);
-                    Assert.Equal(file, logger.GetLogFileName());
-                    var received = ReadOneRequest(listener);
-                    logger.Error("TestError", new InvalidOperationException("boom"));
-                    Analytics.Client.Analytics.Client.Flush();
+                Assert.IsType<FileLogger>(ApplicationContext.Logger);
+                Assert.Equal(file, logger.GetLogFileName());
+                var received = ReadOneRequest(analytics.Listener);
+                logger.Error("TestError", new InvalidOperationException("boom"));
+                Analytics.Client.Analytics.Client.Flush();
 
-                    var batch = await received;
-                    Assert.Contains("\"event\":\"Client Error\"", batch);
-                    Assert.Contains("\"name\":\"TestError\"", batch);
-                    Assert.Contains("alice@example.com", batch);
-                    appender.Close();
-                    Assert.Contains("ERROR TestError - boom", File.ReadAllText(file));
-                }
-                finally
-                {
-                    AnalyticsManager.DefaultUser = null;
-                    ApplicationContext.UpdateSettings = null;
-                    Analytics.Client.Analytics.SafelyDisposeClientObject();
-                }
+                var batch = await received;
+                Assert.Contains("\"event\":\"Client Error\"", batch);
+                Assert.Contains("\"name\":\"TestError\"", batch);
+                Assert.Contains("alice@example.com", batch);
+                appender.Close();
+                Assert.Contains("ERROR TestError - boom", File.ReadAllText(file));
             }
         }
 
         [Fact]
         public void ErrorNoTrackIsNotSentToAnalytics()
         {
-            using (var listener = StartListener(out var host))
+            using (var analytics = new AnalyticsForAlice())
             {
+                var received = ReadOneRequest(analytics.Listener);
+                new FileLogger().ErrorNoTrack("Quiet", new Exception("x"), null);
+                Analytics.Client.Analytics.Client.Flush();
+                Assert.False(received.Wait(500));
+            }
+        }
+
+        /// <summary>Analytics posted to a local listener, for alice, with usage data allowed; undone on dispose.</summary>
+        private sealed class AnalyticsForAlice : IDisposable
+        {
+            public AnalyticsForAlice()
+            {
+                Listener = StartListener(out var host);
                 Analytics.Client.Analytics.Host = host;
                 AnalyticsManager.Initialize();
                 var user = new UserSettingsOutlook();
                 user.UserSettingsBundle.AppIdBundle.UserId = "alice@example.com";
                 AnalyticsManager.DefaultUser = user;
                 ApplicationContext.UpdateSettings = new UpdateSettings { SendUsageData = true };
-                try
-                {
-                    var received = ReadOneRequest(listener);
-                    new FileLogger().ErrorNoTrack("Quiet", new Exception("x"), null);
-                    Analytics.Client.Analytics.Client.Flush();
-                    Assert.False(received.Wait(500));
-                }
-                finally
-                {
-                    AnalyticsManager.DefaultUser = null;
-                    ApplicationContext.UpdateSettings = null;
-                    Analytics.Client.Analytics.SafelyDisposeClientObject();
-                }
+            }
+
+            public HttpListener Listener { get; }
+
+            public void Dispose()
+            {
+                AnalyticsManager.DefaultUser = null;
+                ApplicationContext.UpdateSettings = null;
+                Analytics.Client.Analytics.SafelyDisposeClientObject();
+                ((IDisposable)Listener).Dispose();
             }
         }
 
-        internal static HttpListener StartListener(out string host)
+        private static HttpListener StartListener(out string host)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -98,7 +93,7 @@ namespace Torletra.Tests
             return listener;
         }
 
-        internal static async Task<string> ReadOneRequest(HttpListener listener)
+        private static async Task<string> ReadOneRequest(HttpListener listener)
         {
             var context = await listener.GetContextAsync();
             string body;
