@@ -5,10 +5,10 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 port="${TORLETRA_SERVER_PORT:-5443}"
-stubs/TorletraServer/start.sh > /tmp/torletra-server.log 2>&1 &
+stubs/TorletraServer/start.sh < /dev/null > /tmp/torletra-server.log 2>&1 &
 server=$!
 trap 'kill "$server" 2>/dev/null || true' EXIT
-dotnet build stubs/OutlookHost/OutlookHost.csproj -nologo -v q > /dev/null
+dotnet build stubs/OutlookHost/OutlookHost.csproj -nologo -v q < /dev/null > /dev/null
 for _ in $(seq 1 120); do
   (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break
   kill -0 "$server" 2>/dev/null || { cat /tmp/torletra-server.log; exit 1; }

@@ -24,7 +24,7 @@ namespace Torletra
 
         /// <summary>
         /// Whether the account may set a policy option: "no-auth" needs no-auth policies,
-        /// "CanToggleNoAuth" the toggle, "TorletraManagedPdfs" expanded watermarking; creating
+        /// "CanToggleNoAuth" the toggle, "TorletraManagedPdfs" managed PDFs; creating
         /// policies is needed for all.
         /// </summary>
         public static bool CanSetPermission(string permission, UserSettingsOutlook userSettings)
@@ -35,7 +35,7 @@ namespace Torletra
             {
                 case "no-auth": return userSettings.CanCreateNoAuthPolicies;
                 case "CanToggleNoAuth": return userSettings.CanToggleNoAuth;
-                case "TorletraManagedPdfs": return userSettings.CanUseExpandedWatermarking;
+                case "TorletraManagedPdfs": return userSettings.UserSettingsBundle?.Permissions?.canCreateManagedPdfs ?? false;
                 default: return true;
             }
         }

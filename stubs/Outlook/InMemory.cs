@@ -50,7 +50,18 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public OutlookExplorer OpenExplorer() => Explorers.Open(new OutlookExplorer(this, Session.Store.Inbox));
 
         /// <summary>Opens an inspector (compose or read window) on an item.</summary>
-        public OutlookInspector OpenInspector(OutlookMailItem item) => Inspectors.Open(new OutlookInspector(this, item));
+        public OutlookInspector OpenInspector(OutlookMailItem item)
+        {
+            ReleaseInlineResponse(item);
+            return Inspectors.Open(new OutlookInspector(this, item));
+        }
+
+        /// <summary>An inline reply that is sent or opened in its own window leaves the reading pane.</summary>
+        internal void ReleaseInlineResponse(OutlookMailItem item)
+        {
+            foreach (var explorer in Explorers.Cast<OutlookExplorer>().Where(e => e.ActiveInlineResponse == item))
+                explorer.CloseInlineResponse();
+        }
 
         public void RaiseQuit() => Quit?.Invoke();
 
@@ -572,6 +583,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         /// <summary>Moves a sent item to Sent Items and drops a copy in the Inbox for each recipient that is an account here.</summary>
         internal void Deliver()
         {
+            _session.ApplicationObject.ReleaseInlineResponse(this);
             var account = (OutlookAccount)SendUsingAccount;
             SenderEmailAddress = account.SmtpAddress;
             SenderName = account.DisplayName;
@@ -588,6 +600,14 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                 delivered.Add(copy.EntryID);
             }
             if (delivered.Count > 0) _session.ApplicationObject.RaiseNewMailEx(string.Join(",", delivered));
+        }
+
+        /// <summary>A reply to the sender, quoting this mail, not yet saved.</summary>
+        public OutlookMailItem Reply()
+        {
+            var reply = new OutlookMailItem(_session) { _subject = "RE: " + _subject, _htmlBody = "<html><body><br><hr>" + Body + "</body></html>" };
+            reply.RecipientList.Add(SenderEmailAddress);
+            return reply;
         }
 
         private OutlookMailItem CopyForInbox()
@@ -639,7 +659,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public IEnumerator GetEnumerator() => _inspectors.ToList().GetEnumerator();
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
         internal OutlookInspector Active => _inspectors.LastOrDefault();
-        internal OutlookInspector Find(OutlookMailItem item) => _inspectors.FirstOrDefault(i => i.CurrentItem == item);
+        public OutlookInspector Find(OutlookMailItem item) => _inspectors.FirstOrDefault(i => i.CurrentItem == item);
 
         internal OutlookInspector Open(OutlookInspector inspector)
         {
@@ -691,8 +711,23 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         }
 
         public Selection Selection => new OutlookSelection(_selection);
-        public object ActiveInlineResponse => null;
+        public object ActiveInlineResponse { get; private set; }
         public string Caption => "Inbox - Outlook";
+
+        /// <summary>Opens a reply in the reading pane, as Outlook's inline Reply does.</summary>
+        public void OpenInlineResponse(OutlookMailItem reply)
+        {
+            CloseInlineResponse();
+            ActiveInlineResponse = reply;
+            InlineResponse?.Invoke(reply);
+        }
+
+        public void CloseInlineResponse()
+        {
+            if (ActiveInlineResponse == null) return;
+            ActiveInlineResponse = null;
+            InlineResponseClose?.Invoke();
+        }
 
         public void Search(string query, OlSearchScope searchScope) { }
 

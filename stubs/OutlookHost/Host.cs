@@ -96,32 +96,41 @@ namespace OutlookHost
             return Components.OfType<ADXRibbonButton>().Where(b => b.Ribbons.HasFlag(ribbon)).ToList();
         }
 
+        /// <summary>What the add-in answers for a property under the first of Office's names it answers; the control's own value otherwise.</summary>
+        private object Ask(ADXRibbonCustomControl control, object fallback, params ADXRibbonControlPropertyType[] names) =>
+            names.Select(name => control.QueryProperty(name, null, ActiveWindow)).FirstOrDefault(value => value != null) ?? fallback;
+
         private string Caption(ADXRibbonCustomControl control) =>
-            control.QueryProperty(ADXRibbonControlPropertyType.Caption, control.Caption, ActiveWindow) as string ?? control.Caption;
+            Ask(control, control.Caption, ADXRibbonControlPropertyType.Caption, ADXRibbonControlPropertyType.Label, ADXRibbonControlPropertyType.rcpLabel, ADXRibbonControlPropertyType.rcptLabel) as string ?? control.Caption;
 
         private bool IsVisible(ADXRibbonCustomControl control) =>
-            control.QueryProperty(ADXRibbonControlPropertyType.Visible, control.Visible, ActiveWindow) as bool? ?? control.Visible;
+            Ask(control, control.Visible, ADXRibbonControlPropertyType.Visible, ADXRibbonControlPropertyType.rcpVisible, ADXRibbonControlPropertyType.rcptVisible) as bool? ?? control.Visible;
 
-        /// <summary>Whether a toggle button shows pressed in the window, as the add-in answers any of the names Office asks under.</summary>
+        private bool IsEnabled(ADXRibbonCustomControl control) =>
+            Ask(control, control.Enabled, ADXRibbonControlPropertyType.Enabled, ADXRibbonControlPropertyType.rcpEnabled, ADXRibbonControlPropertyType.rcptEnabled) as bool? ?? control.Enabled;
+
+        /// <summary>Whether a toggle button shows pressed in the window.</summary>
         private bool IsPressed(ADXRibbonButton button) =>
-            new[] { ADXRibbonControlPropertyType.Pressed, ADXRibbonControlPropertyType.Checked, ADXRibbonControlPropertyType.rcpChecked, ADXRibbonControlPropertyType.rcptPressed }
-                .Select(type => button.QueryProperty(type, null, ActiveWindow) as bool?)
-                .FirstOrDefault(pressed => pressed != null) ?? button.Pressed;
+            Ask(button, button.Pressed, ADXRibbonControlPropertyType.Pressed, ADXRibbonControlPropertyType.Checked, ADXRibbonControlPropertyType.rcpChecked, ADXRibbonControlPropertyType.rcptPressed) as bool? ?? button.Pressed;
+
+        /// <summary>Runs a built-in Outlook command (by its idMso) that the add-in may have repurposed; true when the add-in cancelled it.</summary>
+        private bool Command(string idMso) =>
+            Components.OfType<ADXRibbonCommand>().Where(c => c.IdMso == idMso).Aggregate(false, (cancelled, c) => c.Execute(ActiveWindow) || cancelled);
 
         private object ActiveWindow => (object)_composeInspector ?? Explorer;
+
+        private IList<OutlookMailItem> Items => ((OutlookFolder)Explorer.CurrentFolder).Contents.OfType<OutlookMailItem>().ToList();
 
         private void ShowRibbon()
         {
             _ribbon.Controls.Clear();
             foreach (var button in RibbonButtons().Where(b => IsVisible(b)))
             {
-                var shown = new Button { Text = Caption(button), AutoSize = true };
+                var shown = new Button { Text = Caption(button), AutoSize = true, Enabled = IsEnabled(button) };
                 shown.Click += (s, e) => Run("click " + button.Id);
                 _ribbon.Controls.Add(shown);
             }
         }
-
-        private IList<OutlookMailItem> Items => ((OutlookFolder)Explorer.CurrentFolder).Contents.OfType<OutlookMailItem>().ToList();
 
         private void ShowFolder()
         {
@@ -131,9 +140,9 @@ namespace OutlookHost
         }
 
         /// <summary>
-        /// Runs one typed command and returns what happened. Commands: new, to, cc, subject, body,
-        /// send, close, click (a ribbon button by caption or id), ribbon, folder, list, select, html,
-        /// wait, quit.
+        /// Runs one typed command and returns what happened. Commands: new, open, reply, to, cc,
+        /// subject, body, attach, save, send, close, click (a ribbon button by caption or id),
+        /// ribbon, folder, list, select, html, wait, quit.
         /// </summary>
         public string Run(string line)
         {
@@ -146,10 +155,25 @@ namespace OutlookHost
                     case "":
                         return string.Empty;
                     case "new":
-                        _compose = (OutlookMailItem)Application.CreateItem(OlItemType.olMailItem);
-                        _composeInspector = (OutlookInspector)_compose.GetInspector;
+                        if (Command("NewItem")) return "the add-in cancelled New";
+                        return Open((OutlookMailItem)Application.CreateItem(OlItemType.olMailItem), "new mail from " + Application.Session.AccountList.First().SmtpAddress);
+                    case "open":
+                        return Open(Items[int.Parse(arg) - 1], "opened " + Items[int.Parse(arg) - 1].Subject);
+                    case "reply":
+                        var original = Items[int.Parse(arg) - 1];
+                        Explorer.Select(original);
+                        if (Command("Reply")) return "the add-in cancelled Reply";
+                        CloseCompose();
+                        _compose = original.Reply();
+                        Explorer.OpenInlineResponse(_compose);
                         ShowRibbon();
-                        return "new mail from " + Application.Session.AccountList.First().SmtpAddress;
+                        return "replying inline to " + original.SenderEmailAddress;
+                    case "attach": Compose.Attachments.Add(arg); return "attached " + System.IO.Path.GetFileName(arg);
+                    case "save":
+                        Compose.Save();
+                        CloseCompose(OlInspectorClose.olSave);
+                        ShowFolder();
+                        return "saved to Drafts";
                     case "to": Compose.To = arg; return "to: " + Compose.To;
                     case "cc": Compose.CC = arg; return "cc: " + Compose.CC;
                     case "subject": Compose.Subject = arg; return "subject: " + arg;
@@ -164,19 +188,21 @@ namespace OutlookHost
                     case "click":
                         var button = RibbonButtons().FirstOrDefault(b => b.Id == arg || string.Equals(Caption(b), arg, StringComparison.OrdinalIgnoreCase));
                         if (button == null) return "no button " + arg;
+                        if (!IsEnabled(button)) return Caption(button) + " is disabled";
                         if (button.ToggleButton) button.Pressed = IsPressed(button);
                         button.Click(ActiveWindow);
                         ShowRibbon();
                         return $"clicked {Caption(button)}" + (button.ToggleButton ? (IsPressed(button) ? " (on)" : " (off)") : string.Empty);
                     case "ribbon":
-                        return string.Join(Environment.NewLine, RibbonButtons().Where(b => IsVisible(b)).Select(b => "  " + Caption(b) + (b.ToggleButton ? (IsPressed(b) ? " [on]" : " [off]") : string.Empty)));
+                        return string.Join(Environment.NewLine, RibbonButtons().Where(b => IsVisible(b)).Select(b => "  " + Caption(b) + (b.ToggleButton ? (IsPressed(b) ? " [on]" : " [off]") : string.Empty) + (IsEnabled(b) ? string.Empty : " (disabled)")));
                     case "folder":
                         Explorer.CurrentFolder = Application.Session.Store.AllFolders.First(f => string.Equals(f.Name, arg, StringComparison.OrdinalIgnoreCase));
                         ShowFolder();
                         return "folder " + Explorer.CurrentFolder.Name;
                     case "list":
                         ShowFolder();
-                        return string.Join(Environment.NewLine, Items.Select((m, i) => $"  {i + 1}. {m.SenderEmailAddress}: {m.Subject}"));
+                        return string.Join(Environment.NewLine, Items.Select((m, i) => $"  {i + 1}. {m.SenderEmailAddress}: {m.Subject}"
+                            + (m.AttachmentList.Count > 0 ? " [" + string.Join(", ", m.AttachmentList.Cast<Attachment>().Select(a => a.FileName)) + "]" : string.Empty)));
                     case "select":
                         Explorer.Select(Items[int.Parse(arg) - 1]);
                         return "selected " + Items[int.Parse(arg) - 1].Subject;
@@ -184,6 +210,8 @@ namespace OutlookHost
                     case "wait":
                         var until = DateTime.Now.AddSeconds(double.Parse(arg));
                         while (DateTime.Now < until) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                        if (_compose != null && (_compose.Sent || Application.Inspectors.Find(_compose) == null && Explorer.ActiveInlineResponse != _compose))
+                            CloseCompose();
                         ShowFolder();
                         return "waited " + arg + " s";
                     case "quit":
@@ -201,9 +229,19 @@ namespace OutlookHost
 
         private OutlookMailItem Compose => _compose ?? throw new InvalidOperationException("no mail being written: type new first");
 
-        private void CloseCompose()
+        private string Open(OutlookMailItem item, string result)
         {
-            ((_Inspector)_composeInspector)?.Close(OlInspectorClose.olDiscard);
+            CloseCompose();
+            _compose = item;
+            _composeInspector = (OutlookInspector)item.GetInspector;
+            ShowRibbon();
+            return result;
+        }
+
+        private void CloseCompose(OlInspectorClose mode = OlInspectorClose.olDiscard)
+        {
+            if (_composeInspector != null && Application.Inspectors.Find(_compose) != null) ((_Inspector)_composeInspector).Close(mode);
+            if (_compose != null && Explorer.ActiveInlineResponse == _compose) Explorer.CloseInlineResponse();
             _compose = null;
             _composeInspector = null;
             ShowRibbon();

@@ -244,6 +244,7 @@ class Account
     public List<AppIdEntry> AppIds { get; set; } = new();
     public bool SendUsageData { get; set; }
     public string PersonalIntro { get; set; }
+    public string SecureMode { get; set; }
     public string SamlConfig { get; set; }
     public JsonObject Permissions { get; set; } = new();
     public JsonArray DlpRules { get; set; } = new();
@@ -375,7 +376,7 @@ class ServerState
         ["userId"] = account.UserId,
         ["orgType"] = account.OrgType,
         ["appIdBundle"] = AppIdBundle(account, appId),
-        ["preferences"] = new JsonObject { ["sendUsageData"] = account.SendUsageData, ["personalIntro"] = account.PersonalIntro },
+        ["preferences"] = new JsonObject { ["sendUsageData"] = account.SendUsageData, ["personalIntro"] = account.PersonalIntro, ["secureMode"] = account.SecureMode },
         ["permissions"] = account.Permissions.DeepClone(),
         ["plan"] = new JsonObject { ["canUseSecureReader"] = false },
         ["dlp"] = new JsonObject { ["rules"] = account.DlpRules.DeepClone() },

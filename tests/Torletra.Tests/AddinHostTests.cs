@@ -85,7 +85,7 @@ namespace Torletra.Tests
             // The add-in finishes the last send (closing its window) before the next one starts.
             Run("wait 1");
             Run("new");
-            if (Run("ribbon").Contains("Send Secure Off [on]") != secure) Run("click Send Secure Off");
+            if (Run("ribbon").Contains("Send Secure On [on]") != secure) Run("click " + (secure ? "Send Secure Off" : "Send Secure On"));
             Run("to " + to);
             Run("subject " + subject);
             Run("body <p>the secret words</p>");
@@ -112,6 +112,53 @@ namespace Torletra.Tests
             Until(() => Sent("Secure hello") != null);
             Assert.DoesNotContain("the secret words", Sent("Secure hello").HTMLBody);
             Assert.Contains("Hello from Alice.", Sent("Secure hello").HTMLBody);
+        }
+
+        [Fact]
+        public void ToggledOptionsReachThePolicyAtTheStandIn()
+        {
+            Write("bob@example.com", "Options on", secure: true);
+            foreach (var option in new[] { "One Click", "Watermark", "No Forward", "Persistent Protection" })
+                Assert.EndsWith("(on)", Run("click " + option));
+            Run("send");
+            Until(() => Sent("Options on") != null);
+            var uuid = System.Text.RegularExpressions.Regex.Match(Sent("Options on").HTMLBody, "Message ID: ([0-9a-f-]+)").Groups[1].Value;
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("X-appId", "a11ce000-0000-4000-8000-000000000001");
+                http.DefaultRequestHeaders.Add("X-userId", "alice@example.com");
+                var policy = Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync("https://" + StandIn.Host + "/acm/api/policies/" + uuid).Result);
+                var authorizations = policy["simplePolicy"]["authorizations"].ToObject<string[]>();
+                Assert.Subset(new System.Collections.Generic.HashSet<string>(authorizations), new System.Collections.Generic.HashSet<string> { "no-auth", "watermark", "persistent-protection" });
+                Assert.DoesNotContain("forward", authorizations);
+            }
+        }
+
+        [Fact]
+        public void SavedDraftOpensAgainWithSendSecureOn()
+        {
+            Write("bob@example.com", "Draft secure", secure: true);
+            Run("save");
+            Run("folder Drafts");
+            var index = (int)_host.Window.Invoke(new Func<object>(() => _host.Application.Session.Store.Drafts.Contents.OfType<OutlookMailItem>().ToList().FindIndex(m => m.Subject == "Draft secure") + 1));
+            Run("open " + index);
+            Assert.Contains("Send Secure On [on]", Run("ribbon"));
+            Run("close");
+            Run("folder Inbox");
+        }
+
+        [Fact]
+        public void InlineSecureReplyIsSentEncryptedAndLeavesNoWindowOpen()
+        {
+            Write("alice@example.com", "Reply to me", secure: false);
+            Run("send");
+            var index = (int)_host.Window.Invoke(new Func<object>(() => _host.Application.Session.Store.Inbox.Contents.OfType<OutlookMailItem>().ToList().FindIndex(m => m.Subject == "Reply to me") + 1));
+            Assert.StartsWith("replying inline", Run("reply " + index));
+            Assert.EndsWith("(on)", Run("click Send Secure Off"));
+            Run("send");
+            Until(() => Sent("RE: Reply to me") != null);
+            Assert.DoesNotContain("the secret words", Sent("RE: Reply to me").HTMLBody);
+            Until(() => (bool)_host.Window.Invoke(new Func<object>(() => _host.Application.Inspectors.Count == 0 && _host.Explorer.ActiveInlineResponse == null)));
         }
 
         [Fact]

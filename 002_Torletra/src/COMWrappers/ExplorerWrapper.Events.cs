@@ -77,6 +77,7 @@ namespace Torletra.COMWrappers
 			Item.PropertyChange += ItemPropertyChange;
 			Item.AttachmentAdd += ItemAttachmentAdd;
 			Item.AttachmentRemove += ItemAttachmentRemove;
+			Initialized = true;
 		}
 
 		private void inlineResponseClose()
@@ -90,6 +91,7 @@ namespace Torletra.COMWrappers
 				Item = null;
 			}
 			HasInlineResponse = false;
+			Initialized = false;
 		}
 	}
 }

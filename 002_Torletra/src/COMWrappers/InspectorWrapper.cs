@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using Microsoft.Office.Interop.Outlook;
+using Torletra.Json.Outlook;
 using Exception = System.Exception;
 
 namespace Torletra.COMWrappers
@@ -12,6 +13,7 @@ namespace Torletra.COMWrappers
     internal class InspectorWrapper : WrapperBase
     {
         private static readonly ConcurrentDictionary<IntPtr, bool> closedWindows = new ConcurrentDictionary<IntPtr, bool>();
+        private bool _queued;
 
         public InspectorWrapper(Inspector inspector) : base(inspector)
         {
@@ -20,8 +22,10 @@ namespace Torletra.COMWrappers
             InspectorHwnd = COMHelper.GetActiveWindowHandle(inspector);
             Item = inspector.CurrentItem as MailItem;
             RibbonTab = AddinModule.CurrentInstance?.adxInspectorComposeTab;
+            State.ComposeType = AddinModule.CurrentInstance?.NextComposeType;
 
             ((InspectorEvents_10_Event)inspector).Close += inspectorWrapperClose;
+            ((InspectorEvents_10_Event)inspector).Activate += inspectorWrapperActivate;
             if (Item != null)
             {
                 ((ItemEvents_10_Event)Item).Send += ItemSend;
@@ -66,6 +70,7 @@ namespace Torletra.COMWrappers
                 }
 
                 cancel = RunItemSend(new MessageConfig().LoadFromWrapperState(State), out var queued);
+                _queued |= queued;
                 if (cancel && !queued)
                     ItemSendExitReason = COMWrappers.ItemSendExitReason.ExitFast;
             }
@@ -81,11 +86,34 @@ namespace Torletra.COMWrappers
             }
         }
 
+        /// <summary>An inline reply handed over for a secure send (SendImmediately) is sent once its window is up.</summary>
+        private void inspectorWrapperActivate()
+        {
+            if (!State.SendImmediately || Item == null)
+                return;
+            State.SendImmediately = false;
+            ((_MailItem)Item).Send();
+        }
+
+        /// <summary>
+        /// A mail saved and closed unsent is a draft: its secure state is kept under its EntryID,
+        /// which SetDefaults reads when the draft is opened again.
+        /// </summary>
+        private void recordDraftState()
+        {
+            if (Item == null || Item.Sent || _queued || string.IsNullOrEmpty(Item.EntryID) || OptionsManager.MessageSettings == null)
+                return;
+            OptionsManager.MessageSettings.TorletraONDraftState[Item.EntryID] = new DraftState { IsTorletraON = State.IsTorletraOn, LastSaveDate = DateTime.UtcNow };
+            OptionsManager.SaveOptionsToRegistry();
+        }
+
         private void inspectorWrapperClose()
         {
             InspectorClosed = true;
             closedWindows[InspectorHwnd] = true;
+            recordDraftState();
             ((InspectorEvents_10_Event)Inspector).Close -= inspectorWrapperClose;
+            ((InspectorEvents_10_Event)Inspector).Activate -= inspectorWrapperActivate;
             if (Item != null)
             {
                 ((ItemEvents_10_Event)Item).Send -= ItemSend;
