@@ -709,7 +709,15 @@ namespace Torletra
          // The lookup passes addIfNotExist as false, so only an inspector that was
          // already wrapped under this window handle is found.
          var _inspectorWrapper = GetInspectorWrapper(inspectorHandle, false);
+         if (_inspectorWrapper == null)
+         {
+            _log?.Info("Titus: no compose window is wrapped under the handle it sent.");
+            this.titusCustomActionErrorWaitHandle.Set();
+            return;
+         }
          _inspectorWrapper.IsTitusMode = true;
+         // The custom action asks for this mail to be encrypted, whatever the Send Secure toggle shows.
+         _inspectorWrapper.State.IsTorletraOn = true;
 
          _inspectorWrapper.State.IsExpandedWatermarking = _titusOptions.EnableWatermarking;
          _inspectorWrapper.State.IsForwardDisabled = _titusOptions.PreventForwarding;

@@ -38,6 +38,7 @@ namespace Torletra {
                         try {
                             if (task.IsCanceled) {
                                 _log.Error(nameof(ProcessFinishedMessageTasks), "Task is Canceled - Task ID: {0}", task.Id);
+                                if (IsTitusMode) titusCustomActionErrorWaitHandle.Set();
                             } else if (task.IsFaulted) {
                                 // A faulted task with a null Exception is removed without any log
                                 // entry or report.
@@ -50,6 +51,7 @@ namespace Torletra {
                                     flattened.Data.Add("MessageContext", Torletra.Extensions.TaskExtensions.GetState(task));
                                     DoErrorReport(flattened);
                                 }
+                                if (IsTitusMode) titusCustomActionErrorWaitHandle.Set();
                             } else if (task.IsCompleted) {
                                 var context = task.Result;
                                 if (context?.Wrapper is InspectorWrapper inspectorWrapper) {

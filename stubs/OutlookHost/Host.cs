@@ -141,7 +141,7 @@ namespace OutlookHost
 
         /// <summary>
         /// Runs one typed command and returns what happened. Commands: new, open, reply, to, cc,
-        /// subject, body, attach, save, send, close, click (a ribbon button by caption or id),
+        /// subject, body, attach, save, send, titus, close, click (a ribbon button by caption or id),
         /// ribbon, folder, list, select, html, wait, quit.
         /// </summary>
         public string Run(string line)
@@ -185,6 +185,7 @@ namespace OutlookHost
                         ShowFolder();
                         return sending.Sent ? "sent" : "held back by the add-in; it is in " + (sending.Parent as MAPIFolder)?.Name;
                     case "close": CloseCompose(); return "closed";
+                    case "titus": return Titus(arg);
                     case "click":
                         var button = RibbonButtons().FirstOrDefault(b => b.Id == arg || string.Equals(Caption(b), arg, StringComparison.OrdinalIgnoreCase));
                         if (button == null) return "no button " + arg;
@@ -225,6 +226,55 @@ namespace OutlookHost
             {
                 return "error: " + ex.Message;
             }
+        }
+
+        /// <summary>
+        /// Sends the mail being written as the TITUS classification add-in does with the add-in's
+        /// custom action: at Outlook's ItemSend the options (Key=Value;… by TitusEncryptOptions
+        /// member names; ExpirationDays/Hours give the expiry date, as the action computes it) are
+        /// marshalled and message 16402 carries them with the compose window's handle to the
+        /// module; the send goes on only when the add-in sets its success handle.
+        /// </summary>
+        private string Titus(string options)
+        {
+            var mail = Compose;
+            var encrypt = new Torletra.Extensibility.TitusEncryptOptions();
+            object boxed = encrypt;
+            foreach (var pair in options.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+            {
+                var property = typeof(Torletra.Extensibility.TitusEncryptOptions).GetProperty(pair[0].Trim()) ?? throw new ArgumentException("no option " + pair[0]);
+                property.SetValue(boxed, Convert.ChangeType(pair[1].Trim(), Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            encrypt = (Torletra.Extensibility.TitusEncryptOptions)boxed;
+            if (encrypt.ExpirationDays > 0 || encrypt.ExpirationHours > 0)
+                encrypt.ExpirationDate = DateTime.UtcNow.AddHours(encrypt.ExpirationHours).AddDays(encrypt.ExpirationDays);
+
+            var names = new[] { "Torletra.TitusCustomActionOnSend", "Torletra.TitusCustomActionOnSendError", "Torletra.TitusCustomActionOnSendFailFast" };
+            var handles = names.Select(n => new EventWaitHandle(false, EventResetMode.AutoReset, n)).ToArray();
+            string signalled = null;
+            ApplicationEvents_11_ItemSendEventHandler onSend = (object item, ref bool cancel) =>
+            {
+                if (item != mail) return;
+                var pointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(encrypt));
+                System.Runtime.InteropServices.Marshal.StructureToPtr(encrypt, pointer, false);
+                Module.SendMessage(16402, _composeInspector.Handle, pointer);
+                var until = DateTime.Now.AddSeconds(60);
+                int index;
+                while ((index = WaitHandle.WaitAny(handles, 0)) == WaitHandle.WaitTimeout && DateTime.Now < until)
+                    System.Windows.Forms.Application.DoEvents();
+                signalled = index == WaitHandle.WaitTimeout ? "none (timed out)" : names[index];
+                cancel = index != 0;
+            };
+            Application.ItemSend += onSend;
+            try { ((_MailItem)mail).Send(); }
+            finally
+            {
+                Application.ItemSend -= onSend;
+                foreach (var handle in handles) handle.Dispose();
+            }
+            if (mail.Sent) CloseCompose();
+            ShowFolder();
+            return "set: " + (signalled ?? "none (the add-in held the mail back)") + (mail.Sent ? "; sent" : "; not sent");
         }
 
         private OutlookMailItem Compose => _compose ?? throw new InvalidOperationException("no mail being written: type new first");

@@ -122,16 +122,30 @@ namespace Torletra.Tests
                 Assert.EndsWith("(on)", Run("click " + option));
             Run("send");
             Until(() => Sent("Options on") != null);
-            var uuid = System.Text.RegularExpressions.Regex.Match(Sent("Options on").HTMLBody, "Message ID: ([0-9a-f-]+)").Groups[1].Value;
+            var authorizations = PolicyOf(Sent("Options on"))["simplePolicy"]["authorizations"].ToObject<string[]>();
+            Assert.Subset(new System.Collections.Generic.HashSet<string>(authorizations), new System.Collections.Generic.HashSet<string> { "no-auth", "watermark", "persistent-protection" });
+            Assert.DoesNotContain("forward", authorizations);
+        }
+
+        /// <summary>The policy of a mail alice sent, as the stand-in holds it.</summary>
+        private static Newtonsoft.Json.Linq.JObject PolicyOf(OutlookMailItem sent)
+        {
+            var uuid = System.Text.RegularExpressions.Regex.Match(sent.HTMLBody, "Message ID: ([0-9a-f-]+)").Groups[1].Value;
             using (var http = new System.Net.Http.HttpClient())
             {
                 http.DefaultRequestHeaders.Add("X-appId", "a11ce000-0000-4000-8000-000000000001");
                 http.DefaultRequestHeaders.Add("X-userId", "alice@example.com");
-                var policy = Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync("https://" + StandIn.Host + "/acm/api/policies/" + uuid).Result);
-                var authorizations = policy["simplePolicy"]["authorizations"].ToObject<string[]>();
-                Assert.Subset(new System.Collections.Generic.HashSet<string>(authorizations), new System.Collections.Generic.HashSet<string> { "no-auth", "watermark", "persistent-protection" });
-                Assert.DoesNotContain("forward", authorizations);
+                return Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync("https://" + StandIn.Host + "/acm/api/policies/" + uuid).Result);
             }
+        }
+
+        [Fact]
+        public void TitusCustomActionGetsTheMailEncryptedWithItsOptions()
+        {
+            Write("bob@example.com", "Classified", secure: false);
+            Assert.Equal("set: Torletra.TitusCustomActionOnSend; sent", Run("titus PreventForwarding=true"));
+            Assert.DoesNotContain("the secret words", Sent("Classified").HTMLBody);
+            Assert.DoesNotContain("forward", PolicyOf(Sent("Classified"))["simplePolicy"]["authorizations"].ToObject<string[]>());
         }
 
         [Fact]

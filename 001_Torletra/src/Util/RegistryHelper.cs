@@ -7,7 +7,7 @@ namespace Torletra.Util
     /// <summary>Switches read from the CONFIG registry key (user level first, then machine level).</summary>
     public static class RegistryHelper
     {
-        public static bool IsTitusIntegrationEnabled() => IsConfigFlagSet("TitusIntegrationEnabled");
+        public static bool IsTitusIntegrationEnabled() => IsConfigFlagSet("EnableTitusIntegration");
 
         public static bool Isi18nEnabled() => IsConfigFlagSet("I18nEnabled");
 

@@ -7,10 +7,13 @@ namespace Torletra.Extensibility
 	/// </summary>
 	public struct TitusEncryptOptions
 	{
+		// Held as ticks (0 = no expiry): a DateTime? field can't be marshalled to the add-in.
+		private long _expirationDateTicks;
+
 		public DateTime? ExpirationDate
 		{
-			get;
-			set;
+			get => _expirationDateTicks == 0 ? (DateTime?)null : new DateTime(_expirationDateTicks, DateTimeKind.Utc);
+			set => _expirationDateTicks = value?.Ticks ?? 0;
 		}
 
 		public int ExpirationDays
