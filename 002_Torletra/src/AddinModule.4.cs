@@ -345,14 +345,10 @@ namespace Torletra
                 context.Wrapper?.ShowAnimation(animationType);
             }
 
-            // The state is attached before awaiting so that processFinishedMessageTasks can
-            // recover the context even when the task faults.
+            // The state is attached before the task is listed so that processFinishedMessageTasks
+            // can recover the context even when the task faults.
             var generateSecureMessageContextTask = generateSecureMessageContext(context);
             generateSecureMessageContextTask.SetState(context);
-            // If this await throws, the task is never added to _messageTasks and the 16389 message
-            // is not sent, and because the method is async void the exception goes to the
-            // synchronization context.
-            await generateSecureMessageContextTask;
             _log.Info("ProcessMessageQueue started Task ID: {0} IsSendingSecure: {1}",
                 generateSecureMessageContextTask.Id, context.Config.SendSecure);
             

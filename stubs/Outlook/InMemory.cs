@@ -43,8 +43,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public Inspector ActiveInspector() => Inspectors.Active;
         public NameSpace GetNamespace(string type) => Session;
 
-        /// <summary>A new, unsaved mail item sent from the first account.</summary>
-        public object CreateItem(OlItemType itemType) => new OutlookMailItem(Session);
+        /// <summary>A new, unsaved mail item sent from the first account, with Outlook's empty HTML body.</summary>
+        public object CreateItem(OlItemType itemType) => new OutlookMailItem(Session) { HTMLBody = "<html><body></body></html>" };
 
         /// <summary>Opens an explorer on the Inbox.</summary>
         public OutlookExplorer OpenExplorer() => Explorers.Open(new OutlookExplorer(this, Session.Store.Inbox));

@@ -120,8 +120,13 @@ namespace Torletra.Tests
             Write("bob@example.com", "Options on", secure: true);
             foreach (var option in new[] { "One Click", "Watermark", "No Forward", "Persistent Protection" })
                 Assert.EndsWith("(on)", Run("click " + option));
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "attached words");
+            Run("attach " + file);
             Run("send");
             Until(() => Sent("Options on") != null);
+            Assert.Equal(0, Sent("Options on").Attachments.Count);
+            Assert.Single(PolicyOf(Sent("Options on"))["children"]);
             var authorizations = PolicyOf(Sent("Options on"))["simplePolicy"]["authorizations"].ToObject<string[]>();
             Assert.Subset(new System.Collections.Generic.HashSet<string>(authorizations), new System.Collections.Generic.HashSet<string> { "no-auth", "watermark", "persistent-protection" });
             Assert.DoesNotContain("forward", authorizations);
