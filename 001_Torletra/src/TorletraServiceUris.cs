@@ -88,6 +88,8 @@ namespace Torletra
                         _accountsUri = $"https://{customSettings.Accounts}/";
                         if (!string.IsNullOrEmpty(customSettings.Events))
                             EventsUri = $"https://{customSettings.Events}";
+                        if (!string.IsNullOrEmpty(customSettings.Analytics))
+                            Analytics.Client.Analytics.Host = $"https://{customSettings.Analytics}/";
                     }
                 }
                 catch (Exception e)

@@ -367,6 +367,7 @@ namespace Torletra
 
                 Debug.WriteLine("TorletraAnimationForm/MainForm created - {0}:{1,4}", DateTime.Now.Second, DateTime.Now.Millisecond);
                 LargeAttachmentForm = new TorletraLargeAttachmentForm();
+                _logMonitorForm = new Forms.LogMonitor.LogMonitorForm();
 
                 //Configure the sync context
                 UiContext = SynchronizationContext.Current;

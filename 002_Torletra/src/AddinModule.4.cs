@@ -271,8 +271,8 @@ namespace Torletra
                             OlExplorerFormVisible = true;
                             if (secureMessageCount > 0 && OptionsManager.HasFlag(UIOptions.SetLockIconOnTdfMailItems))
                             {
-                                // When setting the lock icon succeeds, the form is not updated in
-                                // this pass.
+                                // When the lock icon is newly set, the form is not updated in
+                                // this pass; a mail that already shows it is.
                                 if (COMHelper.SetMailItemIconToLock(item))
                                 {
                                     return;

@@ -26,6 +26,10 @@ namespace Torletra
             IsAddinInitializeRunning = true;
             try
             {
+                // The log file is set up by the config installed beside the add-in (CodeBase: where
+                // it is installed, also when it runs from a shadow copy).
+                var installed = System.IO.Path.GetDirectoryName(new Uri(typeof(AddinModule).Assembly.CodeBase).LocalPath);
+                log4net.Config.XmlConfigurator.ConfigureAndWatch(new System.IO.FileInfo(System.IO.Path.Combine(installed, "Logging", "log4netConfig.xml")));
                 if (ApplicationContext.Logger is NullLogger)
                     ApplicationContext.RegisterLogger(new FileLogger());
                 _log = ApplicationContext.Logger.ForType<AddinModule>();

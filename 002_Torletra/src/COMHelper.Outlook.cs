@@ -42,7 +42,7 @@ namespace Torletra
 
         public static bool CanSetPermission(this UserSettingsOutlook userSettings, string permission) => CanSetPermission(permission, userSettings);
 
-        /// <summary>The window of an explorer, inspector, wrapper or form; without one, the host's main window.</summary>
+        /// <summary>The window of an explorer, inspector, wrapper or form; without one, the active form or explorer window.</summary>
         public static IntPtr GetActiveWindowHandle(object window = null)
         {
             switch (window)
@@ -55,7 +55,9 @@ namespace Torletra
                     ole.GetWindow(out var hwnd);
                     return hwnd;
                 default:
-                    return Form.ActiveForm?.Handle ?? Process.GetCurrentProcess().MainWindowHandle;
+                    // Else the active form, then Outlook's active explorer window.
+                    var explorer = Form.ActiveForm == null ? AddinModule.CurrentInstance?.OutlookApp?.ActiveExplorer() : null;
+                    return explorer != null ? GetActiveWindowHandle(explorer) : Form.ActiveForm?.Handle ?? Process.GetCurrentProcess().MainWindowHandle;
             }
         }
 
@@ -98,11 +100,14 @@ namespace Torletra
             }
         }
 
-        /// <summary>Shows the item with a lock icon in the mail list; false when it can't be set.</summary>
+        /// <summary>Shows the item with a lock icon in the mail list; true only when the icon was changed.</summary>
         public static bool SetMailItemIconToLock(MailItem item)
         {
             try
             {
+                // A missing property comes back as an error code, not as the lock icon.
+                if (((object[])item.PropertyAccessor.GetProperties(new[] { "http://schemas.microsoft.com/mapi/proptag/0x10800003" }))[0] is int icon && icon == LockIcon)
+                    return false;
                 item.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x10800003", LockIcon);
                 item.Save();
                 return true;

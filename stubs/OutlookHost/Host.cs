@@ -191,9 +191,12 @@ namespace OutlookHost
                         if (button == null) return "no button " + arg;
                         if (!IsEnabled(button)) return Caption(button) + " is disabled";
                         if (button.ToggleButton) button.Pressed = IsPressed(button);
+                        var shown = System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
                         button.Click(ActiveWindow);
                         ShowRibbon();
-                        return $"clicked {Caption(button)}" + (button.ToggleButton ? (IsPressed(button) ? " (on)" : " (off)") : string.Empty);
+                        var opened = System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible && !shown.Contains(f)).Select(f => f.Text).ToList();
+                        return $"clicked {Caption(button)}" + (button.ToggleButton ? (IsPressed(button) ? " (on)" : " (off)") : string.Empty)
+                            + (opened.Count > 0 ? "; opened " + string.Join(", ", opened) : string.Empty);
                     case "ribbon":
                         return string.Join(Environment.NewLine, RibbonButtons().Where(b => IsVisible(b)).Select(b => "  " + Caption(b) + (b.ToggleButton ? (IsPressed(b) ? " [on]" : " [off]") : string.Empty) + (IsEnabled(b) ? string.Empty : " (disabled)")));
                     case "folder":
@@ -297,10 +300,9 @@ namespace OutlookHost
             ShowRibbon();
         }
 
-        /// <summary>Outlook's shutdown: the add-in is told it is being unloaded, then the application quits.</summary>
+        /// <summary>Outlook's (fast) shutdown: the application raises Quit; add-ins get no AddinBeginShutdown.</summary>
         public void Quit()
         {
-            Module?.RaiseAddinBeginShutdown();
             Application.RaiseQuit();
             Window.Close();
         }

@@ -183,10 +183,10 @@ namespace Redemption
         public RDORecipients Recipients => new RDORecipients(Outlook.RecipientList);
         public RDOUserProperties UserProperties => new RDOUserProperties(Outlook.UserPropertyBag);
 
-        /// <summary>A MAPI property by schema name.</summary>
+        /// <summary>A MAPI property by schema name; null when the message doesn't have it.</summary>
         public object this[string propertyTag]
         {
-            get => Outlook.PropertyAccessor.GetProperty(propertyTag);
+            get => ((object[])Outlook.PropertyAccessor.GetProperties(new[] { propertyTag }))[0];
             set => Outlook.PropertyAccessor.SetProperty(propertyTag, value);
         }
 

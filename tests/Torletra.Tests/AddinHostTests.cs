@@ -112,6 +112,19 @@ namespace Torletra.Tests
             Until(() => Sent("Secure hello") != null);
             Assert.DoesNotContain("the secret words", Sent("Secure hello").HTMLBody);
             Assert.Contains("Hello from Alice.", Sent("Secure hello").HTMLBody);
+            // bob's copy in the Inbox gets the lock icon (PR_ICON_INDEX 272).
+            Until(() => (bool)_host.Window.Invoke(new Func<object>(() => _host.Application.Session.Store.Inbox.Contents.OfType<OutlookMailItem>()
+                .Any(m => m.Subject == "Secure hello" && ((object[])m.PropertyAccessor.GetProperties(new[] { OutlookPropertyAccessor.Schema(0x10800003) }))[0] as int? == 272))));
+        }
+
+        [Fact]
+        public void DebugLogOpensWithTheAddinsLog()
+        {
+            Run("close");
+            Assert.Equal("clicked Debug Log; opened Torletra Debug Log", Run("click Debug Log"));
+            var form = (Form)_host.Window.Invoke(new Func<object>(() => Application.OpenForms.OfType<Torletra.Forms.LogMonitor.LogMonitorForm>().Single()));
+            Assert.NotEmpty((string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text)));
+            _host.Window.Invoke(new Action(form.Hide));
         }
 
         [Fact]

@@ -21,6 +21,8 @@ namespace Torletra.Tests
             var file = Path.Combine(Path.GetTempPath(), "torletra-test-" + Guid.NewGuid() + ".log");
             var appender = new FileAppender { File = file, Layout = new PatternLayout("%level %message%newline"), ImmediateFlush = true };
             appender.ActivateOptions();
+            // Only this test's file: the add-in, when loaded, configures its own log file.
+            log4net.LogManager.ResetConfiguration();
             log4net.Config.BasicConfigurator.Configure(appender);
             var logger = new FileLogger();
             if (ApplicationContext.Logger is GoogleCustom.Apis.Logging.NullLogger)

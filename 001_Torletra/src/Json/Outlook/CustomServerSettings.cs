@@ -7,5 +7,6 @@ namespace Torletra.Json.Outlook
         public string Acm { get; set; }
         public string Accounts { get; set; }
         public string Events { get; set; }
+        public string Analytics { get; set; }
     }
 }
