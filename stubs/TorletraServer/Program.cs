@@ -81,10 +81,15 @@ accounts.MapGet("/api/appIdBundle/public-key/exists", (HttpContext c) =>
     return callers.Count == 0 ? Error(401, "unauthorized", "No active app id.")
         : Results.Json(new JsonObject { ["exists"] = state.PublicKeys.ContainsKey(callers[0].AppId) });
 });
-accounts.MapGet("/api/client-config", () => Results.Json(new JsonObject
+// A client older than latestVersion (its X-Torletra-Client header names platform:version) needs the update.
+accounts.MapGet("/api/client-config", (HttpContext c) => Results.Json(new JsonObject
 {
     ["kill"] = false,
-    ["versionInfo"] = new JsonObject { ["needsUpdate"] = false, ["latestVersion"] = state.LatestVersion },
+    ["versionInfo"] = new JsonObject
+    {
+        ["needsUpdate"] = Version.TryParse(c.Request.Headers["X-Torletra-Client"].ToString().Split(':').Last(), out var client) && client < Version.Parse(state.LatestVersion),
+        ["latestVersion"] = state.LatestVersion
+    },
     ["features"] = new JsonObject { ["messageIntegrityAes256Gcm"] = state.MessageIntegrityAes256Gcm },
     ["messages"] = new JsonArray()
 }));

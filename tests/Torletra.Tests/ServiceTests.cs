@@ -119,6 +119,23 @@ namespace Torletra.Tests
         }
 
         [Fact]
+        public void ForcedUpdateCheckSaysTheAddinIsUpToDate()
+        {
+            var answered = new TaskCompletionSource<(bool hasUpdates, string latest)>();
+            using (var exit = new ManualResetEvent(false))
+            using (var force = new ManualResetEvent(true))
+            using (var stop = new CancellationTokenSource())
+            {
+                Torletra.AutoUpdates.UpdateManager.Instance.StartUpdateMonitor(stop.Token, new UpdateSettings { MinimumUpdateFrequencyHours = -1 }, exit, force,
+                    (hasUpdates, installed, latest) => answered.TrySetResult((hasUpdates, latest)));
+                Assert.True(answered.Task.Wait(TimeSpan.FromSeconds(30)));
+                exit.Set();
+            }
+            // The stand-in's latestVersion is the add-in's own version.
+            Assert.Equal((false, "1.0.0"), answered.Task.Result);
+        }
+
+        [Fact]
         public void AnalyticsReachTheServerOnlyWhenUsageDataIsAllowed()
         {
             Analytics.Client.Analytics.Host = "https://" + StandIn.Host + "/analytics/";
