@@ -128,7 +128,9 @@ acm.MapMethods("/api/policies/forward", new[] { "PATCH" }, async (HttpContext c)
     var result = new JsonArray();
     foreach (var uuid in (body["uuids"] as JsonArray ?? new JsonArray()).Select(n => (string)n))
     {
-        if (!state.Policies.TryGetValue(uuid?.ToLowerInvariant() ?? "", out var policy) || state.CallerOf(policy, callers) == null)
+        // A recipient may forward only when the policy's authorizations hold "forward"; the owner always may.
+        if (!state.Policies.TryGetValue(uuid?.ToLowerInvariant() ?? "", out var policy) || state.CallerOf(policy, callers) is not { } caller
+            || !Same(caller.Account.UserId, (string)policy["owner"]) && !(policy["simplePolicy"]?["authorizations"] as JsonArray ?? new JsonArray()).Any(a => Same((string)a, "forward")))
         {
             result.Add(new JsonObject { ["error"] = new JsonObject { ["name"] = "unauthorized", ["message"] = "Cannot forward " + uuid } });
             continue;
@@ -149,20 +151,22 @@ acm.MapGet("/api/policies/{uuid}/contract", (HttpContext c, string uuid) =>
     var caller = state.CallerOf(policy, callers);
     if (caller == null) return Error(403, "unauthorized", "You are not authorized for this message.");
     var simple = (JsonObject)policy["simplePolicy"];
-    if (!Same((string)simple["state"], "active")) return Error(403, "deactivated", "The sender revoked access.");
-    if (DateTime.TryParse((string)simple["activeEnd"], null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var end) && end < DateTime.UtcNow)
+    // The owner gets the contract in any state, to re-enable or extend the message.
+    var owner = (string)policy["owner"];
+    var isOwner = Same(owner, caller.Account.UserId);
+    if (!isOwner && !Same((string)simple["state"], "active")) return Error(403, "deactivated", "The sender revoked access.");
+    if (!isOwner && DateTime.TryParse((string)simple["activeEnd"], null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var end) && end < DateTime.UtcNow)
         return Error(403, "expired", "The message has expired.");
     var key = (policy["keys"] as JsonArray)?.FirstOrDefault() as JsonObject;
     if (!Same((string)key?["type"], "string")) return Error(501, "CustomerKeyServerError", "The key is held by the organization's key server.");
     if (!state.PublicKeys.TryGetValue(caller.AppId, out var publicKeyPem)) return Error(412, "publicKeyRequired", "Register a public key first.");
-    var owner = (string)policy["owner"];
     return Results.Json(new JsonObject
     {
         ["policyId"] = policy["uuid"].DeepClone(),
-        ["state"] = "active",
+        ["state"] = simple["state"]?.DeepClone() ?? "active",
         ["activeBegin"] = simple["activeBegin"]?.DeepClone(),
         ["activeEnd"] = simple["activeEnd"]?.DeepClone(),
-        ["isOwner"] = Same(owner, caller.Account.UserId),
+        ["isOwner"] = isOwner,
         ["isInternal"] = Same(owner.Split('@').Last(), caller.Account.UserId.Split('@').Last()),
         ["isManaged"] = simple["isManaged"]?.DeepClone(),
         ["authorizations"] = simple["authorizations"]?.DeepClone(),
@@ -191,6 +195,11 @@ acm.MapMethods("/api/policies/{uuid}", new[] { "PATCH" }, async (HttpContext c, 
             policy["simplePolicy"][name] = value?.DeepClone();
         if (body["displayName"] != null) policy["displayName"] = body["displayName"].DeepClone();
     }
+    // Revoking or re-enabling a message applies to its attachments' policies too.
+    if (body["simplePolicy"]?["state"] is JsonNode newState)
+        foreach (var child in (policy["children"] as JsonArray ?? new JsonArray()).Select(n => ((string)n)?.ToLowerInvariant()))
+            if (child != null && state.Policies.TryGetValue(child, out var childPolicy))
+                lock (childPolicy) childPolicy["simplePolicy"]["state"] = newState.DeepClone();
     state.Changed();
     return Results.Text("\"updated\"", "application/json");
 });
@@ -227,6 +236,9 @@ app.MapGet("/storage/{uuid}/{part}", (string uuid, string part) =>
 app.MapGet("/template", () => Results.Text(
     "<div class=\"torletra-invitation campaign-id-localhost template-id-server\"><p>{{#welcomeMessage}}{{{.}}}{{/welcomeMessage}}{{^welcomeMessage}}You have a secure message.{{/welcomeMessage}}</p>"
     + "<p>{{senderName}} &lt;{{senderEmail}}&gt; sent you a secure message. <a href=\"{{secureLink}}\">Open it</a></p></div>", "text/html"));
+
+// ---- the web app: the dashboard and the invitation links land on a plain page ----
+app.MapGet("/www/{**path}", (string path) => Results.Text($"<html><body>Torletra web app: /{System.Net.WebUtility.HtmlEncode(path)}</body></html>", "text/html"));
 
 // ---- analytics: batches are kept and can be read back ----
 app.MapPost("/analytics/v1/batch", async (HttpContext c) =>

@@ -18,7 +18,10 @@ namespace Torletra.Tests
             StandIn.Use();
         }
 
-        internal static async Task<ProcessSecureContainersOutlookSendMsg> Send(UserSettingsOutlook sender, string recipient, string activeEnd = null, params string[] authorizations)
+        internal static Task<ProcessSecureContainersOutlookSendMsg> Send(UserSettingsOutlook sender, string recipient, string activeEnd = null, params string[] authorizations) =>
+            Send(sender, recipient, activeEnd, null, authorizations);
+
+        internal static async Task<ProcessSecureContainersOutlookSendMsg> Send(UserSettingsOutlook sender, string recipient, string activeEnd, IList<string> children, params string[] authorizations)
         {
             var send = new ProcessSecureContainersOutlookSend
             {
@@ -36,6 +39,7 @@ namespace Torletra.Tests
                     PersonalIntroSingleUsage = "Read this today."
                 }
             };
+            if (children != null) send.Msg.ConfigPolicy.Children = children;
             await send.ExecuteAsync();
             Assert.Null(send.Msg.LastException);
             return send.Msg;
@@ -71,6 +75,39 @@ namespace Torletra.Tests
             Assert.Contains(Body, page);
             Assert.Contains("torletra-enabled", page);
             Assert.Contains("disableforward", page);
+        }
+
+        [Fact]
+        public async Task OwnerRevokesAndReenablesAMailWithItsAttachment()
+        {
+            var alice = StandIn.Alice();
+            var attachment = await Torletra.Util.TdfUtils.CreateTdfVersion2(System.Text.Encoding.UTF8.GetBytes("plan"), "plan.txt", alice.UserId, new List<string> { "bob@example.com" }, alice);
+            var attachmentPolicy = Torletra.Util.TdfUtils.GetUuidFromRemoteKeyUri(attachment.GetWrappedKeyInfo().RemoteKeyUri);
+            var sent = await Send(alice, "bob@example.com", null, new[] { attachmentPolicy }, "forward");
+            Assert.Contains(Body, await Read(sent.FinalHtmlBody, StandIn.Bob()));
+            Assert.Contains(Body, await Read(sent.FinalHtmlBody, alice));
+
+            var policy = sent.CreateTdfMsg.Policy;
+            policy.SimplePolicy.State = "deactivated";
+            Assert.True(await new AcmService(alice).UpdatePolicyAsync(policy));
+            Assert.Contains("torletra-disabled", await Read(sent.FinalHtmlBody, StandIn.Bob()));
+            Assert.Equal("deactivated", (await new AcmService(alice).GetContractAsync(policy.Uuid)).Result.State);
+            Assert.Equal("deactivated", (await new AcmService(StandIn.Bob()).GetContractAsync(attachmentPolicy)).Result.GooleApiException.RequestError.Reason);
+
+            policy.SimplePolicy.State = "active";
+            Assert.True(await new AcmService(alice).UpdatePolicyAsync(policy));
+            Assert.Contains(Body, await Read(sent.FinalHtmlBody, StandIn.Bob()));
+        }
+
+        [Fact]
+        public async Task ReadPageDefinesThePaneScriptsAndItsChipsCallTheAddin()
+        {
+            var sent = await Send(StandIn.Alice(), "bob@example.com");
+            var page = await Read(sent.FinalHtmlBody, StandIn.Bob());
+            Assert.Contains("function GetBodyToAutoLinked()", page);
+            Assert.Contains("function StartExpirationTimers()", page);
+            var chip = TorletraApisResources.GetAttachmentChipHtml("tdo-1", "https://content/", "file.png", "plan.txt", "1 KB", false, "https://preview/");
+            Assert.Contains("onclick=\"window.external.CallAction(this.parentNode.getAttribute('data-tdo-id'),this.href);return false;\"", chip);
         }
 
         [Fact]

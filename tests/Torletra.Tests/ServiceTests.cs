@@ -82,11 +82,13 @@ namespace Torletra.Tests
             Assert.Null(denied.KeyAccess);
             Assert.Equal("unauthorized", denied.GooleApiException.RequestError.Reason);
 
-            policy.SimplePolicy.State = "revoked";
+            policy.SimplePolicy.State = "deactivated";
             Assert.True(await new AcmService(alice).UpdatePolicyAsync(policy));
-            var revoked = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(alice).GetContractAsync(policy.Uuid, CancellationToken.None));
+            var revoked = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => new AcmService(StandIn.Dave()).GetContractAsync(policy.Uuid, CancellationToken.None));
             Assert.Equal("deactivated", revoked.RequestError.Reason);
             Assert.Equal(System.Net.HttpStatusCode.Forbidden, revoked.StatusCode);
+            // The owner still gets the contract, with its real state, to re-enable it.
+            Assert.Equal("deactivated", (await new AcmService(alice).GetContractAsync(policy.Uuid)).Result.State);
         }
 
         [Fact]
@@ -102,6 +104,13 @@ namespace Torletra.Tests
             Assert.False(contract.IsOwner);
             Assert.Equal("bob@example.com", contract.AuthorizedUser);
             Assert.Equal(key, Utils.GetKeyFromContract(contract, new List<UserSettingsOutlook> { bob }));
+
+            // bob may not pass on a policy without "forward": dave is not added.
+            policy.SimplePolicy.Authorizations = new List<string>();
+            policy.SimplePolicy.EmailUsers = new List<string> { "bob@example.com" };
+            Assert.True(await new AcmService(StandIn.Alice()).UpdatePolicyAsync(policy));
+            await new AcmService(bob).ForwardPolicies(new Forward { AuthorizedUsers = new List<string> { "dave@example.com" }, Uuids = new List<string> { policy.Uuid } });
+            Assert.DoesNotContain("dave@example.com", (await new AcmService(StandIn.Alice()).GetPolicyAsync(policy.Uuid)).SimplePolicy.EmailUsers);
         }
 
         [Fact]
