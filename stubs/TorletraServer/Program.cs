@@ -34,16 +34,23 @@ accounts.MapPost("/api/register", async (HttpContext c) =>
     var account = state.Find((string)body["userId"]);
     if (account == null) return Error(403, "unauthorized", "No such account.");
     var appId = state.Register(account, (string)body["platform"] ?? "Outlook_Desktop");
-    return Results.Json(new JsonObject { ["appIdBundle"] = state.AppIdBundle(account, appId) });
+    // The activation e-mail is not sent: its link is printed to this log for the user to open.
+    var linkId = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+    Console.WriteLine($"E-mail activation link for {account.UserId}: {BaseUrl(c)}accounts/email-activation?appId={appId}&linkId={linkId}");
+    var bundle = state.AppIdBundle(account, appId);
+    bundle["emailActivationLink"] = new JsonObject { ["expirationDateTime"] = DateTime.UtcNow.AddDays(1).ToString("o"), ["firstHalfLinkId"] = linkId[..16] };
+    return Results.Json(new JsonObject { ["appIdBundle"] = bundle });
 });
 accounts.MapGet("/email-activation", (string appId, string linkId) =>
     state.Activate(appId) ? Results.Text("<html><body>Your account is activated.</body></html>", "text/html") : Error(404, "notFound", "No such app id."));
 accounts.MapGet("/activation-success", () => Results.Text("<html><body>Activation complete. You can close this window.</body></html>", "text/html"));
 accounts.MapGet("/api/org/saml-config/active", (string userId) => Results.Text(state.Find(userId)?.SamlConfig ?? string.Empty));
+// The identity providers' sign-in is not rebuilt: it succeeds at once, activates the app id and
+// leads to where the add-in's federated step finishes.
 accounts.MapGet("/saml-login", (string userId, string loginPlatform, string loginRedirectUrl) =>
-    Results.Text($"<html><body>Sign in as {System.Net.WebUtility.HtmlEncode(userId)}.</body></html>", "text/html"));
-accounts.MapGet("/federated-activation", (string appId, string userId, string provider) =>
-    Results.Text($"<html><body>Sign in with {System.Net.WebUtility.HtmlEncode(provider)} as {System.Net.WebUtility.HtmlEncode(userId)}.</body></html>", "text/html"));
+    state.ActivatePending(userId) ? Results.Redirect(loginRedirectUrl) : Error(404, "notFound", "No app id waits for " + userId));
+accounts.MapGet("/federated-activation", (HttpContext c, string appId, string userId, string provider) =>
+    state.Activate(appId) ? Results.Redirect(BaseUrl(c) + "accounts/activation-success") : Error(404, "notFound", "No such app id."));
 accounts.MapPost("/api/appIdBundle/revoke", async (HttpContext c) =>
 {
     var callers = state.Callers(c.Request);
@@ -364,6 +371,18 @@ class ServerState
         lock (_accounts)
         {
             var entry = _accounts.SelectMany(a => a.AppIds).FirstOrDefault(a => a.AppId == appId && a.State != "revoked");
+            if (entry == null) return false;
+            entry.State = "active";
+            return true;
+        }
+    }
+
+    /// <summary>Activates the account's newest pending app id.</summary>
+    public bool ActivatePending(string userId)
+    {
+        lock (_accounts)
+        {
+            var entry = Find(userId)?.AppIds.LastOrDefault(a => a.State == "pending");
             if (entry == null) return false;
             entry.State = "active";
             return true;

@@ -237,6 +237,33 @@ namespace Torletra.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task PendingEmailActivationIsFoundForReactivationAndItsLinkActivatesIt()
+        {
+            // As the wizard's e-mail step does: register, then keep the pending settings.
+            var carol = new Torletra.Json.Outlook.UserSettingsOutlook();
+            carol.UserSettingsBundle.AppIdBundle = await new Torletra.Services.AccountService.AccountService().RequestEmailAuthorizationAsync("carol@example.com");
+            new Torletra.Pipelines.UpdateUserSettingsSingle { Msg = { SenderUserSetting = carol } }.Execute();
+            try
+            {
+                ApplicationContext.ResetUserSettings();
+                var pending = Assert.Single(AddinModule.CurrentInstance.PendingUserSettings());
+                Assert.Equal(carol.AppId, pending.AppId);
+
+                // The link the stand-in prints, opened as the user does; the wizard's poll then sees the app id active.
+                Assert.Null(await new Torletra.Services.AccountService.AccountService(pending).GetActiveBundleAsync());
+                using (var http = new System.Net.Http.HttpClient())
+                    (await http.GetAsync("https://" + StandIn.Host + "/accounts/email-activation?appId=" + carol.AppId + "&linkId=x")).EnsureSuccessStatusCode();
+                Assert.Equal("active", (await new Torletra.Services.AccountService.AccountService(pending).GetActiveBundleAsync()).AppIdBundle.State);
+            }
+            finally
+            {
+                using (var appIds = Util.Utils.CreateOrOpenAppIdsRegistryKey())
+                    appIds.DeleteValue(carol.AppId);
+                ApplicationContext.ResetUserSettings();
+            }
+        }
+
+        [Fact]
         public void OptionsOpenTheSettingsWhichSaveAChangedOption()
         {
             var was = OptionsManager.HasFlag(UIOptions.FixBlankMessages);

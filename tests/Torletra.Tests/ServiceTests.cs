@@ -51,6 +51,7 @@ namespace Torletra.Tests
             var registered = await Accounts().Register(new RegisterRequest { UserId = "carol@example.com", Platform = "Outlook_Desktop" }).ExecuteAsync();
             var appId = registered.AppIdBundle.AppId;
             Assert.Equal("pending", registered.AppIdBundle.State);
+            Assert.True(DateTime.Parse(registered.AppIdBundle.EmailActivationLink.ExpirationDateTime).ToUniversalTime() > DateTime.UtcNow);
             await Accounts().EmailActivation(appId, Guid.NewGuid().ToString()).ExecuteAsync();
 
             var bundle = Assert.Single(await Accounts(StandIn.User("carol@example.com", appId)).BulkAppIdBundles().ExecuteAsync());
@@ -62,6 +63,17 @@ namespace Torletra.Tests
 
             var refused = await Assert.ThrowsAsync<TorletraHttpRequestException>(() => Accounts(StandIn.User("carol@example.com", "not-an-app-id")).BulkAppIdBundles().ExecuteAsync());
             Assert.Equal(System.Net.HttpStatusCode.Unauthorized, refused.StatusCode);
+        }
+
+        [Fact]
+        public async Task FederatedSignInEndsAtActivationSuccessWithTheAppIdActive()
+        {
+            var state = await new Torletra.Services.AccountService.AccountService().RequestFederatedAuthorizationAsync("carol@example.com", "google", false, true);
+            var appId = Newtonsoft.Json.JsonConvert.DeserializeObject<QuareNex.v2.Data.AppIdBundle>(System.Net.WebUtility.UrlDecode(state.Cookies.Single().Value)).AppId;
+            using (var http = new System.Net.Http.HttpClient())
+            using (var landed = await http.GetAsync(state.FederatedActivationUri))
+                Assert.EndsWith("/accounts/activation-success", landed.RequestMessage.RequestUri.AbsolutePath);
+            Assert.Equal(appId, (await new Torletra.Services.AccountService.AccountService(StandIn.User("carol@example.com", appId)).GetActiveBundleAsync()).AppIdBundle.AppId);
         }
 
         [Fact]

@@ -72,7 +72,13 @@ namespace Torletra.Forms.Wpf.Activation.EmailAuth
                     var user = AddinModule.UserSettingsCollection.GetUserSettings(email, true) ??
                                new UserSettingsOutlook { UserSettingsBundle = { AppIdBundle = { UserId = email } } };
                     if (!IsDelayedMode || string.IsNullOrEmpty(user.UserSettingsBundle.AppIdBundle.AppId))
+                    {
                         user.UserSettingsBundle.AppIdBundle = await new AccountService().RequestEmailAuthorizationAsync(email).ConfigureAwait(false);
+                        // Kept, not yet active, with its activation link: a later Authorize Accounts
+                        // finds it (PendingUserSettings) and resumes this app id.
+                        new UpdateUserSettingsSingle { Msg = { SenderUserSetting = user } }.Execute();
+                        AddinModule.CurrentInstance.UiContext.Post(o => AddinModule.CurrentInstance.RefreshUserSettings(null), null);
+                    }
 
                     var bundle = await waitForActivation(user, cancelToken).ConfigureAwait(false);
                     if (bundle == null)

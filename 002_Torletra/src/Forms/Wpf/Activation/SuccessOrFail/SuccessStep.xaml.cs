@@ -28,7 +28,7 @@ namespace Torletra.Forms.Wpf.Activation.SuccessOrFail
         public SuccessStep()
         {
             InitializeComponent();
-          
+            ViewModel = new SuccessStepViewModel();
         }
 
         public void OnStepActivated(CancellationToken cancelToken)

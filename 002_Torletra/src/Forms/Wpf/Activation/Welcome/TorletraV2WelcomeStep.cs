@@ -6,7 +6,7 @@ namespace Torletra.Forms.Wpf.Activation.Welcome
     /// <summary>The welcome step: authorize, or close.</summary>
     public class TorletraV2WelcomeStep : StepView<WelcomeStepViewModel>, IWelcomeStep
     {
-        public TorletraV2WelcomeStep() : base(nameof(WelcomeStepViewModel.IsContextualActivationMode))
+        public TorletraV2WelcomeStep() : base(nameof(WelcomeStepViewModel.Title))
         {
             ViewModel = new WelcomeStepViewModel();
             AddContent(ViewModel.GetWelcomeImage);

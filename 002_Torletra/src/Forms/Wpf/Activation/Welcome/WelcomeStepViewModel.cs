@@ -18,6 +18,8 @@ namespace Torletra.Forms.Wpf.Activation.Welcome
             set { isContextualActivationMode = value; OnPropertyChanged(); }
         }
 
+        public string Title => Branding.BrandedResourceManager.GetString("WizardTitle");
+
         public FrameworkElement GetWelcomeImage => GetMainImage("MainWelcomeImage");
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -39,7 +39,8 @@ namespace Torletra.Forms.Wpf.Activation.Wizard.COM
         public void ShowDialog(int category, int activationEventType, string emailsToActivateStr, bool bResumePreviousAuthorizations = false, bool isEmbeddedMode = false)
         {
             // The apartment and window are created on the first call and reused afterwards. Run
-            // does not wait, so this returns before the window is shown and the result is dropped.
+            // does not wait, so this returns before the window is shown and the result is dropped;
+            // a run that fails raises Closed, as no window will.
             getOrCreateWpfApartmentWithWizardWindow()?.Run(() =>
             {
                 List<string> emailsToActivate = null;
@@ -50,7 +51,11 @@ namespace Torletra.Forms.Wpf.Activation.Wizard.COM
                     emailsToActivate = emailsToActivateStr.Split(';').ToList();
                 }
                 return _wizardWindow?.ShowDialog((ActivateWizardStartAt)category, (ActivationEventType)activationEventType, bResumePreviousAuthorizations, emailsToActivate, isEmbeddedMode);
-            });
+            }).ContinueWith(run =>
+            {
+                ApplicationContext.Logger.Error("ActivationWizardComClass.ShowDialog", run.Exception);
+                _eventHelper.FireClosed();
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private WpfApartment getOrCreateWpfApartmentWithWizardWindow()
