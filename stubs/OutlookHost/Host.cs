@@ -187,7 +187,9 @@ namespace OutlookHost
                     case "close": CloseCompose(); return "closed";
                     case "titus": return Titus(arg);
                     case "click":
-                        var button = RibbonButtons().FirstOrDefault(b => b.Id == arg || string.Equals(Caption(b), arg, StringComparison.OrdinalIgnoreCase));
+                        // Of the buttons with this caption, a shown and enabled one.
+                        var button = RibbonButtons().Where(b => b.Id == arg || string.Equals(Caption(b), arg, StringComparison.OrdinalIgnoreCase))
+                            .OrderByDescending(b => IsVisible(b)).ThenByDescending(b => IsEnabled(b)).FirstOrDefault();
                         if (button == null) return "no button " + arg;
                         if (!IsEnabled(button)) return Caption(button) + " is disabled";
                         if (button.ToggleButton) button.Pressed = IsPressed(button);
