@@ -21,6 +21,7 @@ namespace Torletra
     public static partial class COMHelper
     {
         private const int LockIcon = 0x00000115;
+        private const string IconIndexProperty = "http://schemas.microsoft.com/mapi/proptag/0x10800003";
 
         /// <summary>
         /// Whether the account may set a policy option: "no-auth" needs no-auth policies,
@@ -56,8 +57,10 @@ namespace Torletra
                     return hwnd;
                 default:
                     // Else the active form, then Outlook's active explorer window.
-                    var explorer = Form.ActiveForm == null ? AddinModule.CurrentInstance?.OutlookApp?.ActiveExplorer() : null;
-                    return explorer != null ? GetActiveWindowHandle(explorer) : Form.ActiveForm?.Handle ?? Process.GetCurrentProcess().MainWindowHandle;
+                    if (Form.ActiveForm != null)
+                        return Form.ActiveForm.Handle;
+                    var explorer = AddinModule.CurrentInstance?.OutlookApp?.ActiveExplorer();
+                    return explorer != null ? GetActiveWindowHandle(explorer) : Process.GetCurrentProcess().MainWindowHandle;
             }
         }
 
@@ -106,9 +109,9 @@ namespace Torletra
             try
             {
                 // A missing property comes back as an error code, not as the lock icon.
-                if (((object[])item.PropertyAccessor.GetProperties(new[] { "http://schemas.microsoft.com/mapi/proptag/0x10800003" }))[0] is int icon && icon == LockIcon)
+                if (((object[])item.PropertyAccessor.GetProperties(new[] { IconIndexProperty }))[0] is int icon && icon == LockIcon)
                     return false;
-                item.PropertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x10800003", LockIcon);
+                item.PropertyAccessor.SetProperty(IconIndexProperty, LockIcon);
                 item.Save();
                 return true;
             }

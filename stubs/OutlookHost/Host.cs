@@ -158,7 +158,8 @@ namespace OutlookHost
                         if (Command("NewItem")) return "the add-in cancelled New";
                         return Open((OutlookMailItem)Application.CreateItem(OlItemType.olMailItem), "new mail from " + Application.Session.AccountList.First().SmtpAddress);
                     case "open":
-                        return Open(Items[int.Parse(arg) - 1], "opened " + Items[int.Parse(arg) - 1].Subject);
+                        var draft = Items[int.Parse(arg) - 1];
+                        return Open(draft, "opened " + draft.Subject);
                     case "reply":
                         var original = Items[int.Parse(arg) - 1];
                         Explorer.Select(original);

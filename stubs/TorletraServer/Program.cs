@@ -366,23 +366,16 @@ class ServerState
         }
     }
 
-    public bool Activate(string appId)
-    {
-        lock (_accounts)
-        {
-            var entry = _accounts.SelectMany(a => a.AppIds).FirstOrDefault(a => a.AppId == appId && a.State != "revoked");
-            if (entry == null) return false;
-            entry.State = "active";
-            return true;
-        }
-    }
+    public bool Activate(string appId) => Activate(() => _accounts.SelectMany(a => a.AppIds).FirstOrDefault(a => a.AppId == appId && a.State != "revoked"));
 
     /// <summary>Activates the account's newest pending app id.</summary>
-    public bool ActivatePending(string userId)
+    public bool ActivatePending(string userId) => Activate(() => Find(userId)?.AppIds.LastOrDefault(a => a.State == "pending"));
+
+    private bool Activate(Func<AppIdEntry> find)
     {
         lock (_accounts)
         {
-            var entry = Find(userId)?.AppIds.LastOrDefault(a => a.State == "pending");
+            var entry = find();
             if (entry == null) return false;
             entry.State = "active";
             return true;

@@ -80,6 +80,10 @@ namespace Torletra.Tests
         private OutlookMailItem Sent(string subject) => (OutlookMailItem)_host.Window.Invoke(new Func<object>(() =>
             _host.Application.Session.Store.SentItems.Contents.OfType<OutlookMailItem>().LastOrDefault(m => m.Subject == subject)));
 
+        /// <summary>The number the host's commands give the folder's mail with this subject.</summary>
+        private int Position(OutlookFolder folder, string subject) => (int)_host.Window.Invoke(new Func<object>(() =>
+            folder.Contents.OfType<OutlookMailItem>().ToList().FindIndex(m => m.Subject == subject) + 1));
+
         private OutlookMailItem Write(string to, string subject, bool secure)
         {
             // The add-in finishes the last send (closing its window) before the next one starts.
@@ -139,8 +143,9 @@ namespace Torletra.Tests
             Run("send");
             Until(() => Sent("Options on") != null);
             Assert.Equal(0, Sent("Options on").Attachments.Count);
-            Assert.Single(PolicyOf(Sent("Options on"))["children"]);
-            var authorizations = PolicyOf(Sent("Options on"))["simplePolicy"]["authorizations"].ToObject<string[]>();
+            var policy = PolicyOf(Sent("Options on"));
+            Assert.Single(policy["children"]);
+            var authorizations = policy["simplePolicy"]["authorizations"].ToObject<string[]>();
             Assert.Subset(new System.Collections.Generic.HashSet<string>(authorizations), new System.Collections.Generic.HashSet<string> { "no-auth", "watermark", "persistent-protection" });
             Assert.DoesNotContain("forward", authorizations);
         }
@@ -172,8 +177,7 @@ namespace Torletra.Tests
             Write("bob@example.com", "Draft secure", secure: true);
             Run("save");
             Run("folder Drafts");
-            var index = (int)_host.Window.Invoke(new Func<object>(() => _host.Application.Session.Store.Drafts.Contents.OfType<OutlookMailItem>().ToList().FindIndex(m => m.Subject == "Draft secure") + 1));
-            Run("open " + index);
+            Run("open " + Position(_host.Application.Session.Store.Drafts, "Draft secure"));
             Assert.Contains("Send Secure On [on]", Run("ribbon"));
             Run("close");
             Run("folder Inbox");
@@ -184,8 +188,7 @@ namespace Torletra.Tests
         {
             Write("alice@example.com", "Reply to me", secure: false);
             Run("send");
-            var index = (int)_host.Window.Invoke(new Func<object>(() => _host.Application.Session.Store.Inbox.Contents.OfType<OutlookMailItem>().ToList().FindIndex(m => m.Subject == "Reply to me") + 1));
-            Assert.StartsWith("replying inline", Run("reply " + index));
+            Assert.StartsWith("replying inline", Run("reply " + Position(_host.Application.Session.Store.Inbox, "Reply to me")));
             Assert.EndsWith("(on)", Run("click Send Secure Off"));
             Run("send");
             Until(() => Sent("RE: Reply to me") != null);
