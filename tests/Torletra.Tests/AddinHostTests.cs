@@ -128,6 +128,14 @@ namespace Torletra.Tests
             Assert.Equal("clicked Debug Log; opened Torletra Debug Log", Run("click Debug Log"));
             var form = (Form)_host.Window.Invoke(new Func<object>(() => Application.OpenForms.OfType<Torletra.Forms.LogMonitor.LogMonitorForm>().Single()));
             Assert.NotEmpty((string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text)));
+            // A line written while it is open is followed; showing it again repeats nothing.
+            var line = "written while the Debug Log is open " + Guid.NewGuid();
+            System.IO.File.AppendAllText(((Logging.FileLogger)ApplicationContext.Logger).GetLogFileName(), line + Environment.NewLine);
+            Func<int> shown = () => System.Text.RegularExpressions.Regex.Matches((string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text)), line).Count;
+            Until(() => shown() > 0);
+            _host.Window.Invoke(new Action(form.Hide));
+            Run("click Debug Log");
+            Assert.Equal(1, shown());
             _host.Window.Invoke(new Action(form.Hide));
         }
 

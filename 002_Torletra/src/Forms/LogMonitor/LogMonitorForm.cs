@@ -41,8 +41,10 @@ namespace Torletra.Forms.LogMonitor
                     _read = 0;
                 stream.Seek(_read, SeekOrigin.Begin);
                 using (var reader = new StreamReader(stream))
+                {
                     _log.AppendText(reader.ReadToEnd());
-                _read = stream.Length;
+                    _read = stream.Position;
+                }
             }
         }
 
