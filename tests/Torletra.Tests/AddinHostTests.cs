@@ -127,11 +127,12 @@ namespace Torletra.Tests
             Run("close");
             Assert.Equal("clicked Debug Log; opened Torletra Debug Log", Run("click Debug Log"));
             var form = (Form)_host.Window.Invoke(new Func<object>(() => Application.OpenForms.OfType<Torletra.Forms.LogMonitor.LogMonitorForm>().Single()));
-            Assert.NotEmpty((string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text)));
+            Func<string> text = () => (string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text));
+            Assert.NotEmpty(text());
             // A line written while it is open is followed; showing it again repeats nothing.
             var line = "written while the Debug Log is open " + Guid.NewGuid();
             System.IO.File.AppendAllText(((Logging.FileLogger)ApplicationContext.Logger).GetLogFileName(), line + Environment.NewLine);
-            Func<int> shown = () => System.Text.RegularExpressions.Regex.Matches((string)_host.Window.Invoke(new Func<object>(() => form.Controls[0].Text)), line).Count;
+            Func<int> shown = () => System.Text.RegularExpressions.Regex.Matches(text(), line).Count;
             Until(() => shown() > 0);
             _host.Window.Invoke(new Action(form.Hide));
             Run("click Debug Log");
