@@ -704,6 +704,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                 BeforeFolderSwitch?.Invoke(value, ref cancel);
                 if (cancel) return;
                 _currentFolder = value;
+                SearchResults = null;
                 _selection.Clear();
                 FolderSwitch?.Invoke();
                 SelectionChange?.Invoke();
@@ -729,7 +730,27 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             InlineResponseClose?.Invoke();
         }
 
-        public void Search(string query, OlSearchScope searchScope) { }
+        /// <summary>The items the last search found, listed instead of the folder's until the folder changes; null when none.</summary>
+        public IList<OutlookMailItem> SearchResults { get; private set; }
+
+        /// <summary>
+        /// Finds the current store's items whose body holds the query's words: every word of a
+        /// part joined by AND, any of the parenthesised parts joined by OR.
+        /// </summary>
+        public void Search(string query, OlSearchScope searchScope)
+        {
+            var parts = System.Text.RegularExpressions.Regex.Split(query ?? string.Empty, @"\s+OR\s+")
+                .Select(part => System.Text.RegularExpressions.Regex.Split(part.Trim().TrimStart('(').TrimEnd(')').Trim(), @"\s+AND\s+"))
+                .ToList();
+            SearchResults = ((OutlookFolder)_currentFolder).StoreObject.AllFolders.SelectMany(f => f.Contents.OfType<OutlookMailItem>())
+                .Where(item =>
+                {
+                    var words = new HashSet<string>(System.Text.RegularExpressions.Regex.Split(item.Body, @"\W+"), StringComparer.OrdinalIgnoreCase);
+                    return parts.Any(part => part.All(words.Contains));
+                })
+                .ToList();
+            ClearSelection();
+        }
 
         public void ClearSelection()
         {

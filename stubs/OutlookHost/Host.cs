@@ -119,7 +119,8 @@ namespace OutlookHost
 
         private object ActiveWindow => (object)_composeInspector ?? Explorer;
 
-        private IList<OutlookMailItem> Items => ((OutlookFolder)Explorer.CurrentFolder).Contents.OfType<OutlookMailItem>().ToList();
+        /// <summary>The mail the explorer lists: the last search's result, else the current folder's.</summary>
+        private IList<OutlookMailItem> Items => Explorer.SearchResults ?? ((OutlookFolder)Explorer.CurrentFolder).Contents.OfType<OutlookMailItem>().ToList();
 
         private void ShowRibbon()
         {
@@ -142,7 +143,7 @@ namespace OutlookHost
         /// <summary>
         /// Runs one typed command and returns what happened. Commands: new, open, reply, to, cc,
         /// subject, body, attach, save, send, titus, close, click (a ribbon button by caption or id),
-        /// ribbon, folder, list, select, html, wait, quit.
+        /// ribbon, folder, list, search, select, html, wait, quit.
         /// </summary>
         public string Run(string line)
         {
@@ -210,6 +211,14 @@ namespace OutlookHost
                         ShowFolder();
                         return string.Join(Environment.NewLine, Items.Select((m, i) => $"  {i + 1}. {m.SenderEmailAddress}: {m.Subject}"
                             + (m.AttachmentList.Count > 0 ? " [" + string.Join(", ", m.AttachmentList.Cast<Attachment>().Select(a => a.FileName)) + "]" : string.Empty)));
+                    case "search":
+                        // As the user does: the phrase typed into the add-in's search pane, then its button.
+                        var pane = Window.Controls.OfType<ADXOlForm>().FirstOrDefault(f => f.GetType().Name.Contains("Search"));
+                        if (pane == null) return "no search pane";
+                        pane.Controls.OfType<TextBox>().Single().Text = arg;
+                        pane.Controls.OfType<Button>().Single().PerformClick();
+                        ShowFolder();
+                        return Explorer.SearchResults == null ? "no search ran" : "found " + Explorer.SearchResults.Count;
                     case "select":
                         Explorer.Select(Items[int.Parse(arg) - 1]);
                         return "selected " + Items[int.Parse(arg) - 1].Subject;

@@ -214,6 +214,7 @@ acm.MapGet("/api/search-key", (HttpContext c) =>
 {
     var callers = state.Callers(c.Request);
     return callers.Count == 0 ? Error(401, "unauthorized", "No active app id.")
+        : !ServerState.HasSearchKey(callers[0].Account) ? Error(404, "notFound", "The account has no search key.")
         : Results.Json(new JsonObject { ["key"] = state.SearchKeys.GetOrAdd(callers[0].Account.UserId, _ => Convert.ToHexString(RandomNumberGenerator.GetBytes(32))) });
 });
 
@@ -410,8 +411,12 @@ class ServerState
         ["plan"] = new JsonObject { ["canUseSecureReader"] = false },
         ["dlp"] = new JsonObject { ["rules"] = account.DlpRules.DeepClone() },
         ["templateUri"] = baseUrl + "template",
-        ["hasSearchKey"] = SearchKeys.ContainsKey(account.UserId)
+        ["hasSearchKey"] = HasSearchKey(account)
     };
+
+    /// <summary>An account that may search or index encrypted mail has a search key to give.</summary>
+    public static bool HasSearchKey(Account account) =>
+        account.Permissions["canSearchEncryptedEmails"]?.GetValue<bool>() == true || account.Permissions["canIndexEncryptedEmails"]?.GetValue<bool>() == true;
 
     /// <summary>SHA-1 hex of the DER public key, as the client computes it.</summary>
     public static string Fingerprint(string publicKeyPem)

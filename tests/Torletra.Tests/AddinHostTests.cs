@@ -122,6 +122,31 @@ namespace Torletra.Tests
         }
 
         [Fact]
+        public void SearchPaneFindsASecureMailByItsWordsAndNotAPlainOne()
+        {
+            Write("bob@example.com", "Quarterly numbers", secure: true);
+            Run("body <p>The budget review is on Friday</p>");
+            Run("send");
+            Until(() => Sent("Quarterly numbers") != null);
+            var html = Sent("Quarterly numbers").HTMLBody;
+            var alice = AddinModule.UserSettingsCollection.GetUserSettings("alice@example.com");
+            foreach (var token in Torletra.EncryptedSearch.EncryptedSearchManager.Instance.GenerateSearchQuery("budget review", alice.SearchKeyBytes).Split(new[] { " AND " }, StringSplitOptions.None))
+                Assert.Contains(token, html);
+            Assert.DoesNotContain("budget", html);
+            Assert.Contains("The budget review is on Friday", SendReadTests.Read(html, StandIn.Alice()).Result);
+
+            Write("bob@example.com", "Lunch", secure: false);
+            Run("body <p>budget lunch</p>");
+            Run("send");
+            Assert.StartsWith("found", Run("search budget review"));
+            var found = Run("list");
+            Assert.Contains("Quarterly numbers", found);
+            Assert.DoesNotContain("Lunch", found);
+            Assert.Equal("found 0", Run("search holiday"));
+            Run("folder Inbox");
+        }
+
+        [Fact]
         public void DebugLogOpensWithTheAddinsLog()
         {
             Run("close");

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Torletra.EncryptedSearch;
 using Torletra.Json.Outlook;
 using Torletra.Pipelines.Filters;
 using Torletra.Pipelines.Filters.ParseHtml;
@@ -15,7 +16,8 @@ namespace Torletra.Pipelines
     /// <summary>
     /// Builds the body that is sent: the mail template (the sender's welcome message and the
     /// secure link) followed by the secure container that carries the TDF of this message and of
-    /// the earlier messages of the thread.
+    /// the earlier messages of the thread, and the search tokens of its words when the sender
+    /// indexes encrypted mail.
     /// </summary>
     public class SerializeTdfToBase64AndCreateFinalHtml : IAsyncFilter<ProcessSecureContainersOutlookSendMsg>
     {
@@ -46,6 +48,12 @@ namespace Torletra.Pipelines
                 AppendMessage(container, tdf.Identifier, Convert.ToBase64String(Encoding.UTF8.GetBytes(tdf.SerializeToString())));
                 foreach (var previous in msg.ParseHtmlMsg?.SecureMessageContainers?.SelectMany(c => c.SecureMessages) ?? Enumerable.Empty<SecureMessage>())
                     AppendMessage(container, previous.MessageId, previous.Base64);
+                // The search tokens of the message's words, which Outlook's search finds the mail by.
+                var searchKey = msg.SearchKeyBytesOverride ?? msg.SenderUserSetting?.SearchKeyBytes;
+                if (msg.SenderUserSetting?.CanIndexEncryptedEmails == true && searchKey != null && searchKey.Length > 0)
+                    AppendPre(container, "--- START TORLETRA SEARCH TOKENS --- "
+                                         + string.Join(" ", EncryptedSearchManager.Instance.GenerateSearchTokens(msg.CreateTdfMsg.Payload, searchKey))
+                                         + " --- END TORLETRA SEARCH TOKENS ---");
                 container.Append("</div>");
 
                 msg.FinalHtmlBody = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"></head><body>"

@@ -18,7 +18,8 @@ namespace Torletra.Pipelines
     /// <summary>
     /// Loads the settings of every activated account: each is kept, protected for the current
     /// user, under HKCU\SOFTWARE\TORLETRA\APPIDS with its app id as value name; their bundles
-    /// are then refreshed from the accounts service when it answers.
+    /// are then refreshed from the accounts service when it answers, and the accounts that may
+    /// search get their search key.
     /// </summary>
     public class LoadUserSettingsMany : Pipeline<UserSettingsMsg>
     {
@@ -56,10 +57,26 @@ namespace Torletra.Pipelines
             {
                 var bundles = await Accounts(msg, nameof(LoadUserSettingsMany)).BulkAppIdBundles().ExecuteAsync().ConfigureAwait(false);
                 ApplyBundles(msg, bundles);
+                await FetchSearchKeys(msg).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
                 ApplicationContext.Logger.Info("LoadUserSettingsMany: the accounts service did not answer, the stored bundles are used. {0}", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Gives each account that may search or index encrypted mail and has no search key the
+        /// key the ACM holds for it, and saves the account.
+        /// </summary>
+        private static async Task FetchSearchKeys(UserSettingsMsg msg)
+        {
+            var proxy = msg.UserSettingsCollection.FirstOrDefault(u => u.Proxy != null)?.Proxy ?? Utils.GetDefaultProxySettingsFromRegistry();
+            foreach (var userSettings in msg.UserSettingsCollection.Where(u => (u.CanSearchEncryptedEmails || u.CanIndexEncryptedEmails) && string.IsNullOrEmpty(u.SearchKey)))
+            {
+                userSettings.SearchKey = await new AcmService(userSettings, proxy).GetSearchKey(userSettings).ConfigureAwait(false);
+                if (!string.IsNullOrEmpty(userSettings.SearchKey))
+                    UpdateUserSettingsSingle.Save(userSettings);
             }
         }
 

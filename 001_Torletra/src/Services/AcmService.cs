@@ -51,13 +51,23 @@ namespace Torletra.Services
             _userSettingsList.AddRange(userSettingsList);
             // Initialize swallows its own exceptions, so a failure there leaves _acm or the
             // handlers null and later calls fail with a NullReferenceException.
-            Initialize();
+            Initialize(() => ApplicationContext.Proxy);
         }
 
         public AcmService(UserSettingsOutlook userSettings)
         {
             if (userSettings != null) _userSettingsList.Add(userSettings);
-            Initialize();
+            Initialize(() => ApplicationContext.Proxy);
+        }
+
+        /// <summary>
+        /// With the proxy given, for a caller that is loading the accounts: ApplicationContext.Proxy
+        /// reads the loaded accounts, so it would wait for that load.
+        /// </summary>
+        public AcmService(UserSettingsOutlook userSettings, ProxySettings proxy)
+        {
+            if (userSettings != null) _userSettingsList.Add(userSettings);
+            Initialize(() => proxy);
         }
 
         /// <summary>
@@ -309,7 +319,7 @@ namespace Torletra.Services
             return false;
         }
 
-        private void Initialize()
+        private void Initialize(Func<ProxySettings> proxy)
         {
             try
             {
@@ -317,7 +327,7 @@ namespace Torletra.Services
                 {
                     GZipEnabled = false,
                     ApplicationName = ("Torletra.Net/" + Utils.GetAssemblyVersion()),
-                    HttpClientHandler = ApplicationContext.Proxy.ToHttpClientHandler()
+                    HttpClientHandler = proxy().ToHttpClientHandler()
                 };
 
                 _acm = new MiteRenService(init);
