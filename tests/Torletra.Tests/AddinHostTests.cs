@@ -147,6 +147,46 @@ namespace Torletra.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task ReattachedProtectedFileGivesItsOwnerTheFileAndARecipientTheStub()
+        {
+            var pdf = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "report.pdf");
+            System.IO.File.WriteAllText(pdf, "%PDF-1.4 the quarterly report");
+            Write("bob@example.com", "Report", secure: true);
+            Run("attach " + pdf);
+            Run("send");
+            Until(() => Sent("Report") != null);
+
+            // bob's stub for the file, as the reading pane makes it from the add-in's template.
+            var bob = AddinModule.UserSettingsCollection.GetUserSettings("bob@example.com");
+            var original = (await SendReadTests.ReadMsg(Sent("Report").HTMLBody, bob)).RemoteContentLinkTdfs.SelectMany(t => t.Attachments).Single();
+            var previewLink = Torletra.Helpers.PersistentFileProtectionHelper.GeneratePreviewLinkUrl(original, bob);
+            var stub = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "report.pdf.tdf.html");
+            System.IO.File.WriteAllText(stub, TorletraApisResources.GetPfpAttachmentHtml().Replace("{{FILE_NAME}}", "report.pdf").Replace("{{POLICY_ID}}", original.PolicyUUID)
+                .Replace("{{SR_PREVIEW_LINK}}", previewLink).Replace("{{UNIX_TIMESTAMP}}", "0").Replace("{{TDF_FILE_NAME}}", "report.pdf.tdf.html"));
+
+            Write("bob@example.com", "Report again", secure: true);
+            Run("attach " + stub);
+            Run("send");
+            Until(() => Sent("Report again") != null);
+            var html = Sent("Report again").HTMLBody;
+
+            // The chip's download, as the reading pane runs it: a recipient gets the stub's link again, the owner the file.
+            async System.Threading.Tasks.Task<string> download(Torletra.Json.Outlook.UserSettingsOutlook reader)
+            {
+                var read = await SendReadTests.ReadMsg(html, reader);
+                var chip = read.RemoteContentLinkTdfs.SelectMany(t => t.ReattachedPfpAttachments).Single();
+                var tdf = Torletra.Helpers.PersistentFileProtectionHelper.GenerateTdf(chip, read.RemoteContentLinkTdfs);
+                var users = new System.Collections.Generic.List<Torletra.Json.Outlook.UserSettingsOutlook> { reader };
+                await Util.TdfUtils.FetchContract(tdf, users, read.ProcessedData);
+                if (tdf.Contract.IsOwner != true) return Torletra.Helpers.PersistentFileProtectionHelper.GeneratePreviewLinkUrl(tdf, reader);
+                using (var file = new System.IO.StreamReader(await Util.TdfUtils.DecryptTdf(tdf, users, read.ProcessedData)))
+                    return file.ReadToEnd();
+            }
+            Assert.Equal(previewLink, await download(bob));
+            Assert.Equal("%PDF-1.4 the quarterly report", await download(AddinModule.UserSettingsCollection.GetUserSettings("alice@example.com")));
+        }
+
+        [Fact]
         public void DebugLogOpensWithTheAddinsLog()
         {
             Run("close");

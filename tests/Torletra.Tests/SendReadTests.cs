@@ -45,14 +45,18 @@ namespace Torletra.Tests
             return send.Msg;
         }
 
-        internal static async Task<string> Read(string finalHtml, UserSettingsOutlook reader)
+        internal static async Task<string> Read(string finalHtml, UserSettingsOutlook reader) =>
+            (await ReadMsg(finalHtml, reader)).ParseHtmlMsg.ParsedHtmlDocument.DocumentNode.OuterHtml;
+
+        /// <summary>The body read as the reading pane reads it.</summary>
+        internal static async Task<ProcessSecureContainersOutlookReadMsg> ReadMsg(string finalHtml, UserSettingsOutlook reader)
         {
             var parse = new ParseHtml { Msg = { Html = finalHtml } };
             parse.Execute();
             parse.Msg.UserSettingsCollection = new List<UserSettingsOutlook> { reader };
             var read = new ProcessSecureContainersOutlookRead { Msg = { ParseHtmlMsg = parse.Msg, Subject = "Merger" } };
             await read.ExecuteAsync();
-            return parse.Msg.ParsedHtmlDocument.DocumentNode.OuterHtml;
+            return read.Msg;
         }
 
         [Fact]

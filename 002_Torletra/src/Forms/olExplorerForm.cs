@@ -914,7 +914,7 @@ namespace Torletra.Forms
                 if (tdfFound == null)
                 {
                     var referenceValueTypeFound = exMsg.ProcessMsg.RemoteContentLinkTdfs?.SelectMany(t => t.ReattachedPfpAttachments).FirstOrDefault(r => r.TdoId == tdfIdentifier);
-                    tdfFound = PersistentFileProtectionHelper.GenerateTdf(referenceValueTypeFound);
+                    tdfFound = PersistentFileProtectionHelper.GenerateTdf(referenceValueTypeFound, exMsg.ProcessMsg.RemoteContentLinkTdfs);
                     isPfp = referenceValueTypeFound != null;
                 }
 

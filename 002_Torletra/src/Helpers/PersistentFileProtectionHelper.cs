@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using Torletra.Json.Outlook;
 using Torletra.Models;
@@ -20,9 +22,19 @@ namespace Torletra.Helpers
         /// <summary>A managed contract keeps the file protected wherever it goes.</summary>
         public static bool IsPfp(TDFv2 tdf) => tdf?.Contract?.IsManaged == true;
 
-        /// <summary>The TDF a re-attached stub's chip stands for: its file, policy and preview link.</summary>
-        public static TDFv2 GenerateTdf(AttachmentChipMetaData reattached) =>
-            reattached == null ? null : new ReattachedTdf(reattached);
+        /// <summary>
+        /// The TDF a re-attached stub's chip stands for. The chip's preview link is the original
+        /// mail's link, which the reading side loads with the mail's other links: the original
+        /// file's manifest (key access, payload link) is taken from there, by the stub's policy.
+        /// Without it, only the chip's file, policy and preview link.
+        /// </summary>
+        public static TDFv2 GenerateTdf(AttachmentChipMetaData reattached, IEnumerable<TDFv2> remoteContentLinkTdfs)
+        {
+            if (reattached == null) return null;
+            var original = remoteContentLinkTdfs?.SelectMany(t => t.Attachments)
+                .FirstOrDefault(a => string.Equals(a.PolicyUUID, reattached.TdoId, StringComparison.OrdinalIgnoreCase));
+            return original == null ? new ReattachedTdf(reattached) : new ReattachedTdf(reattached, original);
+        }
 
         /// <summary>
         /// A re-attached file keeps the preview link its stub named; another protected
@@ -30,7 +42,7 @@ namespace Torletra.Helpers
         /// </summary>
         public static string GeneratePreviewLinkUrl(TDFv2 tdf, UserSettingsOutlook userSettings)
         {
-            if (tdf is ReattachedTdf) return tdf.GetReferenceValuePayload().uri;
+            if (tdf is ReattachedTdf reattached) return reattached.PreviewLink;
             var manifest = tdf.RcaInfo?.RemoteManifestUri;
             return !string.IsNullOrEmpty(manifest)
                 ? $"{WebUtility.HtmlDecode(manifest)}&a={tdf.Identifier}"
@@ -42,8 +54,17 @@ namespace Torletra.Helpers
             public ReattachedTdf(AttachmentChipMetaData chip)
             {
                 PolicyUUID = chip.TdoId;
+                PreviewLink = chip.PfpPreviewLink;
                 SetReferenceValuePayload(chip.FileName, chip.PfpPreviewLink, Lookups.GetMimeTypeByFileName(chip.FileName));
             }
+
+            public ReattachedTdf(AttachmentChipMetaData chip, TDFv2 original) : base(original.SerializeToString())
+            {
+                PreviewLink = chip.PfpPreviewLink;
+                RcaInfo = original.RcaInfo;
+            }
+
+            public string PreviewLink { get; }
         }
     }
 }
