@@ -122,7 +122,7 @@ namespace Torletra.Tests
         }
 
         [Fact]
-        public void SearchPaneFindsASecureMailByItsWordsAndNotAPlainOne()
+        public async System.Threading.Tasks.Task SearchPaneFindsASecureMailByItsWordsAndNotAPlainOne()
         {
             Write("bob@example.com", "Quarterly numbers", secure: true);
             Run("body <p>The budget review is on Friday</p>");
@@ -133,7 +133,7 @@ namespace Torletra.Tests
             foreach (var token in Torletra.EncryptedSearch.EncryptedSearchManager.Instance.GenerateSearchQuery("budget review", alice.SearchKeyBytes).Split(new[] { " AND " }, StringSplitOptions.None))
                 Assert.Contains(token, html);
             Assert.DoesNotContain("budget", html);
-            Assert.Contains("The budget review is on Friday", SendReadTests.Read(html, StandIn.Alice()).Result);
+            Assert.Contains("The budget review is on Friday", await SendReadTests.Read(html, StandIn.Alice()));
 
             Write("bob@example.com", "Lunch", secure: false);
             Run("body <p>budget lunch</p>");
