@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using GoogleCustom.Apis.Logging;
@@ -25,21 +26,21 @@ namespace Torletra
 
         private static readonly CultureInfo DefaultCultureInfo = new CultureInfo("en");
 
-        public static ProxySettings Proxy
-        {
-            get
-            {
-                // The first settings entry that has a proxy wins. Without one, the registry
-                // default applies. Each read goes through UserSettingsCollection, which may
-                // trigger a load.
-                var proxy = UserSettingsCollection?.FirstOrDefault(u => u.Proxy != null)?.Proxy;
-                if (proxy == null)
-                {
-                    proxy = Utils.GetDefaultProxySettingsFromRegistry();
-                }
+        /// <summary>Each read goes through UserSettingsCollection, which may trigger a load.</summary>
+        public static ProxySettings Proxy => ProxyOf(UserSettingsCollection);
 
-                return proxy;
+        /// <summary>The proxy of these accounts, for a caller that holds them (such as the load itself).</summary>
+        public static ProxySettings ProxyOf(IEnumerable<UserSettingsOutlook> userSettingsCollection)
+        {
+            // The first settings entry that has a proxy wins. Without one, the registry
+            // default applies.
+            var proxy = userSettingsCollection?.FirstOrDefault(u => u.Proxy != null)?.Proxy;
+            if (proxy == null)
+            {
+                proxy = Utils.GetDefaultProxySettingsFromRegistry();
             }
+
+            return proxy;
         }
 
         public static ClientConfig ClientConfig { get; set; } = new ClientConfig(null);

@@ -10,6 +10,7 @@ using Torletra.Json.Outlook;
 using Torletra.Pipelines.Filters;
 using Torletra.Pipelines.Filters.ParseHtml;
 using Torletra.Pipelines.Messages;
+using Torletra.Util;
 
 namespace Torletra.Pipelines
 {
@@ -50,7 +51,7 @@ namespace Torletra.Pipelines
                     AppendMessage(container, previous.MessageId, previous.Base64);
                 // The search tokens of the message's words, which Outlook's search finds the mail by.
                 var searchKey = msg.SearchKeyBytesOverride ?? msg.SenderUserSetting?.SearchKeyBytes;
-                if (msg.SenderUserSetting?.CanIndexEncryptedEmails == true && searchKey != null && searchKey.Length > 0)
+                if (msg.SenderUserSetting?.CanIndexEncryptedEmails == true && !searchKey.IsNullOrEmpty())
                     AppendPre(container, "--- START TORLETRA SEARCH TOKENS --- "
                                          + string.Join(" ", EncryptedSearchManager.Instance.GenerateSearchTokens(msg.CreateTdfMsg.Payload, searchKey))
                                          + " --- END TORLETRA SEARCH TOKENS ---");

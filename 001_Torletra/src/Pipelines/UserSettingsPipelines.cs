@@ -71,7 +71,7 @@ namespace Torletra.Pipelines
         /// </summary>
         private static async Task FetchSearchKeys(UserSettingsMsg msg)
         {
-            var proxy = msg.UserSettingsCollection.FirstOrDefault(u => u.Proxy != null)?.Proxy ?? Utils.GetDefaultProxySettingsFromRegistry();
+            var proxy = ApplicationContext.ProxyOf(msg.UserSettingsCollection);
             foreach (var userSettings in msg.UserSettingsCollection.Where(u => (u.CanSearchEncryptedEmails || u.CanIndexEncryptedEmails) && string.IsNullOrEmpty(u.SearchKey)))
             {
                 userSettings.SearchKey = await new AcmService(userSettings, proxy).GetSearchKey(userSettings).ConfigureAwait(false);
