@@ -53,7 +53,7 @@ namespace Torletra.Json.Outlook
 
 		/// <summary>
 		/// Private setter; LoadDefaults sets it to an empty list, and ActivationLinks iterates it
-		/// without a null check.
+		/// treating null as empty.
 		/// </summary>
 		[JsonProperty("previousUserSettingsBundles")]
 		public List<UserSettingsBundle> PreviousUserSettingsBundles { get; private set; }
@@ -264,7 +264,7 @@ namespace Torletra.Json.Outlook
 
 		/// <summary>
 		/// The org default wins unless the org allows an override; only then is the user's
-		/// preference used. The org value is not lower-cased, so "On" would give OFF.
+		/// preference used. The org value is lower-cased before parsing.
 		/// </summary>
 		[JsonIgnore]
 		public SecureMode SecureMode
@@ -274,7 +274,7 @@ namespace Torletra.Json.Outlook
 				OrgSettings orgSettings = UserSettingsBundle?.OrgSettings;
 
 				if (orgSettings != null && !orgSettings.DefaultTorletraStateOverride)
-					return ParseSecureModeString(orgSettings.DefaultTorletraState);
+					return ParseSecureModeString(orgSettings.DefaultTorletraState?.ToLower());
 
 				return ParseSecureModeString(UserSettingsBundle?.Preferences?.SecureMode?.ToLower());
 			}
@@ -324,7 +324,7 @@ namespace Torletra.Json.Outlook
 				if (UserSettingsBundle?.AppIdBundle?.EmailActivationLink != null)
 					links.Add(UserSettingsBundle?.AppIdBundle.EmailActivationLink);
 
-				foreach (UserSettingsBundle usb in PreviousUserSettingsBundles)
+				foreach (UserSettingsBundle usb in PreviousUserSettingsBundles ?? Enumerable.Empty<UserSettingsBundle>())
 				{
 					if (usb?.AppIdBundle?.EmailActivationLink != null)
 						links.Add(usb?.AppIdBundle.EmailActivationLink);

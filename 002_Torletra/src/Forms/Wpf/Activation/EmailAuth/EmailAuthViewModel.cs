@@ -121,7 +121,7 @@ namespace Torletra.Forms.Wpf.Activation.EmailAuth
         private void activated(UserSettingsOutlook user, UserSettingsBundle bundle)
         {
             user.UserSettingsBundle = bundle;
-            user.PreviousUserSettingsBundles.Clear();
+            user.PreviousUserSettingsBundles?.Clear();
             new AccountService(user).GenPublicKeyAndRegisterThreadSafe(user).GetAwaiter().GetResult();
             var update = new UpdateUserSettingsSingle();
             update.Msg.SenderUserSetting = user;

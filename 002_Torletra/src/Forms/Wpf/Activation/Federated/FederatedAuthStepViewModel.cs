@@ -282,7 +282,7 @@ namespace Torletra.Forms.Wpf.Activation.Federated
                     user.UserSettingsBundle.AppIdBundle.State = "active";
                     user.UserSettingsBundle.AppIdBundle.AppId = args.AppId;
                     // Earlier bundles are dropped so only the new identity remains for this user.
-                    user.PreviousUserSettingsBundles.Clear();
+                    user.PreviousUserSettingsBundles?.Clear();
                 }
 
                 // Runs registration on the thread pool and blocks until it finishes, so settings
