@@ -58,12 +58,11 @@ namespace Torletra.Logging
         public void Info(string infoName, Exception exception, string message, params object[] formatArgs)
         {
             var aggregatedInfo = string.Empty;
-            // An empty formatArgs array still counts as formatted, so braces in message are parsed
-            // and "{" alone throws FormatException; the exception message is used only when
-            // message is empty or formatArgs is null.
+            // With no arguments the message is taken as plain text; the exception message is used
+            // only when message is empty or formatArgs is null.
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedInfo = string.Format(message, formatArgs);
+                aggregatedInfo = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
             }
             else if (exception != null)
                 aggregatedInfo = exception.Message;
@@ -127,7 +126,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = string.Format(message, formatArgs);
+                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -154,7 +153,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = string.Format(message, formatArgs);
+                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -174,7 +173,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = string.Format(message, formatArgs);
+                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -218,7 +217,7 @@ namespace Torletra.Logging
         {
             var aggregatedErrorMessage = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
-                aggregatedErrorMessage = string.Format(message, formatArgs);
+                aggregatedErrorMessage = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
 
             aggregatedErrorMessage = errorName + " - " + aggregatedErrorMessage;
             log.Error(aggregatedErrorMessage);
