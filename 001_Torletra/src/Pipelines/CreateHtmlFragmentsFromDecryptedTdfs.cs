@@ -51,6 +51,7 @@ namespace Torletra.Pipelines
 
                     // remove any script tags from the body of inbound html emails to prevent injection when having outlook inspect them (vuln found by black duck 3 scan)
                     rootMsgNode.Descendants().Where(n => n.Name == "script").ToList().ForEach(n => n.Remove());
+                    rootMsgNode.Descendants().ToList().ForEach(n => n.Attributes.Where(IsActiveAttribute).ToList().ForEach(a => a.Remove()));
 
                     var rcaTdfMatch = msg.RemoteContentLinkTdfs.FirstOrDefault(r => r.PolicyUUID == tdf.PolicyUUID);
                     if (rcaTdfMatch != null)
@@ -631,7 +632,7 @@ namespace Torletra.Pipelines
 
             if (secureMessageContainer != null)
             {
-                var rootData = msg.ProcessedData[secureMessageContainer.RootMessageUUID];
+                msg.ProcessedData.TryGetValue(secureMessageContainer.RootMessageUUID, out var rootData);
                 var contract = rootData?.Contract;
                 if (contract != null)
                 {
@@ -639,6 +640,13 @@ namespace Torletra.Pipelines
                 }
             }
             return false;
+        }
+
+        private static bool IsActiveAttribute(HtmlAttribute attribute)
+        {
+            if (attribute.Name.StartsWith("on", StringComparison.OrdinalIgnoreCase)) return true;
+            var value = new string(HtmlEntity.DeEntitize(attribute.Value ?? string.Empty).Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray());
+            return value.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) || value.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase);
         }
 
         private bool GetIfVisibleTextBeforeContainer(HtmlNode originalContainerNode, ProcessSecureContainersOutlookReadMsg.Data rootData)
