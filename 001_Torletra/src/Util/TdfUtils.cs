@@ -471,7 +471,7 @@ namespace Torletra.Util
                 var url = new Uri(decodedRemoteManifestUri);
                 // The download address, key and IV are read from the URI fragment, not the query,
                 // using query-string syntax.
-                var querystring = HttpUtility.ParseQueryString(url.Fragment);
+                var querystring = HttpUtility.ParseQueryString(url.Fragment.TrimStart('#'));
 
                 var metadataDownloadUri = querystring["d"];
                 var metadataKey = querystring["dk"];

@@ -196,9 +196,9 @@ namespace Torletra.Pipelines.Filters.ParseHtml
 
                 foreach (var bodyNode in bodyNodes)
                 {
-                    if (bodyNode == null || (bodyNode.ParentNode?.Name?.Equals("html", StringComparison.OrdinalIgnoreCase) != true))
+                    if (bodyNode == null || (bodyNode.ParentNode != documentNode && bodyNode.ParentNode?.Name?.Equals("html", StringComparison.OrdinalIgnoreCase) != true))
                     {
-                        // convert any body nodes we find that aren't under html to div
+                        // convert any body nodes we find that aren't under html or at the root to div
                         bodyNode.Name = "div";
                     }
                 }
@@ -416,7 +416,7 @@ namespace Torletra.Pipelines.Filters.ParseHtml
             try
             {
                 var uri = new Uri(WebUtility.UrlDecode(WebUtility.HtmlDecode(remoteManifestUri)));
-                var queryParams = System.Web.HttpUtility.ParseQueryString(uri.Fragment);
+                var queryParams = System.Web.HttpUtility.ParseQueryString(uri.Fragment.TrimStart('#'));
                 var remoteManifestPath = queryParams["d"];
                 if (remoteManifestPath == null)
                 {
