@@ -11,6 +11,7 @@ using Torletra.Json.Outlook;
 using Torletra.Json.Services;
 using Torletra.Models;
 using MiteRen.v2.Data;
+using Torletra.Pipelines.Filters.ParseHtml;
 using Torletra.Pipelines.Messages;
 using Torletra.Util;
 
@@ -49,9 +50,8 @@ namespace Torletra.Pipelines
                     string wrappedTdfMsgText = $"<div>{tdfMsgText}</div>";
                     HtmlNode rootMsgNode = HtmlNode.CreateNode(wrappedTdfMsgText);
 
-                    // remove any script tags from the body of inbound html emails to prevent injection when having outlook inspect them (vuln found by black duck 3 scan)
-                    rootMsgNode.Descendants().Where(n => n.Name == "script").ToList().ForEach(n => n.Remove());
-                    rootMsgNode.Descendants().ToList().ForEach(n => n.Attributes.Where(IsActiveAttribute).ToList().ForEach(a => a.Remove()));
+                    // remove any script tags and other active content from the body of inbound html emails to prevent injection when having outlook inspect them (vuln found by black duck 3 scan)
+                    StripInvalidOrDangerousHtmlTags.StripActiveContent(rootMsgNode);
 
                     var rcaTdfMatch = msg.RemoteContentLinkTdfs.FirstOrDefault(r => r.PolicyUUID == tdf.PolicyUUID);
                     if (rcaTdfMatch != null)
@@ -640,13 +640,6 @@ namespace Torletra.Pipelines
                 }
             }
             return false;
-        }
-
-        private static bool IsActiveAttribute(HtmlAttribute attribute)
-        {
-            if (attribute.Name.StartsWith("on", StringComparison.OrdinalIgnoreCase)) return true;
-            var value = new string(HtmlEntity.DeEntitize(attribute.Value ?? string.Empty).Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray());
-            return value.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) || value.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase);
         }
 
         private bool GetIfVisibleTextBeforeContainer(HtmlNode originalContainerNode, ProcessSecureContainersOutlookReadMsg.Data rootData)
