@@ -99,30 +99,30 @@ namespace Torletra
                                          };
                         timer.Enabled = true;
 
-                        // The MemoryStream wraps this fixed array and cannot grow. A body longer
-                        // than Content-Length makes Write throw, and an unknown length (0) fails
-                        // on the first chunk.
+                        // With a known length the MemoryStream wraps this fixed array and cannot
+                        // grow, so a body longer than Content-Length makes Write throw. An unknown
+                        // length (0) uses a growable MemoryStream.
                         var finalbytes = new byte[contentLength];
-                        using (var mem = new MemoryStream(finalbytes, 0, finalbytes.Length, true, true))
+                        using (var mem = contentLength > 0 ? new MemoryStream(finalbytes, 0, finalbytes.Length, true, true) : new MemoryStream())
                         {
                             int bytesRead;
-                            while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
+                            while ((bytesRead = await stream.ReadAsync(buffer, 0, buffer.Length, cancelToken)) > 0)
                             {
                                 totalRead += bytesRead;
 
                                 mem.Write(buffer, 0, bytesRead);
-                                // Cancellation is checked only after each chunk has been written.
+                                // Cancellation is also checked after each chunk has been written.
                                 cancelToken.ThrowIfCancellationRequested();
                             }
 
                             // A short body is rejected, so callers never get a partly filled
                             // array.
-                            if (totalRead != contentLength)
+                            if (contentLength > 0 && totalRead != contentLength)
                                 throw new IOException(string.Format("The network stream did not read all expected bytes. Expected: {0} TotalRead: {1} Uri: {2}", contentLength, totalRead, uri));
 
-                            // Because the stream was created publicly visible, GetBuffer returns
-                            // finalbytes itself, with no copy.
-                            results = mem.GetBuffer();
+                            // With a known length the stream was created publicly visible, so
+                            // GetBuffer returns finalbytes itself, with no copy.
+                            results = contentLength > 0 ? mem.GetBuffer() : mem.ToArray();
                         }
                     }
 
@@ -184,10 +184,9 @@ namespace Torletra
                             // We catch any runtime exception thown when memory allocation is spiked from too many files being stream downloaded at one time
                             try
                             {
-                                // A zero-length array is allowed here, but its MemoryStream cannot
-                                // grow, so any body with unknown length fails when written.
+                                // A body with unknown length (0) gets a growable MemoryStream.
                                 var finalbytes = new byte[contentLength];
-                                outStream = new MemoryStream(finalbytes, 0, finalbytes.Length, true, true);
+                                outStream = contentLength > 0 ? new MemoryStream(finalbytes, 0, finalbytes.Length, true, true) : new MemoryStream();
                             }
                             catch (Exception ex)
                             {
@@ -200,7 +199,7 @@ namespace Torletra
                             outStream = new FileStream(System.IO.Path.GetTempFileName(), FileMode.Open, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
 
                         int bytesRead;
-                        while ((bytesRead = inStream.Read(buffer, 0, buffer.Length)) > 0)
+                        while ((bytesRead = await inStream.ReadAsync(buffer, 0, buffer.Length, cancelToken)) > 0)
                         {
                             totalRead += bytesRead;
                             outStream.Write(buffer, 0, bytesRead);
@@ -214,7 +213,7 @@ namespace Torletra
 
                         // This check runs after the stream is filled. When it throws, the stream
                         // is not returned to the caller.
-                        if (totalRead != contentLength)
+                        if (contentLength > 0 && totalRead != contentLength)
                             throw new IOException(string.Format("The network stream did not read all expected bytes. Expected: {0} TotalRead: {1} Uri: {2}", contentLength, totalRead, uri));
                     }
 
