@@ -49,7 +49,7 @@ namespace Torletra.Services
                             strResponseBody = args.Response.Content.ReadAsStringAsync().Result;
 
                         // don't proceed if it's a needed 2factor request
-                        bCanceled = (strResponseBody?.IndexOf("TwoFactorRequired", StringComparison.OrdinalIgnoreCase) > 0);
+                        bCanceled = (strResponseBody?.IndexOf("TwoFactorRequired", StringComparison.OrdinalIgnoreCase) >= 0);
                     }
 
                     // log everything
