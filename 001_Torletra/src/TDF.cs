@@ -334,7 +334,7 @@ namespace Torletra
 
                     // Set the encoding algorithm
                     var encyptionType =
-                        _tdo1_1.EncryptionInformation.OfType<EncryptionMethodType>().FirstOrDefault();
+                        _tdo1_1.EncryptionInformation?.OfType<EncryptionMethodType>().FirstOrDefault();
                     if (encyptionType != null)
                         SetEncryptionAlgorithm(encyptionType.algorithm);
                 }
@@ -345,7 +345,7 @@ namespace Torletra
                 if (_tdo1_0 != null)
                 {
                     var encyptionType =
-                        _tdo1_0.EncryptionInformation.OfType<GeneratedClasses.v1.EncryptionMethodType>().FirstOrDefault();
+                        _tdo1_0.EncryptionInformation?.OfType<GeneratedClasses.v1.EncryptionMethodType>().FirstOrDefault();
                     if (encyptionType != null)
                         SetEncryptionAlgorithm(encyptionType.algorithm);
                     _policyUUID = _tdo1_0.GetUuidFromRemoteKeyUri().ToLower();
