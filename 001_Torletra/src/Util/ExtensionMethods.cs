@@ -135,9 +135,9 @@ namespace Torletra.Util
                 // still works after the writer has closed the stream.
                 var byteData = memStream.ToArray();
 
-                // The first three bytes are dropped, which with the UTF-8 default is the
-                // byte-order mark the writer emits.
-                return encoding.GetString(byteData, 3, byteData.Length - 3);
+                // The leading byte-order mark the writer emits for the encoding, if any, is dropped.
+                var preambleLength = encoding.GetPreamble().Length;
+                return encoding.GetString(byteData, preambleLength, byteData.Length - preambleLength);
             }
         }
 
