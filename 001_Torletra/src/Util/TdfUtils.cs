@@ -307,7 +307,9 @@ namespace Torletra.Util
             var remoteContentLink = secureMessageContainer.Metadata?.RemoteContentLink;
             if (!string.IsNullOrEmpty(remoteContentLink))
             {
-                cachedMetadata = await FetchMetadata(ParseRemoteManifestUri(remoteContentLink));
+                var rcaInfo = ParseRemoteManifestUri(remoteContentLink);
+                if (rcaInfo != null)
+                    cachedMetadata = await FetchMetadata(rcaInfo);
             }
 
             return cachedMetadata;
