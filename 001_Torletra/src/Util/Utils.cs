@@ -508,13 +508,16 @@ namespace Torletra.Util {
          // tail starts at no more than maxArraySize chars, because a string longer than that can
          // never fit.
          tail = Math.Min(text.Length, maxArraySize);
+         if (tail > 0 && Char.IsSurrogatePair(text, tail - 1))
+            tail--;
          var byteCount = Encoding.UTF8.GetByteCount(text.Substring(0, tail));
 
          // This drops characters from the end until the UTF-8 byte count fits in maxArraySize. The
          // initial char cut works because each char takes at least one byte.
          while (tail >= 0 && byteCount > maxArraySize) {
-            byteCount -= Encoding.UTF8.GetByteCount(text.Substring(tail - 1, 1));
-            tail--;
+            var size = (tail > 1 && Char.IsSurrogatePair(text, tail - 2)) ? 2 : 1;
+            byteCount -= Encoding.UTF8.GetByteCount(text.Substring(tail - size, size));
+            tail -= size;
          }
 
          return Encoding.UTF8.GetBytes(text.Substring(0, tail));
