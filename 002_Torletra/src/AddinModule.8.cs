@@ -597,10 +597,9 @@ namespace Torletra
                     case ADXRibbonControlPropertyType.Checked:
                         {
                             var wrapper = GetExplorerWrapper(e.Context, true);
-                            // Checked and Enabled require both the "TorletraManagedPdfs" permission
-                            // and CanUseExpandedWatermarking. A user with only the PDF permission
-                            // sees the button off and disabled.
-                            var managedAttachmentsEnabled = !wrapper.State.IsTorletraOn ? false : wrapper.UserSettings != null ? wrapper.UserSettings.CanSetPermission("TorletraManagedPdfs") && wrapper.UserSettings?.CanUseExpandedWatermarking == true : false;
+                            // Checked and Enabled require the "TorletraManagedPdfs" permission,
+                            // the same permission the click handler checks.
+                            var managedAttachmentsEnabled = !wrapper.State.IsTorletraOn ? false : wrapper.UserSettings != null ? wrapper.UserSettings.CanSetPermission("TorletraManagedPdfs") : false;
                             // before we turn off managed messages
                             wrapper.State.IsWatermarking &= managedAttachmentsEnabled;
                             e.Value = wrapper.Initialized && managedAttachmentsEnabled;
@@ -610,7 +609,7 @@ namespace Torletra
                     case ADXRibbonControlPropertyType.Enabled:
                         {
                             var wrapper = GetExplorerWrapper(e.Context, true);
-                            var managedAttachmentsEnabled = wrapper.UserSettings != null ? wrapper.UserSettings.CanSetPermission("TorletraManagedPdfs") && wrapper.UserSettings?.CanUseExpandedWatermarking == true : false;
+                            var managedAttachmentsEnabled = wrapper.UserSettings != null ? wrapper.UserSettings.CanSetPermission("TorletraManagedPdfs") : false;
                             var enabled = wrapper.Initialized ? wrapper.UserSettings?.IsActive ?? false : false;
                             // before we turn off managed messages
                             wrapper.State.IsWatermarking &= managedAttachmentsEnabled;
