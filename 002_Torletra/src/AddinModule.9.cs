@@ -330,10 +330,10 @@ namespace Torletra {
             try {
                 if (inspector != null) {
                     var torletraState = getTorletraState(null, inspector).State;
-                    // Without the expanded watermark permission the click does nothing. success
+                    // Without the persistent protection permission the click does nothing. success
                     // stays false, but the finally block still runs and re-applies the state with
                     // force.
-                    if ((torletraState & RibbonButtonStates.HasExpandedWatermarkPermission) == 0) {
+                    if ((torletraState & RibbonButtonStates.HasPersistentProtectionPermission) == 0) {
                         return;
                     }
 
@@ -522,7 +522,7 @@ namespace Torletra {
                     // The same flow as adxInspectorPfp_OnClick, applied to the explorer reading
                     // pane.
                     var torletraState = getTorletraState(exp, null).State;
-                    if ((torletraState & RibbonButtonStates.HasExpandedWatermarkPermission) == 0) {
+                    if ((torletraState & RibbonButtonStates.HasPersistentProtectionPermission) == 0) {
                         return;
                     }
 
