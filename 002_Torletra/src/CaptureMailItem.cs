@@ -138,8 +138,8 @@ namespace Torletra
         }
 
         /// <summary>
-        /// Each action only switches an option on, so applying several actions accumulates them and
-        /// never undoes one. A null action or an unlisted type changes nothing.
+        /// Each action only tightens the policy (explicit authentication switches no-auth off), so
+        /// applying several actions accumulates them. A null action or an unlisted type changes nothing.
         /// </summary>
         public void ApplyDlpAction(DlpAction action)
         {
@@ -155,7 +155,7 @@ namespace Torletra
                     setActiveEndFromIso8601String(action?.ActionParams?.autoExpireDuration);
                     break;
                 case DlpActionType.PolicyRequireExplicitAuth:
-                    this.IsNoAuth = true;
+                    this.IsNoAuth = false;
                     break;
                 case DlpActionType.PolicyApplyManagedWatermark:
                     this.IsManaged = true;
