@@ -131,10 +131,17 @@ namespace Torletra.Forms.Wpf.Activation.EmailAuth
             CurrentlyActivating.IsCurrentlyActivating = false;
             EmailContextToActivate.IsActivated = true;
             EmailContextToActivate.ActivationAttemptFailed = false;
-            AddinModule.CurrentInstance.UiContext.Post(o =>
+            AddinModule.CurrentInstance.UiContext.Post(async o =>
             {
-                AddinModule.CurrentInstance.RefreshUserSettings(null);
-                AddinModule.CurrentInstance.UpdateAllForms();
+                try
+                {
+                    await AddinModule.CurrentInstance.RefreshUserSettings(null);
+                    AddinModule.CurrentInstance.UpdateAllForms();
+                }
+                catch (Exception e)
+                {
+                    _log.Error(nameof(activated), e);
+                }
             }, null);
         }
 

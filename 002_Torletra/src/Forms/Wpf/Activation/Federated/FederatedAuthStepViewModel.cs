@@ -299,12 +299,17 @@ namespace Torletra.Forms.Wpf.Activation.Federated
 
                 AddinModule.CurrentInstance.UiContext.Send(async o =>
                 {
-                    await AddinModule.CurrentInstance.RefreshUserSettings();
-                }, null);
-
-                AddinModule.CurrentInstance.UiContext.Send(o =>
-                {
-                    AddinModule.CurrentInstance.UpdateAllForms();
+                    try
+                    {
+                        await AddinModule.CurrentInstance.RefreshUserSettings();
+                        AddinModule.CurrentInstance.UpdateAllForms();
+                    }
+                    catch (Exception e)
+                    {
+                        EmailContextToActivate.ActivationAttemptFailed = true;
+                        EmailContextToActivate.IsActivated = false;
+                        _log.Error("FederatedAuthStepViewModel-HandleSuccess", e);
+                    }
                 }, null);
             }
             catch (Exception e)
