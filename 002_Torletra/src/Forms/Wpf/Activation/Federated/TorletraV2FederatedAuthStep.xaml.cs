@@ -97,36 +97,43 @@ namespace Torletra.Forms.Wpf.Activation.Federated
         public async void OnStepActivated(CancellationToken cancelToken)
         {
             ViewModel.OnStepActivated(cancelToken);
-            
-            //To Clear The Webpage- as navigate call was overiding previous page with new page
-            this.Dispatcher.Invoke(() =>
+            try
             {
-                try
-                {
-                    Browser.NavigateToString("<html><head></head><body></body></html>");
-                }
-                catch (Exception e)
-                {
-                    _log.Info("OnStepActivated-ClearPage",e);
-                }
-            },System.Windows.Threading.DispatcherPriority.ApplicationIdle,cancelToken);
             
-            // ConfigureAwait(false) lets the rest run off the UI thread, so the browser is reached
-            // only through Dispatcher.Invoke.
-            EmailAuthState fedAuthState = await ViewModel.RegisterFederatedActivation().ConfigureAwait(false);
-            if (fedAuthState != null)
-            {
+                //To Clear The Webpage- as navigate call was overiding previous page with new page
                 this.Dispatcher.Invoke(() =>
                 {
                     try
                     {
-                        Browser.Navigate(fedAuthState.FederatedActivationUri);
+                        Browser.NavigateToString("<html><head></head><body></body></html>");
                     }
                     catch (Exception e)
                     {
-                        _log.Info("OnStepActivated-NavToFedActivationUri",e);
+                        _log.Info("OnStepActivated-ClearPage",e);
                     }
                 },System.Windows.Threading.DispatcherPriority.ApplicationIdle,cancelToken);
+            
+                // ConfigureAwait(false) lets the rest run off the UI thread, so the browser is reached
+                // only through Dispatcher.Invoke.
+                EmailAuthState fedAuthState = await ViewModel.RegisterFederatedActivation().ConfigureAwait(false);
+                if (fedAuthState != null)
+                {
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        try
+                        {
+                            Browser.Navigate(fedAuthState.FederatedActivationUri);
+                        }
+                        catch (Exception e)
+                        {
+                            _log.Info("OnStepActivated-NavToFedActivationUri",e);
+                        }
+                    },System.Windows.Threading.DispatcherPriority.ApplicationIdle,cancelToken);
+                }
+            }
+            catch (OperationCanceledException ex)
+            {
+                _log.Info("OnStepActivated-Canceled", ex);
             }
         }
 
