@@ -281,7 +281,10 @@ namespace Torletra.Helpers.Safe {
                 }
             }
             set {
-                exchangeUser.Name = value;
+                try {
+                    exchangeUser.Name = value;
+                }
+                catch {}
             }
         }
 
