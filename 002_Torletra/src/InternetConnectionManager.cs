@@ -160,10 +160,9 @@ namespace Torletra
             {
                 using (var ping = new Ping())
                 {
-                    // The second argument is the timeout in milliseconds, so only very fast
-                    // replies count as success. IPAddress.Parse throws on malformed input, and
+                    // The default ping timeout is used. IPAddress.Parse throws on malformed input, and
                     // that exception is caught below and logged as failure.
-                    var reply = ping.Send(IPAddress.Parse(ipAddress), 5);
+                    var reply = ping.Send(IPAddress.Parse(ipAddress));
                     if (reply != null)
                     {
                         if (reply.Status == IPStatus.Success)
