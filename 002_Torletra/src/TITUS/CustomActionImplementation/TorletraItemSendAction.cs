@@ -139,6 +139,9 @@ namespace TITUS.CustomActionImplementation
                     return false;
                 }
 
+                titusWaitHandle.Reset();
+                titusErrorWaitHandle.Reset();
+                titusCustomActionFailFastWaitHandle.Reset();
                 var encryptOptionsPtr = NativeMethods.MarshalStructureToPtr(encryptOptions);
                 // The options are passed by pointer to the add-in window together with the
                 // inspector handle, so the add-in can act on this specific compose window.
