@@ -31,6 +31,23 @@ namespace Torletra.Tests
             var plain = await TdfUtils.DecryptTdf(received, new List<Json.Outlook.UserSettingsOutlook> { StandIn.Bob() }, null);
             Assert.Equal(bytes, new BinaryReader(plain).ReadBytes(bytes.Length + 1));
             Assert.Equal("bob@example.com", received.Contract.AuthorizedUser);
+
+            // Storage that sends the payload chunked, with no Content-Length.
+            var manifest = tdf.SerializeToString();
+            var payloadUri = System.Text.RegularExpressions.Regex.Match(manifest, "https://[^\"<]*/payload").Value;
+            var stored = await RetryHttpClient.Instance.GetByteArrayAsync(payloadUri);
+            var listener = LoggingTests.StartListener(out var host);
+            var served = Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                context.Response.SendChunked = true;
+                context.Response.OutputStream.Write(stored, 0, stored.Length);
+                context.Response.Close();
+            });
+            plain = await TdfUtils.DecryptTdf(new TDFv2(manifest.Replace(payloadUri, host + "payload")), new List<Json.Outlook.UserSettingsOutlook> { StandIn.Bob() }, null);
+            Assert.Equal(bytes, new BinaryReader(plain).ReadBytes(bytes.Length + 1));
+            await served;
+            listener.Close();
         }
 
         [Fact]
@@ -68,6 +85,9 @@ namespace Torletra.Tests
             Assert.Equal("https://" + StandIn.Host + "/template", loaded.TemplateUri);
             Assert.True(loaded.CanCreatePolicies);
             Assert.Equal("Hello from Alice.", loaded.WelcomeMessage);
+            // The org's default state, as the org writes it, holds when it allows no override.
+            loaded.UserSettingsBundle.OrgSettings = new QuareNex.v2.Data.OrgSettings { DefaultTorletraState = "On" };
+            Assert.Equal(SecureMode.ON, loaded.SecureMode);
             Assert.True(Utils.DeleteAppIdKey(alice.AppId));
         }
     }

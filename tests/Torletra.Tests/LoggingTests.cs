@@ -34,6 +34,8 @@ namespace Torletra.Tests
                 Assert.Equal(file, logger.GetLogFileName());
                 var received = ReadOneRequest(analytics.Listener);
                 logger.Error("TestError", new InvalidOperationException("boom"));
+                // A message that holds braces and has no arguments is written as it is.
+                logger.Error("Braces", "response {\"error\":\"busy\"}");
                 Analytics.Client.Analytics.Client.Flush();
 
                 var batch = await received;
@@ -42,6 +44,7 @@ namespace Torletra.Tests
                 Assert.Contains("alice@example.com", batch);
                 appender.Close();
                 Assert.Contains("ERROR TestError - boom", File.ReadAllText(file));
+                Assert.Contains("ERROR Braces - response {\"error\":\"busy\"}", File.ReadAllText(file));
             }
         }
 
@@ -82,7 +85,7 @@ namespace Torletra.Tests
             }
         }
 
-        private static HttpListener StartListener(out string host)
+        internal static HttpListener StartListener(out string host)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -79,6 +79,9 @@ namespace Torletra.Tests
             Assert.Contains(Body, page);
             Assert.Contains("torletra-enabled", page);
             Assert.Contains("disableforward", page);
+            // A body that lost its html element on the way still reads.
+            var bare = "<!DOCTYPE html>" + sent.FinalHtmlBody.Replace("<html>", "").Replace("</html>", "");
+            Assert.Contains(Body, await Read(bare, StandIn.Bob()));
         }
 
         [Fact]
