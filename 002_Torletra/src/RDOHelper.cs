@@ -1338,14 +1338,12 @@ namespace Torletra
 
         private static bool ProtectAttachment(RDOMail item, RDOAttachment attachment)
         {
-            var result = HelperModifyAttachmentProtection(item, attachment, true);
-            return result;
+            return HelperModifyAttachmentProtection(item, attachment, true);
         }
 
         private static bool UnProtectAttachment(RDOMail item, RDOAttachment attachment)
         {
-            var result = HelperModifyAttachmentProtection(item, attachment, false);
-            return result;
+            return HelperModifyAttachmentProtection(item, attachment, false);
         }
 
         /// <summary>

@@ -352,8 +352,7 @@ namespace Torletra.Util {
       public static DateTime GetBuildDateTime() {
          try {
             var version = Assembly.GetCallingAssembly().GetName().Version;
-            var buildDateTime = new DateTime(2000, 1, 1).AddDays(version.Build).AddSeconds(version.Revision * 2);
-            return buildDateTime;
+            return new DateTime(2000, 1, 1).AddDays(version.Build).AddSeconds(version.Revision * 2);
          } catch {
             return DateTime.MinValue;
          }
