@@ -627,41 +627,41 @@ namespace Torletra
             // This method is async void, so exceptions after an await reach only this catch block.
             switch (e.Message)
             {
-               case 16385:
+               case (int)AddinModuleMessages.RefreshExplorerFormVisibility:
                   // Call this asynchronously so it does not cause a deadlock b/w Main thread and mapi thread
                   await refreshExplorerFormVisibility();
                   break;
-               case 16386:
+               case (int)AddinModuleMessages.ActivateOnboarding:
                   activateOnboarding(e.WParam);
                   break;
-               case 16387:
+               case (int)AddinModuleMessages.RefreshActiveExplorerForm:
                   refreshActiveExplorerForm();
                   break;
-               case 16388:
+               case (int)AddinModuleMessages.SendMessageQueued:
                   processMessageQueue();
                   break;
-               case 16389:
+               case (int)AddinModuleMessages.SendMessageFinished:
                   ProcessFinishedMessageTasks();
                   break;
-               case 16391:
+               case (int)AddinModuleMessages.RunUpdate:
                   UpdateManager.Instance.StartUpdateMonitor(_cancellationTokenSource.Token, OptionsManager.UpdateSettings, ExitWaitHandle, ForceAutoUpdate, checkForUpdates);
                   break;
-               case 16393:
+               case (int)AddinModuleMessages.RunDlpUpdate:
                   DlpManager.Instance.StartDlpUpdateMonitor(_cancellationTokenSource.Token, ExitWaitHandle, refreshDlpRulesMainThread);
                   break;
-               case 16400:
+               case (int)AddinModuleMessages.RefreshDlpRules:
                   refreshDlpRules();
                   break;
-               case 16392:
+               case (int)AddinModuleMessages.RefreshUserSettings:
                   await RefreshUserSettings(null);
                   break;
-               case 16401:
+               case (int)AddinModuleMessages.InitMainThreadMapi:
                   initMainThreadMapi();
                   break;
-               case 16402:
+               case (int)AddinModuleMessages.TitusCalling:
                   TitusCalling(e.WParam, e.LParam);
                   break;
-               case 16403:
+               case (int)AddinModuleMessages.ActivateOnboardingEmbedded:
                   activateOnboardingEmbedded(e.WParam);
                   break;
             }

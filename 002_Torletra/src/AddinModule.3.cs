@@ -40,7 +40,7 @@ namespace Torletra
         private const int MsgUpdateCheck = 16391;
         private const int MsgRefreshDlpPolicies = 16393;
         private const int MsgRefreshDlpRulesMainThread = 16400;
-        private const int MsgSelectionChangeHandler = 16401;
+        private const int MsgInitMainThreadMapi = 16401;
 
         private const MessageBoxOptions TopMostMessageBoxOption = (MessageBoxOptions)0x40000;
 
@@ -382,7 +382,7 @@ namespace Torletra
                                                 $"selectionChangeDelayTimer triggered RefreshActiveExplorerForm at {DateTime.Now:O}");
                                         }, null, Timeout.Infinite, Timeout.Infinite);
 
-                SendMessage(MsgSelectionChangeHandler);
+                SendMessage(MsgInitMainThreadMapi);
 
                 Debug.WriteLine("Async DoPreparationWorkInBackground start - {0}:{1,4}", DateTime.Now.Second, DateTime.Now.Millisecond);
 

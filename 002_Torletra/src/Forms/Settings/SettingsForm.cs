@@ -645,7 +645,7 @@ namespace Torletra.Forms.Settings
 		private void buttonDlpRefreshClick(object sender, EventArgs e)
 		{
             // This will update the DLP rules, but is not synchronous
-            AddinModule.CurrentInstance.SendMessage(16400);
+            AddinModule.CurrentInstance.SendMessage((int)AddinModuleMessages.RefreshDlpRules);
 
 			// We'll just assume the update definitely happened now to avoid a threading issue
 			initializeDlpDateTimeLabel(DateTime.Now);

@@ -145,7 +145,7 @@ namespace TITUS.CustomActionImplementation
                 var encryptOptionsPtr = NativeMethods.MarshalStructureToPtr(encryptOptions);
                 // The options are passed by pointer to the add-in window together with the
                 // inspector handle, so the add-in can act on this specific compose window.
-                NativeMethods.SendMessage(torletraAdxWindowHandle, 16402u, mailInspectorHwnd, encryptOptionsPtr);
+                NativeMethods.SendMessage(torletraAdxWindowHandle, (uint)AddinModuleMessages.TitusCalling, mailInspectorHwnd, encryptOptionsPtr);
 
                 // Cleared before each send because the timer flag stays true after a previous
                 // timeout.
