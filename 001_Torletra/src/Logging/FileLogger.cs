@@ -62,7 +62,7 @@ namespace Torletra.Logging
             // only when message is empty or formatArgs is null.
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedInfo = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
+                aggregatedInfo = Formatted(message, formatArgs);
             }
             else if (exception != null)
                 aggregatedInfo = exception.Message;
@@ -126,7 +126,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
+                aggregatedError = Formatted(message, formatArgs);
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -153,7 +153,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
+                aggregatedError = Formatted(message, formatArgs);
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -173,7 +173,7 @@ namespace Torletra.Logging
             var aggregatedError = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
             {
-                aggregatedError = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
+                aggregatedError = Formatted(message, formatArgs);
             }
             else if (exception != null)
                 aggregatedError = exception.Message;
@@ -217,7 +217,7 @@ namespace Torletra.Logging
         {
             var aggregatedErrorMessage = string.Empty;
             if (!string.IsNullOrEmpty(message) && formatArgs != null)
-                aggregatedErrorMessage = formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
+                aggregatedErrorMessage = Formatted(message, formatArgs);
 
             aggregatedErrorMessage = errorName + " - " + aggregatedErrorMessage;
             log.Error(aggregatedErrorMessage);
@@ -227,5 +227,9 @@ namespace Torletra.Logging
 
             Analytics.AnalyticsManager.TrackClientError(aggregatedErrorMessage, errorName);
         }
+
+        /// <summary>The message with its arguments filled in; with none, the message as it is, braces and all.</summary>
+        private static string Formatted(string message, object[] formatArgs) =>
+            formatArgs.Length > 0 ? string.Format(message, formatArgs) : message;
     }
 }
