@@ -36,11 +36,11 @@ namespace Torletra
 	/// </summary>
     public sealed partial class AddinModule : ADXAddinModule
 	{
-        private const int MsgRefreshActiveOutlookExplorer = 16387;
-        private const int MsgUpdateCheck = 16391;
-        private const int MsgRefreshDlpPolicies = 16393;
-        private const int MsgRefreshDlpRulesMainThread = 16400;
-        private const int MsgInitMainThreadMapi = 16401;
+        private const int MsgRefreshActiveOutlookExplorer = (int)AddinModuleMessages.RefreshActiveExplorerForm;
+        private const int MsgUpdateCheck = (int)AddinModuleMessages.RunUpdate;
+        private const int MsgRefreshDlpPolicies = (int)AddinModuleMessages.RunDlpUpdate;
+        private const int MsgRefreshDlpRulesMainThread = (int)AddinModuleMessages.RefreshDlpRules;
+        private const int MsgInitMainThreadMapi = (int)AddinModuleMessages.InitMainThreadMapi;
 
         private const MessageBoxOptions TopMostMessageBoxOption = (MessageBoxOptions)0x40000;
 
