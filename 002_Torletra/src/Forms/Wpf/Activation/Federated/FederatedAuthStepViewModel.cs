@@ -306,18 +306,22 @@ namespace Torletra.Forms.Wpf.Activation.Federated
                     }
                     catch (Exception e)
                     {
-                        EmailContextToActivate.ActivationAttemptFailed = true;
-                        EmailContextToActivate.IsActivated = false;
-                        _log.Error("FederatedAuthStepViewModel-HandleSuccess", e);
+                        activationFailed(e);
                     }
                 }, null);
             }
             catch (Exception e)
             {
-                EmailContextToActivate.ActivationAttemptFailed = true;
-                EmailContextToActivate.IsActivated = false;
-                _log.Error("FederatedAuthStepViewModel-HandleSuccess", e);
+                activationFailed(e);
             }
+        }
+
+        /// <summary>Reverts the activation flags and logs the error.</summary>
+        private void activationFailed(Exception e)
+        {
+            EmailContextToActivate.ActivationAttemptFailed = true;
+            EmailContextToActivate.IsActivated = false;
+            _log.Error("FederatedAuthStepViewModel-HandleSuccess", e);
         }
     }
 }
