@@ -752,9 +752,10 @@ namespace Torletra
             var success = false;
             var enable = false;
             Inspector ins = null;
-            // The Revoke, Expire, Forward and OneClick controls are disabled before the await and
-            // only Revoke is turned back on in the finally block, so the other three stay disabled
-            // until something else refreshes them. The finally block always runs, even when the
+            var revokeForwardExpireState = RibbonButtonStates.None;
+            // The Revoke, Expire, Forward and OneClick controls are disabled before the await.
+            // The finally block turns Revoke back on, and when the change did not succeed it also
+            // restores the cleared flags and the other three. It always runs, even when the
             // wrapper lookup or SetPolicyState throws.
             try
             {
@@ -765,10 +766,9 @@ namespace Torletra
                 {
                     state = getTorletraState(null, ins).State;
                     // Only the revoke, expire, forward, print, no-auth, watermark and
-                    // persistent-protection enable bits are kept, so every other flag, including
-                    // RevokeImageShown and IsOwner, is cleared on the ribbon while the request
-                    // runs.
-                    var revokeForwardExpireState = state &
+                    // persistent-protection enable bits are taken; those are cleared on the ribbon
+                    // while the request runs, and RevokeImageShown and IsOwner stay.
+                    revokeForwardExpireState = state &
                         ( RibbonButtonStates.RevokeEnabled | RibbonButtonStates.ExpireEnabled |
                           RibbonButtonStates.DisableForwardEnabled | RibbonButtonStates.PrintEnabled | RibbonButtonStates.NoAuthEnabled | RibbonButtonStates.WatermarkedPdfEnabled | RibbonButtonStates.ExpandedWatermarkEnabled |
                           RibbonButtonStates.PersistentProtectionEnabled);
@@ -819,7 +819,14 @@ namespace Torletra
                             // keeps showing the previous revoke state.
                             if ((bool)isSuccess)
                             {
-                                updateRibbonButtonStates(null, ins, RibbonButtonStates.RevokeImageShown, enable); // No use re-enabling the handlers if an error occurred.
+                                updateRibbonButtonStates(null, ins, RibbonButtonStates.RevokeImageShown, enable);
+                            }
+                            else
+                            {
+                                updateRibbonButtonStates(null, ins, revokeForwardExpireState, true);
+                                adxInspectorExpire.Enabled = true;
+                                adxInspectorForward.Enabled = true;
+                                adxInspectorOneClick.Enabled = true;
                             }
                         }
                     }

@@ -239,6 +239,7 @@ namespace Torletra
       bool success = false;
       bool enable = false;
       Microsoft.Office.Interop.Outlook.Explorer exp = null;
+      var revokeForwardExpireState = Forms.RibbonButtonStates.None;
       try
       {
         exp = control.Context as Microsoft.Office.Interop.Outlook.Explorer;
@@ -246,7 +247,7 @@ namespace Torletra
         if (exp != null)
         {
           state = getTorletraState(exp, null).State;
-          var revokeForwardExpireState =
+          revokeForwardExpireState =
               state &
               (Forms.RibbonButtonStates.RevokeEnabled |
               Forms.RibbonButtonStates.ExpireEnabled |
@@ -293,6 +294,13 @@ namespace Torletra
               {
                 updateRibbonButtonStates(exp, null, Forms.RibbonButtonStates.RevokeImageShown, enable);
 
+              }
+              else
+              {
+                updateRibbonButtonStates(exp, null, revokeForwardExpireState, true);
+                adxExplorerExpire.Enabled = true;
+                adxExplorerForward.Enabled = true;
+                adxExplorerOneClick.Enabled = true;
               }
             }
           }
