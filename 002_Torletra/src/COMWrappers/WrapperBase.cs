@@ -366,11 +366,9 @@ namespace Torletra.COMWrappers
         /// </summary>
         protected void RefreshUserSettingsForAccountChange()
         {
-            // This call sits outside the try block, so an exception here escapes the method and
-            // leaves RefreshingUserSettings set to true.
-            UserSettings = COMHelper.GetUserSettingsForItem(Item, true); /*This services CurrentUser and getting account for Item. No network regardless of useCachedOnlyIfEmailAccountsSame value */
             try
             {
+                UserSettings = COMHelper.GetUserSettingsForItem(Item, true); /*This services CurrentUser and getting account for Item. No network regardless of useCachedOnlyIfEmailAccountsSame value */
                 State.Reset();
                 State.SetDefaults(UserSettings, OptionsManager.MessageSettings, Item);
                 State.DisableStatesWithNoPermissions(UserSettings);
