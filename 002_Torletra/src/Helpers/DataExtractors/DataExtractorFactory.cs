@@ -23,7 +23,7 @@ namespace Torletra.Helpers.DataExtractors
 
         /// <summary>
         /// Order of the type checks matters because a COM object can answer to more than one
-        /// interface; an AddressEntry is matched before _ExchangeUser.
+        /// interface; an Exchange user is also an AddressEntry, so _ExchangeUser is matched first.
         /// </summary>
         public IDataExtractor Create<T>(T forObject)
         {
@@ -32,16 +32,16 @@ namespace Torletra.Helpers.DataExtractors
                 return new NullDataExtractor();
             }
 
-            if (forObject is AddressEntry)
+            if (forObject is _ExchangeUser)
             {
                 // The cast through object is needed because T is an unconstrained generic and
                 // cannot be cast straight to an interface type.
-                return new AddressEntryDataExtractor((AddressEntry)(object)forObject);
+                return new ExchangeUserDataExtractor((_ExchangeUser)(object)forObject);
             }
 
-            if (forObject is _ExchangeUser)
+            if (forObject is AddressEntry)
             {
-                return new ExchangeUserDataExtractor((_ExchangeUser)(object)forObject);
+                return new AddressEntryDataExtractor((AddressEntry)(object)forObject);
             }
 
             if (forObject is _ContactItem)
