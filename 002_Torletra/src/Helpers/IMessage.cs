@@ -4,7 +4,8 @@ using System.Runtime.InteropServices;
 namespace Torletra.Helpers
 {
     /// <summary>
-    /// Inherits the IMAPIProp slots first; these methods follow them in native vtable order.
+    /// COM interop lays out only the methods an interface declares itself, so the IMAPIProp slots
+    /// are declared again first; the message methods follow them in native vtable order.
     /// </summary>
     [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -12,6 +13,18 @@ namespace Torletra.Helpers
     [Guid("00020307-0000-0000-C000-000000000046")]
     public interface IMessage : IMAPIProp
     {
+        new int GetLastError([In] int hResult, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, [Out] out System.IntPtr lppMapiError);
+        new int SaveChanges([In, MarshalAs(UnmanagedType.U4)] uint ulFlags);
+        new int GetProps([In] System.IntPtr lpPropTagArray, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, [Out, MarshalAs(UnmanagedType.U4)] out uint lpcValues, out System.IntPtr lppPropArray);
+        new int GetPropList([In, MarshalAs(UnmanagedType.U4)] uint ulFlags, out System.IntPtr lppPropTagArray);
+        new int OpenProperty([In, MarshalAs(UnmanagedType.U4)] uint ulPropTag, [In] ref System.Guid lpiid, [In, MarshalAs(UnmanagedType.U4)] uint ulInterfaceOptions, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, out System.IntPtr lppUnk);
+        new int SetProps([In, MarshalAs(UnmanagedType.U4)] uint cValues, [In] System.IntPtr lpPropArray, out System.IntPtr lppProblems);
+        new int DeleteProps([In] System.IntPtr lpPropTagArray, out System.IntPtr lppProblems);
+        new int CopyTo([In, MarshalAs(UnmanagedType.U4)] uint ciidExclude, [In] ref System.Guid rgiidExclude, [In] System.IntPtr lpExcludeProps, [In, MarshalAs(UnmanagedType.U4)] uint ulUiParam, [In] System.IntPtr lpProgress, [In] ref System.Guid lpInterface, [In] System.IntPtr lpDestObj, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, out System.IntPtr lppProblems);
+        new int CopyProps([In] System.IntPtr lpIncludeProps, [In, MarshalAs(UnmanagedType.U4)] uint ulUiParam, [In] System.IntPtr lpProgress, [In] ref System.Guid lpInterface, [In] System.IntPtr lpDestObj, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, out System.IntPtr lppProblems);
+        new int GetNamesFromIDs(out System.IntPtr lppPropTags, [In] ref System.Guid lpPropSetGuid, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, [Out, MarshalAs(UnmanagedType.U4)] out uint lpcPropNames, out System.IntPtr lpppPropNames);
+        new int GetIDsFromNames([In, MarshalAs(UnmanagedType.U4)] uint cPropNames, out System.IntPtr lppPropNames, [In, MarshalAs(UnmanagedType.U4)] uint ulFlags, out System.IntPtr lppPropTags);
+
         int GetAttachmentTable(
             [In, MarshalAs(UnmanagedType.U4)] uint ulFlags,
             [Out] out System.IntPtr lppTable);
