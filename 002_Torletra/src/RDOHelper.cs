@@ -599,11 +599,12 @@ namespace Torletra
         public static byte[] GetBytes(RDOAttachment attachment)
         {
             byte[] bytes = null;
+            string temp = null;
 
             try
             {
                 // GetTempFileName creates an empty file. SaveAsFile then writes over that path.
-                var temp = Path.GetTempFileName();
+                temp = Path.GetTempFileName();
                 attachment.SaveAsFile(temp);
 
                 using (var fileStream = new FileStream(temp, FileMode.Open, FileAccess.Read))
@@ -618,6 +619,10 @@ namespace Torletra
                 Debug.WriteLine(MethodBase.GetCurrentMethod().Name + Environment.NewLine + ex.Message);
 
                 ApplicationContext.Logger.Error("GetBytes", ex, "FileName[{0}] Type[{1}]", attachment.FileName, attachment.Type);
+            }
+            finally
+            {
+                if (File.Exists(temp)) File.Delete(temp);
             }
 
             return bytes;
@@ -975,8 +980,8 @@ namespace Torletra
                 if (torletraFolder != null) COMHelper.ReleaseComObject(torletraFolder);
                 if (store != null) COMHelper.ReleaseComObject(store);
                 if (storesGeneral != null) COMHelper.ReleaseComObject(storesGeneral);
-                // session comes from AddinModule.RdoSession, which is shared. Releasing it here
-                // drops this call's reference to the shared RCW.
+                // AddinModule.RdoSession makes a new session on each call, so this call's own
+                // session is released here; the shared MAPIOBJECT stays.
                 if (session != null) COMHelper.ReleaseComObject(session);
             }
         }
@@ -1356,6 +1361,7 @@ namespace Torletra
             var result = false;
             RDOAttachments attachments = null;
             RDOAttachment newAttachment = null;
+            string tempFilePath = null;
 
             try
             {
@@ -1366,7 +1372,7 @@ namespace Torletra
                     // only the trailing one. For example, "a.Torletra.doc.Torletra" becomes "a.doc".
                     fileName = protectData ? $"{fileName}.Torletra" : fileName.Replace(".Torletra", "");
 
-                    var tempFilePath = Utility.GetTempFileWithName(fileName);
+                    tempFilePath = Utility.GetTempFileWithName(fileName);
                     attachment.SaveAsFile(tempFilePath);
 
                     if (string.IsNullOrEmpty(tempFilePath) == false)
@@ -1411,6 +1417,8 @@ namespace Torletra
             {
                 if (newAttachment != null) COMHelper.ReleaseComObject(newAttachment);
                 if (attachments != null) COMHelper.ReleaseComObject(attachments);
+                // The attachment holds its own copy of the file, so the temp copy goes.
+                if (File.Exists(tempFilePath)) File.Delete(tempFilePath);
             }
 
             return result;
